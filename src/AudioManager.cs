@@ -16,12 +16,12 @@ public class AudioManager : MonoSinglton<AudioManager>
     /// <summary>
     /// Loads the named clip from the package asynchronously, then plays it once.
     /// </summary>
-    public void PlayCommonAudio(string audioName, float repeatWaitTime)
+    public void PlayCommonAudio(string audioName, float repeatWaitTime = 0)
     {
         StartCoroutine(PlayClickAudio(audioName, repeatWaitTime));
     }
 
-    public void PlayAudio(AudioClip audioClip, float repeatWaitTime)
+    public void PlayAudio(AudioClip audioClip, float repeatWaitTime = 0)
     {
         // Stops the current clip and the tracked repeat loop before swapping clips, so the old
         // loop does not replay the new clip.

@@ -110,7 +110,7 @@ public class BoxPanel : MonoBehaviour
     private IEnumerator SendMessageToClosePanel()
     {
         yield return new WaitForSeconds(3f);
-        EventManager.instance.SendEvent(GameEvent.ClosePanel, new List<object> { UIManager.PanelType.PetBoxPanel, false });
+        EventManager.instance.SendEvent(GameEvent.RefreshBeforeClassPanel, new List<object> { UIManager.PanelType.PetBoxPanel, false });
     }
 
     private IEnumerator AutoCloseBoxPanel(float waitTime)

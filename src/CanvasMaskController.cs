@@ -1,13 +1,7 @@
-using Battle;
-using Core.GameEvent;
-using Core.Manager.Audio;
 using HotUpdate;
-using HotUpdate.Network;
 using HotUpdate.Tools;
 using HotUpdate.UI.Common.bean;
 using HotUpdate.Utils;
-using RaceThrough.Common;
-using RaceThrough.Scripts.Classroom.Model;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -31,7 +25,7 @@ public class CanvasMaskController : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        HotUpdate.Tools.DebugConfig.isDebug();
+        DebugConfig.isDebug();
     }
 
     private void OnEnable()
@@ -84,10 +78,10 @@ public class CanvasMaskController : MonoBehaviour
         VoiceInteractEventData interactEventData = new VoiceInteractEventData();
         interactEventData.interactType = VoiceInteractType.VoiceInteractType_Preview;
         interactEventData.pageNum = 1;
-        EventManager.instance.SendEvent(GameEvent.VoiceInteractPreview, new List<object>() { interactEventData });
+        EventManager.instance.SendEvent(GameEvent.VoiceInteractShow, new List<object>() { interactEventData });
         PermissionBean permissionBean = new PermissionBean
         {
-            permissionType = PermissionType.MICROPHONE_MODIFY_PERMISSION,
+            permissionType = (int)PermissionType.Microphone,
             description = "闯关过程中需要使用麦克风，请打开麦克风权限",
             forcePermission = false,
             actionType = 1
@@ -238,7 +232,7 @@ public class CanvasMaskController : MonoBehaviour
         {
             CommonData.WriteIntoTxt("不处理语音测评相关逻辑", true);
             ClearPermissionCacheData();
-            EventManager.instance.SendEvent(GameEvent.GameStart, new List<object>() { null });
+            EventManager.instance.SendEvent(GameEvent.VoiceInteractEnded, new List<object>() { null });
         }
     }
 

@@ -1,4 +1,3 @@
-using Core.GameEvent;
 using HotUpdate;
 using HotUpdate.Tools;
 using HotUpdate.UI.Common.bean;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using System.IO;
-using UI.RaceThrough.BeforeClass;
 using HotUpdate.UI.RaceThrough.DynamicMap.bean;
 
 using HotUpdate.Utils;

@@ -53,9 +53,9 @@ public class DynamicMap : MonoBehaviour
             ResDownLoadProgressBean progressBean = new ResDownLoadProgressBean();
             progressBean.LoadStatus = LoadStatus.LoadSuccess;
 
-            // MapLoaded is only sent after the map is instantiated and colliders are added, so
+            // DynamicMapProgress is only sent after the map is instantiated and colliders are added, so
             // listeners see a ready map.
-            EventManager.instance.SendEvent(GameEvent.MapLoaded, new List<object>() { progressBean });
+            EventManager.instance.SendEvent(GameEvent.DynamicMapProgress, new List<object>() { progressBean });
         };
         CommonData.WriteIntoTxt("End load mapInfos  mapName:" + mapName + ",res:" + mapHandle);
     }

@@ -58,6 +58,7 @@ public static class GameConfig
     public static long patchTime { get; set; }
     public static int appVersion { get; set; }
     public static string cytelio { get; set; }
+    public static string tal_token { get; set; }
 
     public static string scene_name { get; set; }
     //pet_states.json unLockLevel

@@ -13,4 +13,5 @@ public enum GameScene
 {
 	PetCultivate,//培育
 	BeforeClassGame,//课前游戏
+	EmptyScene,
 }

@@ -1,5 +1,4 @@
 using HotUpdate;
-using HotUpdate.Network;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

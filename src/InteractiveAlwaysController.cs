@@ -216,7 +216,7 @@ public class InteractiveAlwaysController : MonoSinglton<InteractiveAlwaysControl
         {
             VoiceInteractEventData voiceInteractData = new VoiceInteractEventData();
             voiceInteractData.interactType = VoiceInteractType.VoiceInteractType_Preview;
-            EventManager.instance.SendEvent(GameEvent.MicroListening, new List<object> { voiceInteractData });
+            EventManager.instance.SendEvent(GameEvent.VoiceInteractShow, new List<object> { voiceInteractData });
         });
     }
 

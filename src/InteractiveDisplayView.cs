@@ -294,7 +294,7 @@ public class InteractiveDisplayView : MonoBehaviour
             ircOnlineStatus.online = true;
             List<int> stuIds = new List<int> { RaceGameManager._instance.stuInfo.stuId };
             ircOnlineStatus.stuIds = stuIds;
-            EventManager.instance.SendEvent(GameEvent.OnlineStatusRequest, new List<System.Object> { ircOnlineStatus });
+            EventManager.instance.SendEvent(GameEvent.RaceReconnection, new List<System.Object> { ircOnlineStatus });
             // 干掉自身
             OnDestory();
 

@@ -1,7 +1,6 @@
 using HotUpdate.Utils;
 using DG.Tweening;
 using Google.Protobuf;
-using LoopScrollRect;
 using Protocol;
 using StaticConfig;
 using System;

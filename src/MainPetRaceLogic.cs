@@ -94,7 +94,7 @@ public class MainPetRaceLogic : MonoBehaviour
             return;
         }
         PlayerData_BeforeClassGame.Instance.RefreshStusRaceGameInfo(ircMessage);
-        EventManager.instance.SendEvent(GameEvent.RaceGameLogicRefreshIcon, new List<object>() { ircMessage.stuList});
+        EventManager.instance.SendEvent(GameEvent.RaceUpdateStuGroupd, new List<object>() { ircMessage.stuList});
     }
 
     private void OnReceiveStartRaceGame(List<object> data)
@@ -124,7 +124,7 @@ public class MainPetRaceLogic : MonoBehaviour
         }
         //设置运行时间 设置停止状态
         PlayerData_BeforeClassGame.Instance.RefreshStusRaceGameInfo(ircMessage);
-        EventManager.instance.SendEvent(GameEvent.RaceGameLogicRefreshIcon, new List<object>() { ircMessage.stuList});
+        EventManager.instance.SendEvent(GameEvent.RaceUpdateStuGroupd, new List<object>() { ircMessage.stuList});
     }
 
     private void OnReceiveClassPanel(List<object> data)

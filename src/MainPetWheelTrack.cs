@@ -1,4 +1,3 @@
-using LoopScrollRect;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -320,7 +320,7 @@ public class NativeManager : MonoSinglton<NativeManager>
                 // refreshed only with real text.
                 if (addiction_result.message != null)
                 {
-                    EventManager.instance.SendEvent(GameEvent.OnLineTimeTest, new List<object> { addiction_result.message });
+                    EventManager.instance.SendEvent(GameEvent.OverTimeTips, new List<object> { addiction_result.message });
                 }
             }
             else if (nativeToUnity.API.Equals("app.app.api.forceQuitApp"))
@@ -347,7 +347,7 @@ public class NativeManager : MonoSinglton<NativeManager>
             {
                 //Pc设备ping消息
                 var result = Protocol.PingACK_Message.CreateFromJSON(nativeToUnity.Result);
-                EventManager.instance.SendEvent(GameEvent.EventGameEvent_PCIPCPing, new List<object> { result });
+                EventManager.instance.SendEvent(GameEvent.PingIPCStatus, new List<object> { result });
 
             }
             else if (nativeToUnity.API.Equals("app.bus.voiceRecoginze"))
@@ -355,7 +355,7 @@ public class NativeManager : MonoSinglton<NativeManager>
                 Debug.Log("接收到音频数据！！");
 
                 var result = VoiceRecoginzeResult.CreateFromJSON(nativeToUnity.Result);
-                EventManager.instance.SendEvent(GameEvent.OnGameEvent_NativeRecordFile, new List<object> { result });
+                EventManager.instance.SendEvent(GameEvent.VoiceRecNativeMessage, new List<object> { result });
             }
             else if (nativeToUnity.API.Equals("app.sys.permission"))
             {
@@ -370,7 +370,7 @@ public class NativeManager : MonoSinglton<NativeManager>
             {
                 //帧同步数据回调
                 var frameData = Protocol.FrameSyncCallBack_Data.CreateFromJSON(nativeToUnity.Result);
-                EventManager.instance.SendEvent(GameEvent.NativeFrameSyncCallBack, new List<object> { frameData });
+                EventManager.instance.SendEvent(GameEvent.FrameSyncCallBack, new List<object> { frameData });
             }
         }
         else //request后的Native回调

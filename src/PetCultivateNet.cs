@@ -153,7 +153,7 @@ public static class PetCultivateNet
                     int value = 0;
                     if (eggbreak_Sc.data.is_upgrade == 1) // 升级
                     {
-                        EventManager.instance.SendEvent(GameEvent.OpenPetLvel, eggbreak_Sc.data);
+                        EventManager.instance.SendEvent(GameEvent.PetLevelUP, new List<object> { eggbreak_Sc.data });
                         value = 1;
                     }
                     else if (isUpStage)// 进阶

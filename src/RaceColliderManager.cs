@@ -54,7 +54,7 @@ public class RaceColliderManager : MonoBehaviour
         if (collision.gameObject.tag == "award_barrier")
         {
             RaceGameManager._instance.coinTotal++;
-            EventManager.instance.SendEvent(GameEvent.GetRaceCoin, new List<object>() { RaceGameManager._instance.coinTotal });
+            EventManager.instance.SendEvent(GameEvent.UpdateCoin, new List<object>() { RaceGameManager._instance.coinTotal });
             var coinName = collision.gameObject.name;
             // The name is saved before Destroy so it can still be reported to the room.
             Destroy(collision.gameObject);

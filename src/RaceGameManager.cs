@@ -766,7 +766,7 @@ public class RaceGameManager : MonoBehaviour
         VoiceInteractEventData data = new VoiceInteractEventData();
         data.interactType = VoiceInteractType.VoiceInteractType_Answer;
         data.pageNum = index + 1;//実質的はqustionindex
-        EventManager.instance.SendEvent(GameEvent.VoiceCoverageVisibility, new List<object>() { data });
+        EventManager.instance.SendEvent(GameEvent.EnterAnswerAreaStart, new List<object>() { data });
     }
 
     #endregion

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
-using HotUpdate.PetHouseScene;
 using HotUpdate.UI.Common.bean;
 using Protocol;
 using Sirenix.Utilities;
@@ -531,7 +530,7 @@ public class RaceIRCManager : MonoBehaviour
         CommonData.WriteIntoTxt("答题通过,需要给我最后得分", true);
         if (data != null && data.Count > 0)
         {
-            Protocol.irc_message_evalSucceed ircMsg = (Protocol.irc_message_evalSucceed) data[0];
+            irc_message_evalSucceed ircMsg = (irc_message_evalSucceed) data[0];
             // Only scores from 60 to 100 count as a pass. Other values are dropped without
             // advancing the player.
             if (ircMsg.score >= 60 && ircMsg.score <= 100)
@@ -765,7 +764,7 @@ public class RaceIRCManager : MonoBehaviour
         {
             CommonData.WriteIntoTxt("没有第一名",true);
         }
-        EventManager.instance.SendEvent(GameEvent.OpenRaceStopUIEnd, new List<object> { currentList });
+        EventManager.instance.SendEvent(GameEvent.StageRankEnd, new List<object> { currentList });
     }
 
     /// <summary>

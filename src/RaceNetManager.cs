@@ -213,7 +213,7 @@ public class RaceNetManager : MonoBehaviour
             MonoSinglton<NetManager>.Instance.ProcessSC<GetGameAwardResult>(getGameAwardResult, getGameAwardResult.stat, getGameAwardResult.code, getGameAwardResult.msg, sc =>
             {
                 // Both the editor and network branches wait 3 seconds before publishing results.
-                // Rank, stats and the CountdownRankData event only change after that delay.
+                // Rank, stats and the ReachTheEndGameEnd event only change after that delay.
                 DOTween.Sequence().SetDelay(3).AppendCallback(() =>
                 {
                     // The fields are copied before the event is sent, so listeners that read
@@ -222,7 +222,7 @@ public class RaceNetManager : MonoBehaviour
                     usedTime = getGameAwardResult.data.matchRecord.usedTime;
                     passNum = getGameAwardResult.data.matchRecord.passNum;
                     wordCount = getGameAwardResult.data.matchRecord.wordCount;
-                    EventManager.instance.SendEvent(GameEvent.CountdownRankData, new List<System.Object>() { getGameAwardResult });
+                    EventManager.instance.SendEvent(GameEvent.ReachTheEndGameEnd, new List<System.Object>() { getGameAwardResult });
                     scCallBack?.Invoke(sc);
                 });
             }, failMes =>
@@ -244,7 +244,7 @@ public class RaceNetManager : MonoBehaviour
                         usedTime = obj.data.matchRecord.usedTime;
                         passNum = obj.data.matchRecord.passNum;
                         wordCount = obj.data.matchRecord.wordCount;
-                        EventManager.instance.SendEvent(GameEvent.CountdownRankData, new List<System.Object>() { obj });
+                        EventManager.instance.SendEvent(GameEvent.ReachTheEndGameEnd, new List<System.Object>() { obj });
                         scCallBack?.Invoke(sc);
                     });
                 }, failMes =>

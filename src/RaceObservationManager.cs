@@ -52,7 +52,7 @@ public class RaceObservationManager : MonoBehaviour
                         data.pageNum = 0;
                         data.interactType = VoiceInteractType.VoiceInteractType_ResultReView;
 
-                        EventManager.instance.SendEvent(GameEvent.GenericVioceInteractEvent, new List<System.Object>() { data });
+                        EventManager.instance.SendEvent(GameEvent.VoiceInteractShow, new List<System.Object>() { data });
                     });
                     icon = observatePanel.transform.Find("bg/textbg/icon").GetComponent<Image>();
                     name = observatePanel.transform.Find("bg/textbg/name").GetComponent<Text>();
@@ -90,7 +90,7 @@ public class RaceObservationManager : MonoBehaviour
                 data.pageNum = 0;
                 data.interactType = VoiceInteractType.VoiceInteractType_ResultReView;
 
-                EventManager.instance.SendEvent(GameEvent.GenericVioceInteractEvent, new List<System.Object>() { data });
+                EventManager.instance.SendEvent(GameEvent.VoiceInteractShow, new List<System.Object>() { data });
             }
             GetGamePlayer();
             // Picks a random still-racing rival. Random.Range with ints excludes the upper bound.

@@ -49,7 +49,7 @@ public class RaceThroughController : MonoBehaviour
         VoiceInteractEventData voiceEventData = new VoiceInteractEventData();
         voiceEventData.interactType = VoiceInteractType.VoiceInteractType_Preview;
         voiceEventData.pageNum = 1;
-        EventManager.instance.SendEvent(GameEvent.ShowVoiceInteractPage, voiceEventData);
+        EventManager.instance.SendEvent(GameEvent.VoiceInteractShow, new System.Collections.Generic.List<object> { voiceEventData });
 
             PermissionBean bean = new PermissionBean()
             {

@@ -43,7 +43,7 @@ public class RaceUITest : MonoBehaviour
         // The key value is passed through exactly as the class-switch handler expects to receive
         // it.
         ircmessage.key = "221";
-        EventManager.instance.SendEvent(GameEvent.RaceCancellationOfClassToNoClass_Start, new List<object> { ircmessage });
+        EventManager.instance.SendEvent(GameEvent.IrcClassSwitchNativeToUnity, new List<object> { ircmessage });
     }
     
     public void OtherPlayerOnLine()

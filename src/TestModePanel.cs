@@ -23,9 +23,7 @@ public class TestModePanel : MonoBehaviour
             VoiceInteractEventData wakeUpData = new VoiceInteractEventData();
             wakeUpData.interactType = VoiceInteractType.VoiceInteractType_Answer;
             wakeUpData.pageNum = 1;
-            // The event id comes from GameEventOffset cast to GameEvent, unlike
-            // EnterAnswerAreaEnd, which is sent as a GameEvent value.
-            EventManager.instance.SendEvent((GameEvent)GameEventOffset.EnterAnswerArea, new List<object>(){wakeUpData});
+            EventManager.instance.SendEvent(GameEvent.EnterAnswerAreaStart, new List<object>(){wakeUpData});
         });
         
         endVoiceTest.onClick.AddListener(() =>
@@ -54,7 +52,7 @@ public class TestModePanel : MonoBehaviour
             VoiceInteractEventData resultData = new VoiceInteractEventData();
             resultData.interactType = VoiceInteractType.VoiceInteractType_ResultReView;
             resultData.pageNum = 1;
-            EventManager.instance.SendEvent((GameEvent)GameEventOffset.ShowResultReView, new List<object>(){resultData});
+            EventManager.instance.SendEvent(GameEvent.VoiceInteractShow, new List<object>(){resultData});
         });      
     }
 }

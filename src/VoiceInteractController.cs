@@ -51,7 +51,7 @@ public class VoiceInteractController : MonoBehaviour
     VoiceRecNativeSatus voiceRecStatus = VoiceRecNativeSatus.VoiceRecNativeSatus_None;
 
     int currentPageNum = 0; // 开始0
-    VoiceInteractType currentInteractType = VoiceInteractType.VoiceInteractType_CommonRead;
+    VoiceInteractType currentInteractType = VoiceInteractType.VoiceInteractType_Preview;
 
     Coroutine recordProgressCoroutine;
 
@@ -99,7 +99,7 @@ public class VoiceInteractController : MonoBehaviour
 
         currentInteractType = eventData.interactType;
         // 选择模式
-        if (eventData.interactType == VoiceInteractType.VoiceInteractType_CommonRead
+        if (eventData.interactType == VoiceInteractType.VoiceInteractType_Preview
             || eventData.interactType == VoiceInteractType.VoiceInteractType_ResultReView)
         {
             // Browse and review modes always start on page 1. The left button stays hidden and the
@@ -136,7 +136,7 @@ public class VoiceInteractController : MonoBehaviour
                 // 日志上报
                 MonoSinglton<LogManager>.Instance.LogRaceSnoEvent("100.7", "", "", "", "", "reading_panel", 0, 0);
             }
-            else if (eventData.interactType == VoiceInteractType.VoiceInteractType_CommonRead)
+            else if (eventData.interactType == VoiceInteractType.VoiceInteractType_Preview)
             {
                 // 日志上报
                 MonoSinglton<LogManager>.Instance.LogRaceSnoEvent("100", "ready", "", PlayerData_BeforeClassGame.Instance.stuInfo.batchId.ToString(), "", "reading_panel", 0, 0);
@@ -676,7 +676,7 @@ public class VoiceInteractController : MonoBehaviour
         {
             RaceGameManager._instance.evalScore = score;
             EventManager.instance.SendEvent(GameEvent.VoiceInteractEnded);
-            EventManager.instance.SendEvent(GameEvent.VoiceEvaluateSucceed, new List<object> { message });
+            EventManager.instance.SendEvent(GameEvent.EnterAnswerAreaEnd, new List<object> { message });
             MonoSinglton<IRCManager>.Instance.SendMessage(GameApiConfig.IRCEvalSuccessAPI, message.SaveToString());
         }
     }

@@ -641,7 +641,7 @@ namespace UISystem
             }
 
             // Payload {2, steps} lets listeners preview the energy being spent.
-            EventManager.instance.SendEvent(GameEvent.ChangeResource,
+            EventManager.instance.SendEvent(GameEvent.RefreshLocaFeedInfo,
                 new List<object>(2) { 2, cacheAcclerateNum });
         }
 

@@ -15,7 +15,7 @@ using YooAsset;
 
 namespace UISystem
 {
-    public class PetCultivatePanel : UISystem.PanelBase, DownloadCallBack
+    public class PetCultivatePanel : PanelBase, DownloadCallBack
     {
         [Header("left")]
         public Image lightBoard;
@@ -296,7 +296,7 @@ namespace UISystem
             levelText.text = string.Format(levelTextFormat, nextLevelConfig.Level);
             // Other listeners receive the pending fruit count as { 1, cacheFoodFruit } while
             // feeding is still held locally.
-            EventManager.instance.SendEvent(GameEvent.PetCultivateFoodChanged,new List<object>(){1,cacheFoodFruit});
+            EventManager.instance.SendEvent(GameEvent.RefreshLocaFeedInfo,new List<object>(){1,cacheFoodFruit});
         }
 
         private void setProgress(float value)
@@ -1063,7 +1063,7 @@ namespace UISystem
             PrepareItemData();
             scroll.RefreshList(result, 0, true);
 
-            EventManager.instance.SendEvent(GameEvent.UpdateCurGradeInfo, new List<object>() { curStageListConfig });
+            EventManager.instance.SendEvent(GameEvent.OnSelectPetCultivateScrollItem, new List<object>() { curStageListConfig });
             if (getCurPet)
             {
                 StartCoroutine(MobileNeedRefresh());
@@ -1100,7 +1100,7 @@ namespace UISystem
             EventManager.instance.AddEvent(GameEvent.OnSelectPetCultivateScrollItem, OnScrollItemSelected);
             EventManager.instance.AddEvent(GameEvent.RefreshPetInfo, RefreshPetInfo);
             EventManager.instance.AddEvent(GameEvent.RefreshPetShow, RefreshPetShow);
-            EventManager.instance.AddEvent(StaticConfig.GameEvent.OverTimeTips, OnReceiveOverTimeTip);
+            EventManager.instance.AddEvent(GameEvent.OverTimeTips, OnReceiveOverTimeTip);
         }
 
         /// <summary>
@@ -1126,7 +1126,7 @@ namespace UISystem
             ClearAllResourceNotice.GetComponent<Button>().onClick.AddListener(() =>
             {
                 ClearAllResourceNotice.SetActive(false);
-                EventManager.instance.SendEvent(GameEvent.ClearAllResourceBtnShow, new List<object> { true });
+                EventManager.instance.SendEvent(GameEvent.ClearAllResourceNotice, new List<object> { true });
             });
         }
 
@@ -1252,7 +1252,7 @@ namespace UISystem
             EventManager.instance.RemoveEventFunc(GameEvent.OnSelectPetCultivateScrollItem, OnScrollItemSelected);
             EventManager.instance.RemoveEventFunc(GameEvent.RefreshPetInfo, RefreshPetInfo);
             EventManager.instance.RemoveEventFunc(GameEvent.RefreshPetShow, RefreshPetShow);
-            EventManager.instance.RemoveEventFunc(StaticConfig.GameEvent.OverTimeTips, OnReceiveOverTimeTip);
+            EventManager.instance.RemoveEventFunc(GameEvent.OverTimeTips, OnReceiveOverTimeTip);
             // curStageListConfig is static, so it is reset here to keep a destroyed panel's list
             // from leaking into the next instance.
             curStageListConfig = null;

@@ -3,6 +3,7 @@ namespace UISystem
     using HotUpdate.Tools;
     using HotUpdate.Utils;
     using Protocol;
+    using StaticConfig;
     using System.Collections.Generic;
     using TMPro;
     using UnityEngine;
@@ -84,7 +85,7 @@ namespace UISystem
             nullIcon.SetActive(isNullLight);
             if (isNullLight == false)
             {
-                var iconUrl = PlayerData.Instance.GetPetEquipUrlWithEquipId(data.conf.Id, isTumb: true);
+                var iconUrl = PlayerData.Instance.GetPetEquipUrlWithEquipId(data.conf.Id, equipIconPath: true);
                 StartCoroutine(DownloadUtils.downloadImg(null, icon, data.conf.Id, iconUrl, "icon"));
             }
 

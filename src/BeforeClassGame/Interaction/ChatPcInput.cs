@@ -6,6 +6,7 @@ using BeforeClassGame.Interaction;
 using Spine.Unity;
 using BeforeClassGame.Interaction.bean;
 using System;
+using Protocol;
 
 namespace BeforeClassGame.Interaction
 {
@@ -236,7 +237,7 @@ namespace BeforeClassGame.Interaction
                 sc.sender = temp + "——";
                 scInfo.stuId = stuId.ToString() ?? "";
                 sc.messageInfo = scInfo;
-                EventManager.instance.SendEvent(GameEvent.Receive_Message, new List<object>
+                EventManager.instance.SendEvent(GameEvent.IrcChatNativeToUnity, new List<object>
                 {
                     (ircmessage_sc_chat)sc
                 });

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BeforeClassGame.Interaction.bean;
 using DG.Tweening;
 using HotUpdate.UI.BeforeClassGame.Interaction;
-using HotUpdate.XLua;
 using StaticConfig;
 using UnityEngine;
 using UnityEngine.U2D;

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
-using cfg;
-using cfg.common;
-using cfg.BeforeClassPbbuf;
 using Google.Protobuf;
-using HotUpdate.UI.Race;
 using YooAsset;
 using UnityEngine;
 using UnityEngine.Events;
 using DG.Tweening;
-using HotUpdate.XLua;
 using BeforeClassGame.Interaction.bean;
 using HotUpdate.UI.BeforeClassGame.Interaction.bean;
 

@@ -1,0 +1,120 @@
+// Stand-in for Unity's UnityEngine.UI graphics: Graphic, MaskableGraphic, Text, Image, RawImage, masks and
+// the Shadow/Outline effects. Plain data: nothing is drawn; `screen` prints them through the describers.
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        private static Material s_DefaultMaterial;
+        public static Material defaultGraphicMaterial => s_DefaultMaterial ??= new Material(Shader.Find("UI/Default"));
+
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        [SerializeField] protected Material m_Material;
+
+        public virtual Material material
+        {
+            get => m_Material != null ? m_Material : defaultGraphicMaterial;
+            set => m_Material = value;
+        }
+
+        public RectTransform rectTransform => transform as RectTransform;
+
+        public virtual void SetAllDirty() { }
+        public virtual void SetNativeSize() { }
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }
+        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = targetColor; }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable = true;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public Font font;
+        public int fontSize = 14;
+        public float lineSpacing = 1f;
+        public bool supportRichText = true;
+
+        /// <summary>A plain estimate: every character is fontSize wide.</summary>
+        public virtual float preferredWidth
+        {
+            get
+            {
+                float widest = 0;
+                foreach (var line in (text ?? "").Split('\n')) widest = Math.Max(widest, line.Length * fontSize);
+                return widest;
+            }
+        }
+
+        public virtual float preferredHeight => (text ?? "").Split('\n').Length * fontSize * lineSpacing;
+
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents)
+        {
+            var s = new TextGenerationSettings();
+            s.font = font;
+            s.fontSize = fontSize;
+            s.lineSpacing = lineSpacing;
+            s.richText = supportRichText;
+            s.generationExtents = extents;
+            return s;
+        }
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+
+        public Sprite sprite;
+        public Sprite overrideSprite;
+        public Type type = Type.Simple;
+        public FillMethod fillMethod = FillMethod.Radial360;
+        public int fillOrigin;
+        public bool fillClockwise = true;
+        public bool preserveAspect;
+        [SerializeField] private float m_FillAmount = 1f;
+
+        public float fillAmount
+        {
+            get => m_FillAmount;
+            set => m_FillAmount = Math.Clamp(value, 0f, 1f);
+        }
+
+        public override void SetNativeSize()
+        {
+            if (sprite != null && rectTransform != null)
+                rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+    }
+
+    public class Mask : UIBehaviour
+    {
+        public bool showMaskGraphic = true;
+    }
+
+    public class RectMask2D : UIBehaviour { }
+
+    public abstract class BaseMeshEffect : UIBehaviour { }
+
+    public class Shadow : BaseMeshEffect
+    {
+        public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
+        public Vector2 effectDistance = new Vector2(1f, -1f);
+        public bool useGraphicAlpha = true;
+    }
+
+    public class Outline : Shadow { }
+}

@@ -1,0 +1,90 @@
+// Stand-in for Unity's UnityEngine.UI layout components: LayoutGroup and its kinds, ContentSizeFitter,
+// LayoutElement, LayoutRebuilder. Plain data: there is no layout engine; ContentSizeFitter sets the size of
+// its object to the preferred size of a text on it when asked.
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class LayoutElement : UIBehaviour
+    {
+        public bool ignoreLayout;
+        public float minWidth = -1;
+        public float minHeight = -1;
+        public float preferredWidth = -1;
+        public float preferredHeight = -1;
+        public float flexibleWidth = -1;
+        public float flexibleHeight = -1;
+        public int layoutPriority = 1;
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+
+        public FitMode horizontalFit = FitMode.Unconstrained;
+        public FitMode verticalFit = FitMode.Unconstrained;
+
+        public virtual void SetLayoutHorizontal()
+        {
+            var rt = transform as RectTransform;
+            if (horizontalFit != FitMode.PreferredSize || rt == null) return;
+            if (PreferredSize(out float w, out _)) rt.sizeDelta = new Vector2(w, rt.sizeDelta.y);
+        }
+
+        public virtual void SetLayoutVertical()
+        {
+            var rt = transform as RectTransform;
+            if (verticalFit != FitMode.PreferredSize || rt == null) return;
+            if (PreferredSize(out _, out float h)) rt.sizeDelta = new Vector2(rt.sizeDelta.x, h);
+        }
+
+        private bool PreferredSize(out float w, out float h)
+        {
+            var text = GetComponent<Text>();
+            if (text != null) { w = text.preferredWidth; h = text.preferredHeight; return true; }
+            var tmp = GetComponent<TMPro.TMP_Text>();
+            if (tmp != null) { w = tmp.preferredWidth; h = tmp.preferredHeight; return true; }
+            w = h = 0;
+            return false;
+        }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class LayoutGroup : UIBehaviour { }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        public float spacing;
+        public bool childForceExpandWidth = true;
+        public bool childForceExpandHeight = true;
+        public bool childControlWidth = true;
+        public bool childControlHeight = true;
+        public bool reverseArrangement;
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
+        public enum Axis { Horizontal, Vertical }
+        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+
+        public Corner startCorner = Corner.UpperLeft;
+        public Axis startAxis = Axis.Horizontal;
+        public Vector2 cellSize = new Vector2(100, 100);
+        public Vector2 spacing = Vector2.zero;
+        public Constraint constraint = Constraint.Flexible;
+        public int constraintCount = 2;
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+}

@@ -1,0 +1,136 @@
+// Stand-in for TextMesh Pro (namespace TMPro): TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_FontAsset,
+// TMP_InputField, ShaderUtilities. Plain data: text, colour, font and material are held, nothing is drawn.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TMP_FontAsset : UnityEngine.Object
+    {
+        private static TMP_FontAsset s_Default;
+        /// <summary>The font a text uses when its view names none.</summary>
+        public static TMP_FontAsset defaultFontAsset => s_Default ??= new TMP_FontAsset { name = "Default SDF" };
+
+        private Material m_Material;
+        public Material material
+        {
+            get => m_Material ??= new Material(Shader.Find("TextMeshPro/Distance Field"));
+            set => m_Material = value;
+        }
+    }
+
+    public static class ShaderUtilities
+    {
+        public static readonly int ID_FaceDilate = Shader.PropertyToID("_FaceDilate");
+        public static readonly int ID_OutlineWidth = Shader.PropertyToID("_OutlineWidth");
+        public static readonly int ID_OutlineColor = Shader.PropertyToID("_OutlineColor");
+        public static readonly int ID_FaceColor = Shader.PropertyToID("_FaceColor");
+    }
+
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        public string text = "";
+        public float fontSize = 36f;
+        public bool richText = true;
+        public bool enableWordWrapping = true;
+        [SerializeField] private TMP_FontAsset m_fontAsset;
+        private Material m_FontMaterial;
+
+        public TMP_FontAsset font
+        {
+            get => m_fontAsset != null ? m_fontAsset : TMP_FontAsset.defaultFontAsset;
+            set => m_fontAsset = value;
+        }
+
+        /// <summary>This text's own material, made from the font's on first use.</summary>
+        public Material fontMaterial
+        {
+            get => m_FontMaterial ??= new Material(font.material);
+            set => m_FontMaterial = value;
+        }
+
+        public Material fontSharedMaterial
+        {
+            get => font.material;
+            set => font.material = value;
+        }
+
+        /// <summary>A plain estimate: every character is fontSize wide.</summary>
+        public float preferredWidth
+        {
+            get
+            {
+                float widest = 0;
+                foreach (var line in (text ?? "").Split('\n')) widest = Math.Max(widest, line.Length * fontSize);
+                return widest;
+            }
+        }
+
+        public float preferredHeight => (text ?? "").Split('\n').Length * fontSize;
+
+        public void SetText(string sourceText) { text = sourceText; }
+        public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+
+    /// <summary>The world-space text (a MeshRenderer in Unity); here the same plain data.</summary>
+    public class TextMeshPro : TMP_Text { }
+
+    public class TMP_InputField : Selectable
+    {
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class SelectionEvent : UnityEvent<string> { }
+
+        public TMP_Text textComponent;
+        public Graphic placeholder;
+        public int characterLimit;
+        public bool readOnly;
+        [SerializeField] private string m_Text = "";
+
+        private OnChangeEvent m_OnValueChanged;
+        private SubmitEvent m_OnEndEdit;
+        private SubmitEvent m_OnSubmit;
+        private SelectionEvent m_OnSelect;
+        private SelectionEvent m_OnDeselect;
+        public OnChangeEvent onValueChanged { get => m_OnValueChanged ??= new OnChangeEvent(); set => m_OnValueChanged = value; }
+        public SubmitEvent onEndEdit { get => m_OnEndEdit ??= new SubmitEvent(); set => m_OnEndEdit = value; }
+        public SubmitEvent onSubmit { get => m_OnSubmit ??= new SubmitEvent(); set => m_OnSubmit = value; }
+        public SelectionEvent onSelect { get => m_OnSelect ??= new SelectionEvent(); set => m_OnSelect = value; }
+        public SelectionEvent onDeselect { get => m_OnDeselect ??= new SelectionEvent(); set => m_OnDeselect = value; }
+
+        public bool isFocused => EventSystem.current.currentSelectedGameObject == gameObject;
+
+        public string text
+        {
+            get => m_Text;
+            set => SetText(value, true);
+        }
+
+        public void SetTextWithoutNotify(string input) => SetText(input, false);
+
+        private void SetText(string value, bool sendCallback)
+        {
+            value ??= "";
+            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
+            if (m_Text == value) return;
+            m_Text = value;
+            if (textComponent != null) textComponent.text = value;
+            if (placeholder != null) placeholder.enabled = value.Length == 0;
+            if (sendCallback) onValueChanged.Invoke(value);
+        }
+
+        public override void OnSelect(BaseEventData eventData) { onSelect.Invoke(m_Text); }
+        public override void OnDeselect(BaseEventData eventData) { onDeselect.Invoke(m_Text); }
+
+        public void ActivateInputField() { EventSystem.current.SetSelectedGameObject(gameObject); }
+        public void DeactivateInputField()
+        {
+            if (EventSystem.current.currentSelectedGameObject == gameObject) EventSystem.current.SetSelectedGameObject(null);
+        }
+    }
+}

@@ -1,0 +1,98 @@
+// Stands in for Unity animation: Animator and Animation hold their parameters and the state played; nothing moves.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; }
+    public sealed class AnimationClip : Object
+    {
+        public float length { get; set; } = 1f;
+        public float frameRate { get; set; } = 30;
+        public bool legacy { get; set; }
+        public WrapMode wrapMode { get; set; }
+    }
+    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
+    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
+    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        internal double startedAt;
+        public bool IsName(string name) => stateName == name;
+        public int shortNameHash => Animator.StringToHash(stateName ?? "");
+        public int fullPathHash => shortNameHash;
+        public float length => 1f;
+        public float normalizedTime => (float)(Player.scaledTime - startedAt);
+        public bool loop => false;
+        public float speed => 1f;
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        readonly HashSet<string> triggers = new HashSet<string>();
+        string state;
+        double stateStart;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1;
+        public bool applyRootMotion { get; set; }
+        public AnimatorCullingMode cullingMode { get; set; }
+        public AnimatorUpdateMode updateMode { get; set; }
+        public bool keepAnimatorStateOnDisable { get; set; }
+        public bool isInitialized => true;
+        public int layerCount => 1;
+        public string currentState => state;                 // stand-in API: the state last played
+        public IEnumerable<string> pendingTriggers => triggers;   // stand-in API: triggers set and not reset
+
+        public static int StringToHash(string name) { unchecked { int h = 17; foreach (var c in name) h = h * 31 + c; return h; } }
+        public void Play(string stateName) => Play(stateName, -1, 0);
+        public void Play(string stateName, int layer) => Play(stateName, layer, 0);
+        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; stateStart = Player.scaledTime; }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { state = stateNameHash.ToString(); stateStart = Player.scaledTime; }
+        public void CrossFade(string stateName, float duration, int layer = -1) => Play(stateName, layer);
+        public void CrossFadeInFixedTime(string stateName, float duration, int layer = -1) => Play(stateName, layer);
+        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(int id) => triggers.Add(id.ToString());
+        public void ResetTrigger(string name) => triggers.Remove(name);
+        public void ResetTrigger(int id) => triggers.Remove(id.ToString());
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { stateName = state, startedAt = stateStart };
+        public void Rebind() { }
+        public void Update(float deltaTime) { }
+    }
+
+    public sealed class AnimationState
+    {
+        public string name { get; internal set; }
+        public AnimationClip clip { get; internal set; }
+        public float speed { get; set; } = 1;
+        public float time { get; set; }
+        public float length => clip != null ? clip.length : 1f;
+        public float normalizedTime { get; set; }
+        public WrapMode wrapMode { get; set; }
+    }
+
+    public sealed class Animation : Behaviour, System.Collections.IEnumerable
+    {
+        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        double playingUntil = -1;
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        public WrapMode wrapMode { get; set; }
+        public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : (states[name] = new AnimationState { name = name });
+        public bool isPlaying => Player.scaledTime < playingUntil;
+        public bool Play() => Play(clip != null ? clip.name : "");
+        public bool Play(string animation) { playingUntil = Player.scaledTime + this[animation].length; return true; }
+        public void Stop() => playingUntil = -1;
+        public void Stop(string name) => playingUntil = -1;
+        public bool IsPlaying(string name) => isPlaying;
+        public void AddClip(AnimationClip c, string newName) => states[newName] = new AnimationState { name = newName, clip = c };
+        public System.Collections.IEnumerator GetEnumerator() => states.Values.GetEnumerator();
+    }
+}

@@ -1,0 +1,152 @@
+// Stands in for Unity's coroutine scheduler and yield instructions (WaitForSeconds(Realtime), WaitUntil/While,
+// WaitForEndOfFrame, nested IEnumerators, AsyncOperation, Coroutine) and MonoBehaviour.Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        double until = -1;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until < 0) until = Player.unscaledTime + waitTime;
+                if (Player.unscaledTime + 1e-6 < until) return true;
+                until = -1; return false;
+            }
+        }
+        public override void Reset() { until = -1; }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
+    public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => p(); }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        bool done;
+        Action<AsyncOperation> completedHandlers;
+        public bool isDone { get => done; internal set { if (done || !value) return; done = true; completedHandlers?.Invoke(this); } }
+        public virtual float progress => done ? 1f : 0f;
+        public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
+        public event Action<AsyncOperation> completed { add { if (done) value(this); else completedHandlers += value; } remove { completedHandlers -= value; } }
+        public AsyncOperation() { }
+        internal AsyncOperation(bool done) { this.done = done; }
+        public void MarkDone() => isDone = true;   // stub API: for other stand-ins that complete an operation
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
+        internal string methodName;
+        internal object wait;
+        internal int waitFrame;
+        internal double waitUntil;
+        internal bool done;
+    }
+
+    internal static class Coroutines
+    {
+        static readonly List<Coroutine> running = new List<Coroutine>();
+        class Inv { public MonoBehaviour mb; public string m; public double at; public float rate; }
+        static readonly List<Inv> invokes = new List<Inv>();
+
+        public static Coroutine Start(MonoBehaviour mb, IEnumerator e, string method)
+        {
+            if (e == null) return null;
+            if (mb == null || !mb.go.isRunning)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + mb?.name + "' is inactive!");
+                return null;
+            }
+            var co = new Coroutine { owner = mb, routine = e, methodName = method };
+            co.stack.Push(e);
+            running.Add(co);
+            Advance(co);
+            return co;
+        }
+
+        static void Advance(Coroutine co)
+        {
+            while (!co.done)
+            {
+                if (co.stack.Count == 0) { co.done = true; break; }
+                var top = co.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception ex) { Debug.LogException(ex); co.done = true; break; }
+                if (co.done) break;                       // stopped from inside
+                if (!more) { co.stack.Pop(); continue; }
+                var y = top.Current;
+                if (y is IEnumerator inner) { co.stack.Push(inner); continue; }
+                co.wait = y; co.waitFrame = Time.frameCount;
+                if (y is WaitForSeconds w) co.waitUntil = Player.scaledTime + w.seconds;
+                return;
+            }
+            running.Remove(co);
+        }
+
+        static bool Ready(Coroutine co, bool endOfFrame)
+        {
+            var w = co.wait;
+            if (w is WaitForEndOfFrame) return endOfFrame;
+            if (endOfFrame) return false;
+            if (w is Coroutine c) return c.done;
+            if (w is AsyncOperation op) return op.isDone;
+            if (Time.frameCount <= co.waitFrame) return false;
+            if (w is WaitForSeconds) return Player.scaledTime + 1e-6 >= co.waitUntil;
+            return true;
+        }
+
+        // Resumes the coroutines whose wait is over (after Update; and at the end of the frame for WaitForEndOfFrame).
+        internal static void Run(bool endOfFrame)
+        {
+            foreach (var co in running.ToArray())
+            {
+                if (co.done) { running.Remove(co); continue; }
+                if (!co.owner.go.isRunning || co.owner.destroyed) { co.done = true; running.Remove(co); continue; }
+                if (Ready(co, endOfFrame)) Advance(co);
+            }
+            if (endOfFrame) return;
+            foreach (var iv in invokes.ToArray())
+            {
+                if (iv.mb.destroyed) { invokes.Remove(iv); continue; }
+                if (Player.scaledTime + 1e-6 < iv.at) continue;
+                if (iv.rate < 0) invokes.Remove(iv); else iv.at += Math.Max(iv.rate, 1e-4f);
+                if (iv.mb.go.isRunning) Player.Call(iv.mb, iv.m);
+            }
+        }
+
+        internal static void Stop(MonoBehaviour mb, Coroutine c, IEnumerator e, string method)
+        {
+            foreach (var co in running.ToArray())
+                if (co.owner == (object)mb && (co == (object)c && c != null || e != null && co.routine == e || method != null && co.methodName == method))
+                { co.done = true; running.Remove(co); }
+        }
+        internal static void StopAll(MonoBehaviour mb)
+        {
+            foreach (var co in running.ToArray()) if (ReferenceEquals(co.owner, mb)) { co.done = true; running.Remove(co); }
+        }
+        internal static void AddInvoke(MonoBehaviour mb, string m, float t, float rate) => invokes.Add(new Inv { mb = mb, m = m, at = Player.scaledTime + t, rate = rate });
+        internal static void CancelInvoke(MonoBehaviour mb, string m) => invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (m == null || i.m == m));
+        internal static bool IsInvoking(MonoBehaviour mb, string m) => invokes.Exists(i => ReferenceEquals(i.mb, mb) && (m == null || i.m == m));
+    }
+}

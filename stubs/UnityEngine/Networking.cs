@@ -1,0 +1,250 @@
+// Stands in for UnityEngine.Networking (UnityWebRequest, UnityWebRequestTexture/Multimedia, download and upload
+// handlers) and WWW: real requests through HttpClient (http, https, file) on a background task; the frame loop
+// notices completion, so results appear on the main thread.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public class UnityWebRequest : IDisposable
+    {
+        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE", kHttpVerbHEAD = "HEAD";
+        static readonly HttpClient client = new HttpClient();
+
+        readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+        Dictionary<string, string> responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        UnityWebRequestAsyncOperation op;
+        Task<(long code, byte[] body, string error, Dictionary<string, string> hdrs)> task;
+
+        public string url { get; set; }
+        public string method { get; set; } = kHttpVerbGET;
+        public UploadHandler uploadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; set; }
+        public int timeout { get; set; }
+        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+        public bool disposeUploadHandlerOnDispose { get; set; } = true;
+        public bool isDone { get; private set; }
+        public Result result { get; private set; } = Result.InProgress;
+        public string error { get; private set; }
+        public long responseCode { get; private set; }
+        public bool isNetworkError => result == Result.ConnectionError;
+        public bool isHttpError => result == Result.ProtocolError;
+        public float downloadProgress => isDone ? 1 : 0;
+        public float uploadProgress => isDone ? 1 : 0;
+        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
+
+        public UnityWebRequest() { }
+        public UnityWebRequest(string url) { this.url = url; }
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
+
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
+        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
+        public static UnityWebRequest Post(string uri, string postData)
+        {
+            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
+            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
+            return r;
+        }
+        public static UnityWebRequest Post(string uri, WWWForm form)
+        {
+            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(form.data));
+            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
+            return r;
+        }
+        public static UnityWebRequest Put(string uri, string bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(bodyData ?? "")));
+        public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
+
+        public void SetRequestHeader(string name, string value) => headers[name] = value;
+        public string GetRequestHeader(string name) => headers.TryGetValue(name, out var v) ? v : null;
+        public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name, out var v) ? v : null;
+        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            if (op != null) return op;
+            op = new UnityWebRequestAsyncOperation { webRequest = this };
+            byte[] body = uploadHandler?.data;
+            string ctype = uploadHandler?.contentType;
+            string u = url, m = method;
+            int to = timeout;
+            var hs = new Dictionary<string, string>(headers);
+            task = Task.Run(() => Send(u, m, body, ctype, hs, to));
+            UnityEngine.Player.pollers.Add(Poll);
+            return op;
+        }
+
+        static async Task<(long, byte[], string, Dictionary<string, string>)> Send(string url, string method, byte[] body, string ctype, Dictionary<string, string> hs, int timeout)
+        {
+            var hdrs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            try
+            {
+                var uri = new Uri(url);
+                if (uri.IsFile)
+                {
+                    if (!File.Exists(uri.LocalPath)) return (0, null, "Cannot connect to destination host", hdrs);
+                    return (200, File.ReadAllBytes(uri.LocalPath), null, hdrs);
+                }
+                using var req = new HttpRequestMessage(new HttpMethod(method), uri);
+                if (body != null)
+                {
+                    req.Content = new ByteArrayContent(body);
+                    string ct = hs.TryGetValue("Content-Type", out var c) ? c : ctype;
+                    if (!string.IsNullOrEmpty(ct)) req.Content.Headers.TryAddWithoutValidation("Content-Type", ct);
+                }
+                foreach (var kv in hs)
+                    if (!kv.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase) && !req.Headers.TryAddWithoutValidation(kv.Key, kv.Value))
+                        req.Content?.Headers.TryAddWithoutValidation(kv.Key, kv.Value);
+                using var cts = timeout > 0 ? new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new System.Threading.CancellationTokenSource();
+                using var resp = await client.SendAsync(req, cts.Token).ConfigureAwait(false);
+                var data = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                foreach (var h in resp.Headers) hdrs[h.Key] = string.Join(",", h.Value);
+                foreach (var h in resp.Content.Headers) hdrs[h.Key] = string.Join(",", h.Value);
+                long code = (long)resp.StatusCode;
+                return (code, data, code >= 400 ? "HTTP/1.1 " + code + " " + resp.ReasonPhrase : null, hdrs);
+            }
+            catch (TaskCanceledException) { return (0, null, "Request timeout", hdrs); }
+            catch (Exception e) { return (0, null, "Cannot connect to destination host (" + e.Message + ")", hdrs); }
+        }
+
+        // Called by the frame loop: true once the request is finished and its results are set.
+        bool Poll()
+        {
+            if (task == null || !task.IsCompleted) return false;
+            var (code, body, err, hdrs) = task.Result;
+            responseCode = code;
+            responseHeaders = hdrs;
+            error = err;
+            result = err == null ? Result.Success : code >= 400 ? Result.ProtocolError : Result.ConnectionError;
+            if (downloadHandler != null) downloadHandler.Receive(body ?? new byte[0], result == Result.Success || code >= 400);
+            if (result == Result.Success && downloadHandler != null && downloadHandler.failed) { result = Result.DataProcessingError; error = downloadHandler.error; }
+            isDone = true;
+            op.MarkDone();
+            return true;
+        }
+
+        public void Abort() { if (!isDone) { isDone = true; result = Result.ConnectionError; error = "Request aborted"; op?.MarkDone(); UnityEngine.Player.pollers.Remove(Poll); } }
+        public void Dispose() { }
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
+        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
+    }
+
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        public UnityWebRequest webRequest { get; internal set; }
+    }
+
+    public abstract class DownloadHandler : IDisposable
+    {
+        byte[] bytes;
+        internal bool failed;
+        public bool isDone { get; private set; }
+        public string error { get; protected set; }
+        public byte[] data => bytes;
+        public string text => bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        internal void Receive(byte[] b, bool ok) { bytes = b; isDone = true; if (ok) OnReceived(b); }
+        protected virtual void OnReceived(byte[] b) { }
+        public void Dispose() { }
+    }
+    public sealed class DownloadHandlerBuffer : DownloadHandler
+    {
+        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
+    }
+    public sealed class DownloadHandlerTexture : DownloadHandler
+    {
+        public Texture2D texture { get; private set; }
+        public DownloadHandlerTexture() { }
+        public DownloadHandlerTexture(bool readable) { }
+        protected override void OnReceived(byte[] b)
+        {
+            var t = new Texture2D(2, 2);
+            if (!t.LoadImage(b)) { failed = true; error = "Failed to decode the texture"; }
+            texture = t;
+        }
+        public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
+    }
+    public sealed class DownloadHandlerAudioClip : DownloadHandler
+    {
+        public AudioClip audioClip { get; private set; }
+        public DownloadHandlerAudioClip(string url, AudioType audioType) { }
+        protected override void OnReceived(byte[] b) { audioClip = new AudioClip(System.IO.Path.GetFileNameWithoutExtension(url ?? "clip"), 1f); }
+        internal string url;
+        public static AudioClip GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
+    }
+    public sealed class DownloadHandlerFile : DownloadHandler
+    {
+        readonly string path;
+        public DownloadHandlerFile(string path) { this.path = path; }
+        protected override void OnReceived(byte[] b) { Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path))); File.WriteAllBytes(path, b); }
+    }
+
+    public abstract class UploadHandler : IDisposable
+    {
+        public byte[] data { get; protected set; }
+        public string contentType { get; set; }
+        public void Dispose() { }
+    }
+    public sealed class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { this.data = data; } }
+
+    public static class UnityWebRequestTexture
+    {
+        public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null);
+        public static UnityWebRequest GetTexture(string uri, bool nonReadable) => GetTexture(uri);
+    }
+    public static class UnityWebRequestMultimedia
+    {
+        public static UnityWebRequest GetAudioClip(string uri, AudioType audioType)
+            => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerAudioClip(uri, audioType) { url = uri }, null);
+    }
+}
+
+namespace UnityEngine
+{
+    public class WWWForm
+    {
+        readonly StringBuilder sb = new StringBuilder();
+        public void AddField(string name, string value) { if (sb.Length > 0) sb.Append('&'); sb.Append(Uri.EscapeDataString(name)).Append('=').Append(Uri.EscapeDataString(value ?? "")); }
+        public void AddField(string name, int value) => AddField(name, value.ToString());
+        public byte[] data => Encoding.UTF8.GetBytes(sb.ToString());
+        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
+    }
+
+    // WWW: the older API, kept on top of UnityWebRequest. Yielding it waits for completion.
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly Networking.UnityWebRequest req;
+        public WWW(string url)
+        {
+            req = new Networking.UnityWebRequest(url, "GET", new Networking.DownloadHandlerBuffer(), null);
+            req.SendWebRequest();
+        }
+        public WWW(string url, WWWForm form)
+        {
+            req = Networking.UnityWebRequest.Post(url, form);
+            req.SendWebRequest();
+        }
+        public WWW(string url, byte[] postData)
+        {
+            req = new Networking.UnityWebRequest(url, "POST", new Networking.DownloadHandlerBuffer(), new Networking.UploadHandlerRaw(postData));
+            req.SendWebRequest();
+        }
+        public override bool keepWaiting => !req.isDone;
+        public bool isDone => req.isDone;
+        public string url => req.url;
+        public string error => !req.isDone ? null : req.error;
+        public string text => req.isDone ? req.downloadHandler.text ?? "" : "";
+        public byte[] bytes => req.isDone ? req.downloadHandler.data ?? new byte[0] : new byte[0];
+        public float progress => req.isDone ? 1 : 0;
+        public Texture2D texture { get { var t = new Texture2D(2, 2); if (req.isDone) t.LoadImage(bytes); return t; } }
+        public Dictionary<string, string> responseHeaders => req.GetResponseHeaders();
+        public void Dispose() { }
+        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
+    }
+}

@@ -1,0 +1,288 @@
+// Stands in for Unity's rendering classes: Sprite, Texture, Texture2D, Material, Shader, Camera, Canvas,
+// CanvasGroup, Renderer, SpriteRenderer. They hold values and draw nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC2_RGBA8 = 47, ASTC_6x6 = 50 }
+    public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+        public int anisoLevel { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        byte[] raw;
+        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { this.format = format; }
+        public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "white" };
+        public static Texture2D blackTexture => new Texture2D(4, 4) { name = "black" };
+        public bool isReadable => true;
+
+        // Reads the size from a PNG or JPEG header; the pixels are not decoded.
+        public bool LoadImage(byte[] data) => LoadImage(data, false);
+        public bool LoadImage(byte[] data, bool markNonReadable)
+        {
+            if (data == null || data.Length < 24) return false;
+            raw = data;
+            if (data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                width = BE(data, 16); height = BE(data, 20);
+                return true;
+            }
+            if (data[0] == 0xFF && data[1] == 0xD8)
+            {
+                int i = 2;
+                while (i + 9 < data.Length)
+                {
+                    if (data[i] != 0xFF) { i++; continue; }
+                    byte m = data[i + 1];
+                    int len = (data[i + 2] << 8) | data[i + 3];
+                    if (m >= 0xC0 && m <= 0xCF && m != 0xC4 && m != 0xC8 && m != 0xCC)
+                    {
+                        height = (data[i + 5] << 8) | data[i + 6];
+                        width = (data[i + 7] << 8) | data[i + 8];
+                        return true;
+                    }
+                    i += 2 + len;
+                }
+            }
+            width = height = 8;   // unknown format: Unity shows its 8x8 "?" texture
+            return false;
+        }
+        static int BE(byte[] d, int o) => (d[o] << 24) | (d[o + 1] << 16) | (d[o + 2] << 8) | d[o + 3];
+        public bool LoadRawTextureData(byte[] data) { raw = data; return true; }
+        public byte[] GetRawTextureData() => raw ?? new byte[0];
+        public byte[] EncodeToPNG() => raw ?? new byte[0];
+        public byte[] EncodeToJPG() => raw ?? new byte[0];
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+        public Color GetPixel(int x, int y) => Color.white;
+        public Color[] GetPixels() => new Color[Math.Max(0, width * height)];
+        public void SetPixel(int x, int y, Color c) { }
+        public void SetPixels(Color[] colors) { }
+        public bool Resize(int w, int h) { width = w; height = h; return true; }
+        public bool Reinitialize(int w, int h) => Resize(w, h);
+    }
+
+    public class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public static RenderTexture active { get; set; }
+        public bool Create() => true;
+        public void Release() { }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Rect textureRect => rect;
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100;
+        public Vector4 border { get; private set; }
+        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+        {
+            if (texture == null) throw new ArgumentNullException(nameof(texture));
+            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, border = border, name = texture.name };
+        }
+        // Stand-in API: a blank placeholder sprite with a name (art is not shipped).
+        public static Sprite Placeholder(string name, int width = 64, int height = 64)
+        {
+            var t = new Texture2D(width, height) { name = name };
+            var s = Create(t, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+            s.name = name;
+            return s;
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+        public static int PropertyToID(string name) => Animator.StringToHash(name);
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> props = new Dictionary<string, object>();
+        public Shader shader { get; set; }
+        public Material(Shader shader) { this.shader = shader; name = shader?.name; }
+        public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; renderQueue = source.renderQueue; }
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public int renderQueue { get; set; } = 2000;
+        T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
+        public void SetFloat(string n, float v) => props[n] = v;
+        public float GetFloat(string n) => Get(n, 0f);
+        public void SetInt(string n, int v) => props[n] = v;
+        public int GetInt(string n) => Get(n, 0);
+        public void SetColor(string n, Color v) => props[n] = v;
+        public Color GetColor(string n) => Get(n, Color.white);
+        public void SetVector(string n, Vector4 v) => props[n] = v;
+        public Vector4 GetVector(string n) => Get(n, Vector4.zero);
+        public void SetTexture(string n, Texture v) => props[n] = v;
+        public Texture GetTexture(string n) => Get<Texture>(n, null);
+        static string K(int id) => "#" + id;
+        public void SetFloat(int id, float v) => props[K(id)] = v;
+        public float GetFloat(int id) => Get(K(id), 0f);
+        public void SetInt(int id, int v) => props[K(id)] = v;
+        public int GetInt(int id) => Get(K(id), 0);
+        public void SetColor(int id, Color v) => props[K(id)] = v;
+        public Color GetColor(int id) => Get(K(id), Color.white);
+        public void SetTexture(int id, Texture v) => props[K(id)] = v;
+        public Texture GetTexture(int id) => Get<Texture>(K(id), null);
+        public bool HasProperty(string n) => true;
+        public bool HasProperty(int id) => true;
+        public void EnableKeyword(string k) { }
+        public void DisableKeyword(string k) { }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        Material mat;
+        public Material material { get => mat ?? (mat = new Material(Shader.Find("Sprites/Default"))); set => mat = value; }
+        public Material sharedMaterial { get => material; set => mat = value; }
+        public Material[] materials { get => new[] { material }; set => mat = value != null && value.Length > 0 ? value[0] : null; }
+        public Material[] sharedMaterials { get => materials; set => materials = value; }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public bool isVisible => enabled && go != null && go.activeInHierarchy;
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+        public SpriteDrawMode drawMode { get; set; }
+        public Vector2 size { get; set; } = Vector2.one;
+        public override Bounds bounds
+        {
+            get
+            {
+                var s = transform.lossyScale;
+                var b = sprite != null ? sprite.bounds.size : Vector3.zero;
+                return new Bounds(transform.position, new Vector3(Math.Abs(b.x * s.x), Math.Abs(b.y * s.y), 0));
+            }
+        }
+    }
+    public sealed class MeshRenderer : Renderer { }
+    public sealed class LineRenderer : Renderer
+    {
+        Vector3[] pts = new Vector3[0];
+        public int positionCount { get => pts.Length; set => Array.Resize(ref pts, value); }
+        public void SetPosition(int i, Vector3 p) => pts[i] = p;
+        public Vector3 GetPosition(int i) => pts[i];
+        public float startWidth { get; set; }
+        public float endWidth { get; set; }
+        public Color startColor { get; set; }
+        public Color endColor { get; set; }
+        public bool useWorldSpace { get; set; } = true;
+    }
+
+    public sealed class Camera : Behaviour
+    {
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (var c in Player.AllComponents(false))
+                    if (c is Camera cam && cam.enabledValue) { if (cam.go.CompareTag("MainCamera")) return cam; first ??= cam; }
+                return first;
+            }
+        }
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5;
+        public float fieldOfView { get; set; } = 60;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; }
+        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+        public RenderTexture targetTexture { get; set; }
+        public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public float aspect => (float)Screen.width / Screen.height;
+        // Orthographic projection, plain math: the camera looks down +z, no rotation.
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var c = transform.position;
+            return new Vector3((p.x - c.x) / (orthographicSize * aspect) * Screen.width / 2f + Screen.width / 2f,
+                               (p.y - c.y) / orthographicSize * Screen.height / 2f + Screen.height / 2f, p.z - c.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            var c = transform.position;
+            return new Vector3((s.x - Screen.width / 2f) / (Screen.width / 2f) * orthographicSize * aspect + c.x,
+                               (s.y - Screen.height / 2f) / (Screen.height / 2f) * orthographicSize + c.y, s.z + c.z);
+        }
+        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
+        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
+        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
+        public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), Vector3.forward);
+        public void Render() { }
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public int sortingLayerID { get; set; }
+        public float planeDistance { get; set; } = 100;
+        public float scaleFactor { get; set; } = 1;
+        public bool pixelPerfect { get; set; }
+        public bool isRootCanvas { get { for (var t = transform.parent; t != null; t = t.parent) if (t.GetComponent<Canvas>() != null) return false; return true; } }
+        public Canvas rootCanvas { get { Canvas r = this; for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) r = c; } return r; } }
+        public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
+        public static void ForceUpdateCanvases() { }
+        // A root canvas covers the screen.
+        internal override void OnAdded() { if (transform.parent == null || isRootCanvas) ((RectTransform)transform).sizeDelta = new Vector2(Screen.width, Screen.height); }
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+
+    public sealed class CanvasRenderer : Component
+    {
+        public bool cull { get; set; }
+        public void SetAlpha(float a) { }
+        public float GetAlpha() => 1;
+        public void SetColor(Color c) { }
+    }
+}

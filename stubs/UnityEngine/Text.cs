@@ -1,0 +1,63 @@
+// Stands in for UnityEngine's text types used by uGUI: Font, TextGenerator (a plain width estimate), settings and enums.
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum HorizontalWrapMode { Wrap, Overflow }
+    public enum VerticalWrapMode { Truncate, Overflow }
+
+    public class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+        public Material material { get; set; } = new Material((Shader)null) { name = "Font Material" };
+        public int fontSize { get; set; } = 14;
+        public bool dynamic => true;
+        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
+    }
+
+    public struct TextGenerationSettings
+    {
+        public Font font;
+        public Color color;
+        public int fontSize;
+        public float lineSpacing;
+        public bool richText;
+        public float scaleFactor;
+        public FontStyle fontStyle;
+        public TextAnchor textAnchor;
+        public bool alignByGeometry;
+        public bool resizeTextForBestFit;
+        public int resizeTextMinSize, resizeTextMaxSize;
+        public bool updateBounds;
+        public VerticalWrapMode verticalOverflow;
+        public HorizontalWrapMode horizontalOverflow;
+        public Vector2 generationExtents;
+        public Vector2 pivot;
+        public bool generateOutOfBounds;
+    }
+
+    // Every character is fontSize wide and each line fontSize * lineSpacing high.
+    public class TextGenerator
+    {
+        public int characterCountVisible { get; private set; }
+        public int characterCount { get; private set; }
+        public int lineCount { get; private set; }
+        public bool Populate(string str, TextGenerationSettings settings)
+        {
+            str = str ?? "";
+            characterCount = str.Length;
+            int size = settings.fontSize > 0 ? settings.fontSize : 14;
+            float ls = settings.lineSpacing > 0 ? settings.lineSpacing : 1f;
+            int perLine = (int)(settings.generationExtents.x / size);
+            int lines = settings.verticalOverflow == VerticalWrapMode.Overflow ? int.MaxValue / 2 : (int)(settings.generationExtents.y / (size * ls));
+            if (settings.horizontalOverflow == HorizontalWrapMode.Overflow) { perLine = int.MaxValue / 4; lines = System.Math.Min(lines, 1); }
+            long fit = (long)System.Math.Max(0, perLine) * System.Math.Max(0, lines);
+            characterCountVisible = (int)System.Math.Min(str.Length, fit);
+            lineCount = perLine > 0 ? (str.Length + perLine - 1) / perLine : 0;
+            return true;
+        }
+        public float GetPreferredWidth(string str, TextGenerationSettings settings) => (str ?? "").Length * (settings.fontSize > 0 ? settings.fontSize : 14);
+        public float GetPreferredHeight(string str, TextGenerationSettings settings) => (settings.fontSize > 0 ? settings.fontSize : 14) * (settings.lineSpacing > 0 ? settings.lineSpacing : 1f);
+    }
+}

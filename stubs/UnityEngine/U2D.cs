@@ -1,0 +1,23 @@
+// Stands in for UnityEngine.U2D.SpriteAtlas: GetSprite returns a blank placeholder sprite by name.
+using System.Collections.Generic;
+
+namespace UnityEngine.U2D
+{
+    public class SpriteAtlas : Object
+    {
+        readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
+        public SpriteAtlas() { }
+        public SpriteAtlas(string name) { this.name = name; }   // stand-in API
+        public int spriteCount => sprites.Count;
+        public bool isVariant => false;
+        public string tag => name;
+        public Sprite GetSprite(string name)
+        {
+            if (name == null) return null;
+            if (!sprites.TryGetValue(name, out var s)) sprites[name] = s = Sprite.Placeholder(name);
+            return s;
+        }
+        public int GetSprites(Sprite[] result) { int i = 0; foreach (var s in sprites.Values) { if (i >= result.Length) break; result[i++] = s; } return i; }
+        public bool CanBindTo(Sprite sprite) => true;
+    }
+}
