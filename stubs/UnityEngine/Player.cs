@@ -238,16 +238,34 @@ namespace UnityEngine
             if (!commands.TryGetValue(name, out var h)) { Debug.LogWarning("unknown command: " + line); return; }
             try { h(rest); } catch (Exception e) { Debug.LogError("command '" + line + "' failed: " + e.Message); }
         }
+        // Reads the player's commands: each line runs, then one frame. While no line is waiting, frames run at the
+        // player's pace (one each frameTime of real time), so the game goes on between commands. Ends at quit or at
+        // the end of the input.
         public static void Run(TextReader input)
         {
-            string line;
-            while (!quit && (line = input.ReadLine()) != null)
+            var lines = new System.Collections.Concurrent.BlockingCollection<string>();
+            var reader = new System.Threading.Thread(() =>
             {
-                var t = line.Trim();
-                if (t.Length == 0 || t.StartsWith("#")) continue;
-                RunCommand(t);
-                if (quit) break;
+                string l;
+                while ((l = input.ReadLine()) != null) lines.Add(l);
+                lines.CompleteAdding();
+            }) { IsBackground = true };
+            reader.Start();
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            double next = frameTime;
+            while (!quit && !lines.IsCompleted)
+            {
+                int ms = Math.Max(0, (int)((next - clock.Elapsed.TotalSeconds) * 1000));
+                if (lines.TryTake(out var line, ms))
+                {
+                    var t = line.Trim();
+                    if (t.Length == 0 || t.StartsWith("#")) continue;
+                    RunCommand(t);
+                    if (quit) break;
+                }
+                else if (lines.IsCompleted) break;
                 Step();
+                next = clock.Elapsed.TotalSeconds + frameTime;
             }
         }
 
