@@ -131,5 +131,7 @@ public class GameManager : MonoSinglton<GameManager>
     {
         // Pet mode starts only after the top bar opens, since ResetToDefault needs topBarPanel.
         MonoSinglton<UIManager>.Instance.OpenPanel(UIManager.PanelType.TopBarPanel, null, (obj) => { topBarPanel = obj; ResetToDefault(); gameMode = GameMode.Pet; });
+        // Today's online time is counted against the server's play-time limit.
+        PetCultivateNet.PlayDayLimit_cs(is_indulge => MonoSinglton<OnLineTimeManager>.Instance.StartStatistic(is_indulge, transform));
     }
 }

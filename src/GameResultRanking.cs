@@ -15,6 +15,7 @@ public class GameResultRanking : MonoBehaviour
     public GameObject content;
     public GameObject Close;
     //倒计时预制体
+    [SerializeField]
     private GameObject CountDown;
     private Tween yTween;
     private List<RankListResp.RankListItem> currentList;
@@ -89,7 +90,6 @@ public class GameResultRanking : MonoBehaviour
     private void StartCountdown()
     {
         // Tweens the integer from 10 to 0 over 10 seconds, and the label updates as it goes.
-        // CountDown is never assigned in this class.
         yTween = DOTween.To(() => countdownTime, (x) => countdownTime = x, 0, countdownTime).OnUpdate(() => {            
             CountDown.GetComponent<Text>().text = countdownTime + "s后自动关闭";
         }).OnComplete(() => {            

@@ -32,6 +32,12 @@ namespace PhoneApp
 
         static readonly List<(int frame, string json)> outbox = new List<(int, string)>();
 
+        /// <summary>The Index of the request being answered (for answers given later through Reply).</summary>
+        public static string requestIndex;
+
+        /// <summary>A later answer to the request of that index, delivered on the next frame.</summary>
+        public static void Reply(string index, string api, string result) => outbox.Add((Time.frameCount, Message(index, api, result)));
+
         public static void Load(string settingsJson) => settings = JsonNode.Parse(settingsJson).AsObject();
 
         public static bool Setting(string key, bool fallback) =>
@@ -77,6 +83,7 @@ namespace PhoneApp
                 Application.Quit();
                 return;
             }
+            requestIndex = index;
             if (answers.TryGetValue(api, out var answer))
             {
                 string result = answer(data);

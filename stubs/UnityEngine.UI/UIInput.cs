@@ -27,6 +27,8 @@ namespace UnityEngine.EventSystems
         {
             var go = FindActive(rest.Trim(), "tap");
             if (go == null) return;
+            // A world object (no RectTransform) is tapped at its screen point, for Physics.Raycast; UI taps are off screen.
+            Input.mousePosition = !(go.transform is RectTransform) && Camera.main != null ? Camera.main.WorldToScreenPoint(go.transform.position) : new Vector3(-1, -1, 0);
             Mouse("");
             var press = PointerDown(go, out var clickTarget);
             PointerUp(press, clickTarget, true);
@@ -92,7 +94,17 @@ namespace UnityEngine.EventSystems
 
         private static GameObject FindActive(string path, string command)
         {
+            // "<path>#n": the n-th (from 0) active object of that name under the same parent (list cells share a name).
+            int hash = path.LastIndexOf('#'), n = 0;
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out n)) path = path.Substring(0, hash); else n = 0;
             var go = GameObject.Find(path);
+            if (go != null && n > 0 && go.transform.parent != null)
+            {
+                var parent = go.transform.parent;
+                string cellName = go.name;
+                go = null;
+                foreach (Transform c in parent) if (c.name == cellName && c.gameObject.activeInHierarchy && n-- == 0) { go = c.gameObject; break; }
+            }
             if (go == null || !go.activeInHierarchy)
             {
                 Debug.Log(command + ": no active object " + path);

@@ -51,7 +51,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static Vector3 mousePosition => Vector3.zero;
+        // Where the last tap or hold was (the UI stand-in sets it: a world object's screen point).
+        public static Vector3 mousePosition { get; set; }
         public static int touchCount => 0;
         public static bool multiTouchEnabled { get; set; }
         public static float GetAxis(string axisName) => 0;

@@ -76,7 +76,8 @@ namespace UnityEngine.Networking
             string u = url, m = method;
             int to = timeout;
             var hs = new Dictionary<string, string>(headers);
-            task = Task.Run(() => Send(u, m, body, ctype, hs, to));
+            // A local file is read at once (its request ends on the next frame, however fast the machine is).
+            task = u.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? Send(u, m, body, ctype, hs, to) : Task.Run(() => Send(u, m, body, ctype, hs, to));
             UnityEngine.Player.pollers.Add(Poll);
             return op;
         }

@@ -254,7 +254,7 @@ namespace UnityEngine
         public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
-    // 3D physics: only the raycast call; nothing is hit.
+    // 3D physics: only the raycast call.
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
@@ -269,8 +269,22 @@ namespace UnityEngine
     public class MeshCollider : Collider { }
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, -1);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, -1);
+        // The ray goes along +z (the stand-in camera's view): it hits the nearest enabled, active collider whose
+        // box (size or radius, scaled, around its position) holds the ray's x and y, on a layer of the mask.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            foreach (var c in Object.FindObjectsOfType<Collider>())
+            {
+                var p = c.transform.position; var s = c.transform.lossyScale;
+                var half = c is BoxCollider b ? b.size / 2 : c is SphereCollider sp ? Vector3.one * sp.radius : c is CapsuleCollider cc ? new Vector3(cc.radius, cc.height / 2, cc.radius) : Vector3.one / 2;
+                if (!c.enabled || (layerMask & (1 << (c.gameObject.layer & 31))) == 0 || Mathf.Abs(ray.origin.x - p.x) > half.x * Mathf.Abs(s.x) || Mathf.Abs(ray.origin.y - p.y) > half.y * Mathf.Abs(s.y)) continue;
+                float d = p.z - ray.origin.z;
+                if (d >= 0 && d <= maxDistance && (hitInfo.collider == null || d < hitInfo.distance)) hitInfo = new RaycastHit { collider = c, point = new Vector3(ray.origin.x, ray.origin.y, p.z), distance = d };
+            }
+            return hitInfo.collider != null;
+        }
     }
 }

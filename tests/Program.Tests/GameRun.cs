@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace Program.Tests
@@ -11,14 +12,9 @@ namespace Program.Tests
     /// </summary>
     public static class GameRun
     {
-        public static readonly string Root = FindRoot();
-
-        static string FindRoot()
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "Program.csproj"))) dir = dir.Parent;
-            return dir.FullName;
-        }
+        public static readonly string Root = System.Linq.Enumerable.First(
+            typeof(GameRun).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+                .Cast<System.Reflection.AssemblyMetadataAttribute>(), a => a.Key == "ProjectRoot").Value;
 
         /// <summary>The settings file of example/settings for the scene, with the given keys changed.</summary>
         public static JsonObject Settings(string scene, string changes = null)

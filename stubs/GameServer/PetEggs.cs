@@ -1,0 +1,128 @@
+// Stand-in for the game server's egg paths (domain .../pet): the eggs of the backpack (EggBackpack), incubating
+// (one at a time), speeding up with energy (40 a day), breaking a hatched egg (a new pet, or a gem of its line for a
+// line already owned) and compounding 50 fragments into a new egg, answered from the "pet" part of the seed
+// (pet.json) and the request, in the shape of ballsincubate_sc, ballsaccelerated_sc, eggbreak_sc and eggcompound_sc.
+// Egg status: 1 waiting, 2 incubating, 3 hatched (an incubating egg with no days or hours left is hatched).
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public static class PetEggs
+    {
+        static JsonObject P => PetRoutes.P;
+        static JsonArray Eggs => P["eggs"].AsArray();
+        static int I(JsonNode n, string key) => n?[key] == null ? 0 : (int)n[key];
+
+        [ModuleInitializer]
+        internal static void Register()
+        {
+            var r = Server.routes;
+            r["/pet/v1/balls/incubate"] = Incubate;
+            r["/pet/v1/balls/accelerated"] = Accelerate;
+            r["/pet/v1/user/egg/break"] = Break;
+            r["/pet/v1/user/egg/compound"] = Compound;
+        }
+
+        public static JsonNode Find(int id) => Eggs.FirstOrDefault(e => I(e, "egg_id") == id);
+
+        /// <summary>An egg as the backpack lists it.</summary>
+        public static JsonNode Egg(JsonNode e)
+        {
+            if (I(e, "status") == 2 && I(e, "hatch_day") == 0 && I(e, "hatch_hour") == 0) e["status"] = 3;
+            var egg = e.DeepClone();
+            egg["hatch_title"] = Title(e);
+            return egg;
+        }
+
+        static string Title(JsonNode e) => I(e, "status") == 2 ? "还需" + I(e, "hatch_day") + "天" : "";
+
+        /// <summary>The egg in the shape of ballsincubate_sc_Data / ballsaccelerated_sc's Data.</summary>
+        static JsonObject State(JsonNode e) => new JsonObject
+        {
+            ["ball_id"] = I(e, "egg_id"), ["stu_id"] = I(P, "stu_id"), ["background_color_id"] = I(e, "background_color_id"),
+            ["arabesques_id"] = I(e, "arabesques_id"), ["arabesques_shape_id"] = I(e, "arabesques_shape_id"), ["status"] = I(e, "status"),
+            ["accelerated_day"] = I(e, "accelerated_day"), ["hatch_day"] = I(e, "hatch_day"), ["hatch_condition_day"] = I(e, "hatch_condition_day"),
+            ["hatch_hour"] = I(e, "hatch_hour"), ["hatch_title"] = Title(e),
+        };
+
+        static JsonNode Incubate(JsonObject q)
+        {
+            var fail = PetRoutes.Student(q);
+            if (fail != null) return fail;
+            var egg = Find(I(q, "ball_id"));
+            if (egg == null || I(egg, "status") != 1) return Server.Fail("这个蛋不能孵化");
+            if ((bool)P["hatch_limit"]) return Server.Fail("已获得所有学伴精灵，暂不可孵化");
+            if (Eggs.Any(e => I(e, "status") == 2)) return Server.Fail("已有正在孵化的蛋");
+            egg["status"] = 2;
+            return Server.Ok(State(egg));
+        }
+
+        /// <summary>action_num days off the hatching, 40 energy each (the energy id is the request's resource_id).</summary>
+        static JsonNode Accelerate(JsonObject q)
+        {
+            var fail = PetRoutes.Student(q);
+            if (fail != null) return fail;
+            var egg = Find(I(q, "ball_id"));
+            int n = I(q, "action_num"), energy = I(q, "resource_id");
+            if (egg == null || I(egg, "status") != 2) return Server.Fail("这个蛋不在孵化中");
+            if (n < 1 || n > I(egg, "hatch_day") + (I(egg, "hatch_hour") > 0 ? 1 : 0)) return Server.Fail("加速天数不对");
+            if (PetRoutes.Count(energy) < 40 * n) return Server.Fail("能量不足");
+            PetRoutes.AddProp(energy, -40 * n);
+            int days = System.Math.Min(n, I(egg, "hatch_day"));
+            egg["hatch_day"] = I(egg, "hatch_day") - days;
+            if (n > days) egg["hatch_hour"] = 0;
+            egg["accelerated_day"] = I(egg, "accelerated_day") + n;
+            Egg(egg);
+            var state = State(egg);
+            state["remain_energy"] = PetRoutes.Count(energy);
+            state["cost_energy"] = 40 * n;
+            return Server.Ok(state);
+        }
+
+        /// <summary>Type 1: a new pet of the egg's line; 2: the line is owned, a gem of it instead; 3: not hatched yet.</summary>
+        static JsonNode Break(JsonObject q)
+        {
+            var fail = PetRoutes.Student(q);
+            if (fail != null) return fail;
+            var egg = Find(I(q, "egg_id"));
+            if (egg == null) return Server.Fail("没有这个蛋");
+            Egg(egg);
+            if (I(egg, "status") != 3) return Server.Ok(new JsonObject { ["type"] = 3 });
+            int pet = (int)P["egg_kinds"][I(egg, "background_color_id").ToString()];
+            var line = P["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == pet)).Value;
+            Eggs.Remove(egg);
+            if (P["pets"].AsArray().Any(p => line["stages"].AsArray().Any(s => (int)s == I(p, "resource_id"))))
+            {
+                int gem = (int)line["gem"];
+                PetRoutes.AddProp(gem, 1);
+                return Server.Ok(new JsonObject { ["type"] = 2, ["jem_info"] = new JsonObject { ["resource_id"] = gem, ["count"] = 1, ["pet_resource_id"] = pet } });
+            }
+            int id = P["pets"].AsArray().Max(p => I(p, "pet_id")) + 1;
+            var info = new JsonObject { ["pet_id"] = id, ["resource_id"] = pet, ["is_new"] = true, ["is_show"] = 0, ["star"] = 1, ["stage_level"] = 0,
+                ["exp"] = 0, ["level"] = 1, ["eq_info"] = new JsonArray(new JsonObject { ["resource_id"] = 4000005, ["dress_type"] = 9, ["is_show"] = 1 }) };
+            P["pets"].AsArray().Add(info);
+            var reply = info.DeepClone();
+            reply["status"] = 1;
+            return Server.Ok(new JsonObject { ["type"] = 1, ["pet_info"] = reply });
+        }
+
+        /// <summary>50 fragments make a new waiting egg, of the kind after the last egg made.</summary>
+        static JsonNode Compound(JsonObject q)
+        {
+            var fail = PetRoutes.Student(q);
+            if (fail != null) return fail;
+            if (PetRoutes.Count(1000004) < 50) return Server.Fail("碎片数量不足");
+            PetRoutes.AddProp(1000004, -50);
+            var kinds = P["egg_kinds"].AsObject().Select(k => int.Parse(k.Key)).ToList();
+            int kind = (I(P, "eggs_made") % kinds.Count) + 1, id = Eggs.Select(e => I(e, "egg_id")).DefaultIfEmpty(300).Max() + 1;
+            P["eggs_made"] = I(P, "eggs_made") + 1;
+            var egg = new JsonObject { ["egg_id"] = id, ["background_color_id"] = 5000000 + kind, ["arabesques_id"] = 5000100 + kind, ["arabesques_shape_id"] = kind,
+                ["status"] = 1, ["hatch_condition_day"] = 1 + 2 * kind, ["accelerated_day"] = 0, ["hatch_day"] = 1 + 2 * kind, ["hatch_hour"] = 0, ["is_new"] = true };
+            Eggs.Add(egg);
+            return Server.Ok(new JsonObject { ["egg_id"] = id, ["status"] = 1, ["arabesques_shape_id"] = kind, ["arabesques_id"] = 5000100 + kind,
+                ["background_color_id"] = 5000000 + kind, ["accelerated_day"] = 0, ["debris"] = PetRoutes.Count(1000004), ["pet_id"] = 0 });
+        }
+    }
+}

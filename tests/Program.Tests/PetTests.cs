@@ -1,0 +1,161 @@
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>The PetCultivate scene: the pet screen, the top bar, the shop and the egg screen, from the launcher.</summary>
+    public class PetTests
+    {
+        const string Panel = "UIManager/Canvas/PetCultivatePanel/";
+        const string Bar = "UIManager/Canvas/TopBarPanel/";
+
+        static GameRun.Result Run(string input, string changes = null, int timeout = 60) =>
+            GameRun.Run(GameRun.Settings("PetCultivate", changes), "wait 3\n" + input, timeout);
+
+        /// <summary>The text of the n-th `screen` print (from 0).</summary>
+        static string Screen(GameRun.Result run, int n) => Regex.Split(run.Output, "(?m)^ApplicationQuit$")[n + 1];
+
+        [Fact]
+        public void OpeningShowsTheShownPetItsGuideAndATapAnimatesIt()
+        {
+            var run = Run("screen\ntap " + Panel + "Left/Stages/Stage1\ntap CharacterManager/PetPos/pet_1_3(Clone)\nscreen\nquit\n");
+            var first = Screen(run, 0);
+            Assert.Contains("<- app.api.lifeCycle.sceneDidLoad {\"status\":\"1\"}", run.Output);
+            Assert.Contains("Name  text \"炎龙王\"", first);
+            Assert.Contains("Level  text \"LV.45\"", first);
+            Assert.Contains("Exp  text \"1200/1240\"", first);
+            Assert.Contains("Stage3  toggle on", first);
+            Assert.Matches("Fruit\\n\\s+Text  text \"12\"", first);
+            Assert.Contains("Icon  image pet_2_1\n            New", first);
+            Assert.Contains("pet_1_3(Clone)  spine idle", first);
+            Assert.Contains("Text  text \"点击给你的学伴精灵喂食~\"", first);
+            // An earlier stage than the owned one cannot be previewed; the pet answers a tap.
+            var second = Screen(run, 1);
+            Assert.Contains("Stage3  toggle on", second);
+            Assert.Contains("\"eventtype\":\"pet_click_pet\"", run.Output);
+            Assert.Matches("pet_1_3\\(Clone\\)  spine dianji[123]", second);
+        }
+
+        [Fact]
+        public void AnotherLineIsSelectedPreviewedEvolvedAndShown()
+        {
+            var run = Run("tap " + Panel + "Scroll/Content/PetCell(Clone)#1\nscreen\ntap " + Panel + "Left/Stages/Stage2\nwait 0.1\nscreen\n" +
+                          "tap " + Panel + "Left/Stages/Stage1\ntap " + Panel + "Right/StageBtn\nwait 2.5\nscreen\nwait 6\n" +
+                          "tap " + Panel + "Right/ShowBtn\nwait 0.5\nscreen\nquit\n");
+            Assert.Contains("/pet/v1/user/backpack/status/change {\"stu_id\":10001,\"dress_resource_ids\":[],\"pet_ids\":[102],\"egg_ids\":[]} -> {\"stat\":1", run.Output);
+            var selected = Screen(run, 0);
+            Assert.Contains("Name  text \"小灵猫\"", selected);
+            Assert.Contains("Exp  text \"待进阶\"", selected);
+            Assert.Contains("StageBtn\n          Text  text \"进阶\"\n          Gems  text \"<sprite name=\"diamond_2\">x2/2\"", selected);
+            Assert.DoesNotContain("Icon  image pet_2_1\n            New", selected);
+            var preview = Screen(run, 1);
+            Assert.Contains("Name  text \"风灵猫\"", preview);
+            Assert.Contains("FeedBtn  button disabled", preview);
+            Assert.Contains("pet_2_2(Clone)  spine zhihui", preview);
+            Assert.Contains("/pet/v1/pet/attribute {\"pet_id\":102,\"stu_id\":10001,\"action_type\":2,\"action_num\":1} -> {\"stat\":1", run.Output);
+            Assert.Contains("PetTips\n      StageUpMode", Screen(run, 2));
+            var shown = Screen(run, 3);
+            Assert.DoesNotContain("PetTips", shown);
+            Assert.Contains("Text  text \"展示成功\"", shown);
+            Assert.Contains("Icon  image pet_2_2\n            InUse", shown);
+            Assert.Contains("Name  text \"风灵猫\"", shown);
+        }
+
+        [Fact]
+        public void FeedingByTapAndHoldSpendsFoodAndRaisesTheLevel()
+        {
+            var run = Run("tap " + Panel + "Right/FeedBtn\nwait 3\nscreen\nhold " + Panel + "Right/FeedBtn 1\nscreen\nwait 3\n" +
+                          "hold " + Panel + "Right/FeedBtn 2\nscreen\nquit\n");
+            Assert.Contains("\"action_type\":1,\"action_num\":1} -> {\"stat\":1", run.Output);
+            var tapped = Screen(run, 0);
+            Assert.Contains("Level  text \"LV.46\"", tapped);
+            Assert.Contains("LevelUp\n        Text  text \"46\"", tapped);
+            Assert.Matches("Fruit\\n\\s+Text  text \"11\"", tapped);
+            // While held, the top bar previews the spending; one request goes on release.
+            Assert.Matches("Fruit\\n\\s+Text  text \"7\"", Screen(run, 1));
+            Assert.Contains("\"action_type\":1,\"action_num\":4} -> {\"stat\":1", run.Output);
+            Assert.Contains("Tips\n        Text  text \"知识果实不足\"", Screen(run, 2));
+            Assert.Contains("\"action_type\":1,\"action_num\":7} -> {\"stat\":1", run.Output);
+            // The feed guide's step is reported, and the next step's hint follows.
+            Assert.Contains("/pet/v1/user/onboarding/report {\"stu_id\":10001,\"onboarding_steps\":[5]}", run.Output);
+            Assert.Contains("Text  text \"在这里可以进行装扮～\"", Screen(run, 2));
+        }
+
+        [Fact]
+        public void TheTopBarsNoticeIsDismissedByTheTapCatcherAndQuitClosesTheGame()
+        {
+            var run = Run("tap " + Bar + "Energy\nscreen\ntap " + Panel + "ClearAllResourceNotice\nscreen\ntap " + Bar + "Quit\nwait 1\n", timeout: 30);
+            var notice = Screen(run, 0);
+            Assert.Contains("EnergyNotice", notice);
+            Assert.Contains("ClearAllResourceNotice", notice);
+            Assert.DoesNotContain("Fragments", notice);
+            Assert.DoesNotContain("Notice", Screen(run, 1));
+            Assert.Contains("<- app.api.lifeCycle.close {\"type\":1,\"onlineTime\":0,\"closeType\":4,\"sceneTag\":\"PetCultivate\"}", run.Output);
+            Assert.True(run.Ended);
+        }
+
+        [Fact]
+        public void TheHostsAddictionNoticeOpensTheOvertimeTipWhoseCloseQuitsWithTheOnlineTime()
+        {
+            var run = Run("push app.sys.addiction {\"message\":\"今天玩太久了\"}\nwait 10\nscreen\ntap " + Panel + "OvertimeTips(Clone)/SureBtn\nwait 1\n", timeout: 30);
+            Assert.Contains("OvertimeTips(Clone)\n        Text  text \"今天玩太久了\"", Screen(run, 0));
+            Assert.Contains("/pet/v1/resource/indulge", run.Output);
+            Assert.Contains("<- app.api.lifeCycle.close {\"type\":1,\"onlineTime\":10,\"closeType\":4", run.Output);
+            Assert.True(run.Ended);
+        }
+
+        [Fact]
+        public void AFailedBackpackShowsTheNetworkErrorPanelWhoseRetryAsksAgain()
+        {
+            var run = Run("screen\ntap CharacterManager/ErrorCanvas/NetErrorPanel/RefreshBtn\nwait 1\nquit\n", "{\"stuId\": 10002}");
+            Assert.Contains("ErrorCanvas\n    NetErrorPanel", Screen(run, 0));
+            Assert.Contains("<- app.api.lifeCycle.sceneDidLoad {\"status\":\"0\"}", run.Output);
+            Assert.Equal(2, Regex.Matches(run.Output, "\\[server\\] /pet/v1/user/backpack/get \\{\"stu_id\":10002").Count);
+        }
+        const string Shop = "UIManager/Canvas/ShopPanel/";
+        const string Egg = "UIManager/Canvas/EggPanel/";
+
+        [Fact]
+        public void TheShopBuysSavesAndAsksBeforeLeavingAnUnsavedOutfit()
+        {
+            var run = Run("tap " + Bar + "DressUp\nwait 1\nscreen\ntap " + Shop + "Scroll/Content/ShopCell(Clone)#2\ntap " + Shop + "BuyBtn\n" +
+                          "tap " + Shop + "Tips/Yes\nwait 1\nscreen\ntap " + Shop + "Scroll/Content/ShopCell(Clone)#2\ntap " + Shop + "SaveBtn\nwait 1\n" +
+                          "tap " + Shop + "Tabs/LightTab\ntap " + Shop + "Scroll/Content/ShopCell(Clone)#0\ntap " + Bar + "Quit\nscreen\n" +
+                          "tap " + Shop + "Tips/Yes\nwait 0.5\nscreen\nquit\n");
+            var open = Screen(run, 0);
+            Assert.Contains("AllowBuyTime  text \"本周可购买2次\"", open);
+            Assert.Contains("Name  text \"星空舞台\"\n            Icon  image \n            PriceObj\n              Price  text \"200\"", open);
+            Assert.Contains("/pet/v1/malls/personal/buy {\"stu_id\":10001,\"resource_id\":4000007} -> {\"stat\":1", run.Output);
+            var bought = Screen(run, 1);
+            Assert.Contains("AllowBuyTime  text \"本周可购买1次\"", bought);
+            Assert.Matches("StudyCoin\\n\\s+Text  text \"300\"", bought);
+            Assert.Contains("Name  text \"星空舞台\"\n            Icon  image \n            Have", bought);
+            Assert.Contains("/pet/v1/attribute/equip {\"resource_info\":[{\"resource_id\":4000007,\"resource_type\":9},{\"resource_id\":4000101,\"resource_type\":8}],\"pet_id\":101,\"resource_id\":0} -> {\"stat\":1", run.Output);
+            Assert.Contains("Content  text \"是否要退出当前装扮？\"", Screen(run, 2));
+            var back = Screen(run, 3);
+            Assert.DoesNotContain("ShopPanel", back);
+            Assert.Contains("PetCultivatePanel", back);
+        }
+
+        [Fact]
+        public void TheEggScreenSpeedsUpOpensAndCompoundsEggs()
+        {
+            var run = Run("tap " + Bar + "Egg\nwait 1\nscreen\nhold " + Egg + "Left/AccelerateBtn 1\nscreen\nwait 2\n" +
+                          "tap CharacterManager/EggPos/Egg\nwait 4\nscreen\ntap " + Egg + "Right/CombinedBtn\nwait 1\nscreen\nquit\n");
+            var open = Screen(run, 0);
+            Assert.Contains("ProgressInfo  text \"孵化中\"", open);
+            Assert.Contains("Progress  text \"还需3天\"", open);
+            Assert.Contains("Background  image egg_bg_2\n            Arabesques  image egg_arabesque_2\n            New", open);
+            Assert.DoesNotContain("StudyCoin", open);
+            Assert.Contains("/pet/v1/balls/accelerated {\"ball_id\":301,\"stu_id\":10001,\"resource_id\":1000002,\"action_num\":3} -> {\"stat\":1", run.Output);
+            var sped = Screen(run, 1);
+            Assert.Matches("Energy\\n\\s+Text  text \"80\"", sped);
+            Assert.Contains("ProgressInfo  text \"孵化成功\"", sped);
+            Assert.Contains("/pet/v1/user/egg/break {\"stu_id\":10001,\"egg_id\":301} -> {\"stat\":1", run.Output);
+            Assert.Contains("PetName  text \"精灵重复，已生成红宝石，可用于进阶\"", Screen(run, 2));
+            Assert.Contains("/pet/v1/user/egg/compound {\"stu_id\":10001} -> {\"stat\":1", run.Output);
+            Assert.Contains("EggCompoundPanel(Clone)", Screen(run, 3));
+        }
+    }
+}
+
