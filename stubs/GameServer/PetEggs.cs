@@ -2,7 +2,9 @@
 // (one at a time), speeding up with energy (40 a day), breaking a hatched egg (a new pet, or a gem of its line for a
 // line already owned) and compounding 50 fragments into a new egg, answered from the "pet" part of the seed
 // (pet.json) and the request, in the shape of ballsincubate_sc, ballsaccelerated_sc, eggbreak_sc and eggcompound_sc.
-// Egg status: 1 waiting, 2 incubating, 3 hatched (an incubating egg with no days or hours left is hatched).
+// Egg status: 1 waiting, 2 incubating, 3 hatched. An incubating egg hatches by time: it started at "hatch_start"
+// (seconds on the server's clock; negative = before the run) and needs hatch_condition_day days less the days sped
+// up. The server's clock is the run's (the player's simulated seconds), so a `wait` moves it as it moves the game.
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
@@ -27,16 +29,27 @@ namespace GameServer
 
         public static JsonNode Find(int id) => Eggs.FirstOrDefault(e => I(e, "egg_id") == id);
 
-        /// <summary>An egg as the backpack lists it.</summary>
+        static double Now => UnityEngine.Time.realtimeSinceStartup;
+
+        /// <summary>An egg as the backpack lists it, its time left (whole hours, rounded up) brought up to the clock.</summary>
         public static JsonNode Egg(JsonNode e)
         {
-            if (I(e, "status") == 2 && I(e, "hatch_day") == 0 && I(e, "hatch_hour") == 0) e["status"] = 3;
-            var egg = e.DeepClone();
+            if (I(e, "status") == 2)
+            {
+                double left = (double)e["hatch_start"] + (I(e, "hatch_condition_day") - I(e, "accelerated_day")) * 86400.0 - Now;
+                int hours = System.Math.Max(0, (int)System.Math.Ceiling(left / 3600));
+                e["hatch_day"] = hours / 24;
+                e["hatch_hour"] = hours % 24;
+                if (hours == 0) e["status"] = 3;
+            }
+            var egg = e.DeepClone().AsObject();
+            egg.Remove("hatch_start");
             egg["hatch_title"] = Title(e);
             return egg;
         }
 
-        static string Title(JsonNode e) => I(e, "status") == 2 ? "还需" + I(e, "hatch_day") + "天" : "";
+        static string Title(JsonNode e) => I(e, "status") != 2 ? "" :
+            "还需" + (I(e, "hatch_day") > 0 ? I(e, "hatch_day") + "天" : "") + (I(e, "hatch_hour") > 0 ? I(e, "hatch_hour") + "小时" : "");
 
         /// <summary>The egg in the shape of ballsincubate_sc_Data / ballsaccelerated_sc's Data.</summary>
         static JsonObject State(JsonNode e) => new JsonObject
@@ -52,10 +65,13 @@ namespace GameServer
             var fail = PetRoutes.Student(q);
             if (fail != null) return fail;
             var egg = Find(I(q, "ball_id"));
-            if (egg == null || I(egg, "status") != 1) return Server.Fail("这个蛋不能孵化");
+            foreach (var e in Eggs) Egg(e);
             if ((bool)P["hatch_limit"]) return Server.Fail("已获得所有学伴精灵，暂不可孵化");
-            if (Eggs.Any(e => I(e, "status") == 2)) return Server.Fail("已有正在孵化的蛋");
+            if (Eggs.Any(e => I(e, "status") == 2)) return Server.Fail("不能同时孵化多个蛋");
+            if (egg == null || I(egg, "status") != 1) return Server.Fail("这个蛋不能孵化");
             egg["status"] = 2;
+            egg["hatch_start"] = Now;
+            Egg(egg);
             return Server.Ok(State(egg));
         }
 
@@ -65,14 +81,12 @@ namespace GameServer
             var fail = PetRoutes.Student(q);
             if (fail != null) return fail;
             var egg = Find(I(q, "ball_id"));
+            if (egg != null) Egg(egg);
             int n = I(q, "action_num"), energy = I(q, "resource_id");
             if (egg == null || I(egg, "status") != 2) return Server.Fail("这个蛋不在孵化中");
             if (n < 1 || n > I(egg, "hatch_day") + (I(egg, "hatch_hour") > 0 ? 1 : 0)) return Server.Fail("加速天数不对");
             if (PetRoutes.Count(energy) < 40 * n) return Server.Fail("能量不足");
             PetRoutes.AddProp(energy, -40 * n);
-            int days = System.Math.Min(n, I(egg, "hatch_day"));
-            egg["hatch_day"] = I(egg, "hatch_day") - days;
-            if (n > days) egg["hatch_hour"] = 0;
             egg["accelerated_day"] = I(egg, "accelerated_day") + n;
             Egg(egg);
             var state = State(egg);
@@ -108,7 +122,7 @@ namespace GameServer
             return Server.Ok(new JsonObject { ["type"] = 1, ["pet_info"] = reply });
         }
 
-        /// <summary>50 fragments make a new waiting egg, of the kind after the last egg made.</summary>
+        /// <summary>50 fragments make a new waiting egg, of the kind after the last egg made, with an id never given before.</summary>
         static JsonNode Compound(JsonObject q)
         {
             var fail = PetRoutes.Student(q);
@@ -116,8 +130,9 @@ namespace GameServer
             if (PetRoutes.Count(1000004) < 50) return Server.Fail("碎片数量不足");
             PetRoutes.AddProp(1000004, -50);
             var kinds = P["egg_kinds"].AsObject().Select(k => int.Parse(k.Key)).ToList();
-            int kind = (I(P, "eggs_made") % kinds.Count) + 1, id = Eggs.Select(e => I(e, "egg_id")).DefaultIfEmpty(300).Max() + 1;
+            int kind = (I(P, "eggs_made") % kinds.Count) + 1, id = Eggs.Select(e => I(e, "egg_id")).Append(I(P, "last_egg_id")).Max() + 1;
             P["eggs_made"] = I(P, "eggs_made") + 1;
+            P["last_egg_id"] = id;
             var egg = new JsonObject { ["egg_id"] = id, ["background_color_id"] = 5000000 + kind, ["arabesques_id"] = 5000100 + kind, ["arabesques_shape_id"] = kind,
                 ["status"] = 1, ["hatch_condition_day"] = 1 + 2 * kind, ["accelerated_day"] = 0, ["hatch_day"] = 1 + 2 * kind, ["hatch_hour"] = 0, ["is_new"] = true };
             Eggs.Add(egg);

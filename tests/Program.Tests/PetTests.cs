@@ -39,22 +39,29 @@ namespace Program.Tests
         [Fact]
         public void AnotherLineIsSelectedPreviewedEvolvedAndShown()
         {
-            var run = Run("tap " + Panel + "Scroll/Content/PetCell(Clone)#1\nscreen\ntap " + Panel + "Left/Stages/Stage2\nwait 0.1\nscreen\n" +
+            var run = Run("tap " + Panel + "Scroll/Content/PetCell(Clone)#1\nscreen\ntap " + Panel + "Right/FeedBtn\nwait 2\nscreen\n" +
+                          "tap " + Panel + "Left/Stages/Stage2\nwait 0.1\nscreen\n" +
                           "tap " + Panel + "Left/Stages/Stage1\ntap " + Panel + "Right/StageBtn\nwait 2.5\nscreen\nwait 6\n" +
                           "tap " + Panel + "Right/ShowBtn\nwait 0.5\nscreen\nquit\n");
             Assert.Contains("/pet/v1/user/backpack/status/change {\"stu_id\":10001,\"dress_resource_ids\":[],\"pet_ids\":[102],\"egg_ids\":[]} -> {\"stat\":1", run.Output);
             var selected = Screen(run, 0);
             Assert.Contains("Name  text \"小灵猫\"", selected);
-            Assert.Contains("Exp  text \"待进阶\"", selected);
-            Assert.Contains("StageBtn\n          Text  text \"进阶\"\n          Gems  text \"<sprite name=\"diamond_2\">x2/2\"", selected);
+            Assert.Contains("Exp  text \"880/920\"", selected);
+            Assert.DoesNotContain("StageBtn", selected);
             Assert.DoesNotContain("Icon  image pet_2_1\n            New", selected);
-            var preview = Screen(run, 1);
+            // Fed to the top of its band (Lv20), the pet takes no more food: evolving is unlocked in its place.
+            var top = Screen(run, 1);
+            Assert.Contains("Level  text \"LV.20\"", top);
+            Assert.Contains("Exp  text \"待进阶\"", top);
+            Assert.DoesNotContain("FeedBtn", top);
+            Assert.Contains("StageBtn\n          Text  text \"进阶\"\n          Gems  text \"<sprite name=\"diamond_2\">x2/2\"", top);
+            var preview = Screen(run, 2);
             Assert.Contains("Name  text \"风灵猫\"", preview);
             Assert.Contains("FeedBtn  button disabled", preview);
             Assert.Contains("pet_2_2(Clone)  spine zhihui", preview);
             Assert.Contains("/pet/v1/pet/attribute {\"pet_id\":102,\"stu_id\":10001,\"action_type\":2,\"action_num\":1} -> {\"stat\":1", run.Output);
-            Assert.Contains("PetTips\n      StageUpMode", Screen(run, 2));
-            var shown = Screen(run, 3);
+            Assert.Contains("PetTips\n      StageUpMode", Screen(run, 3));
+            var shown = Screen(run, 4);
             Assert.DoesNotContain("PetTips", shown);
             Assert.Contains("Text  text \"展示成功\"", shown);
             Assert.Contains("Icon  image pet_2_2\n            InUse", shown);
@@ -118,43 +125,80 @@ namespace Program.Tests
         [Fact]
         public void TheShopBuysSavesAndAsksBeforeLeavingAnUnsavedOutfit()
         {
-            var run = Run("tap " + Bar + "DressUp\nwait 1\nscreen\ntap " + Shop + "Scroll/Content/ShopCell(Clone)#2\ntap " + Shop + "BuyBtn\n" +
-                          "tap " + Shop + "Tips/Yes\nwait 1\nscreen\ntap " + Shop + "Scroll/Content/ShopCell(Clone)#2\ntap " + Shop + "SaveBtn\nwait 1\n" +
+            const string cell = Shop + "Scroll/Content/ShopCell(Clone)#";
+            var run = Run("tap " + Bar + "DressUp\nwait 1\nscreen\ntap " + cell + "3\ntap " + Shop + "BuyBtn\nscreen\n" +
+                          "tap " + cell + "2\ntap " + Shop + "BuyBtn\ntap " + Shop + "Tips/Yes\nwait 1\ntap " + cell + "3\ntap " + Shop + "BuyBtn\nscreen\n" +
+                          "tap " + cell + "2\ntap " + Shop + "SaveBtn\nwait 1\n" +
                           "tap " + Shop + "Tabs/LightTab\ntap " + Shop + "Scroll/Content/ShopCell(Clone)#0\ntap " + Bar + "Quit\nscreen\n" +
                           "tap " + Shop + "Tips/Yes\nwait 0.5\nscreen\nquit\n");
             var open = Screen(run, 0);
-            Assert.Contains("AllowBuyTime  text \"本周可购买2次\"", open);
+            Assert.Contains("AllowBuyTime  text \"本周可购买1次\"", open);
+            Assert.Matches("StudyCoin\\n\\s+Text  text \"250\"", open);
             Assert.Contains("Name  text \"星空舞台\"\n            Icon  image \n            PriceObj\n              Price  text \"200\"", open);
+            // Too few coins (250 for 300): the tip, no confirm dialog.
+            var poor = Screen(run, 1);
+            Assert.Contains("Text  text \"学习币不足\"", poor);
+            Assert.DoesNotContain("确定购买吗", poor);
+            // The week's one purchase spent: the tip before any price check. One buy request in all.
+            Assert.Single(Regex.Matches(run.Output, "\\[server\\] /pet/v1/malls/personal/buy "));
             Assert.Contains("/pet/v1/malls/personal/buy {\"stu_id\":10001,\"resource_id\":4000007} -> {\"stat\":1", run.Output);
-            var bought = Screen(run, 1);
-            Assert.Contains("AllowBuyTime  text \"本周可购买1次\"", bought);
-            Assert.Matches("StudyCoin\\n\\s+Text  text \"300\"", bought);
+            var bought = Screen(run, 2);
+            Assert.Contains("AllowBuyTime  text \"本周可购买0次\"", bought);
+            Assert.Matches("StudyCoin\\n\\s+Text  text \"50\"", bought);
             Assert.Contains("Name  text \"星空舞台\"\n            Icon  image \n            Have", bought);
+            Assert.Contains("Text  text \"本周购买次数已经用完！\"", bought);
             Assert.Contains("/pet/v1/attribute/equip {\"resource_info\":[{\"resource_id\":4000007,\"resource_type\":9},{\"resource_id\":4000101,\"resource_type\":8}],\"pet_id\":101,\"resource_id\":0} -> {\"stat\":1", run.Output);
-            Assert.Contains("Content  text \"是否要退出当前装扮？\"", Screen(run, 2));
-            var back = Screen(run, 3);
+            Assert.Contains("Content  text \"是否要退出当前装扮？\"", Screen(run, 3));
+            var back = Screen(run, 4);
             Assert.DoesNotContain("ShopPanel", back);
             Assert.Contains("PetCultivatePanel", back);
         }
 
         [Fact]
-        public void TheEggScreenSpeedsUpOpensAndCompoundsEggs()
+        public void AnEggFinishesByTimeThenTheNextIsIncubatedAndSpedUpToItsLastDay()
         {
-            var run = Run("tap " + Bar + "Egg\nwait 1\nscreen\nhold " + Egg + "Left/AccelerateBtn 1\nscreen\nwait 2\n" +
-                          "tap CharacterManager/EggPos/Egg\nwait 4\nscreen\ntap " + Egg + "Right/CombinedBtn\nwait 1\nscreen\nquit\n");
+            const string cell = Egg + "Scroll/Content/EggCell(Clone)";
+            var run = Run("tap " + Bar + "Egg\nwait 1\nscreen\ntap " + cell + "\nscreen\nwait 30\ntap " + Egg + "Left/IngEgg\nscreen\n" +
+                          "tap " + cell + "\ntap " + Egg + "Left/IncubationBtn\nwait 0.5\nscreen\n" +
+                          "tap " + Egg + "Left/AccelerateBtn\nwait 1.5\nhold " + Egg + "Left/AccelerateBtn 1.5\nscreen\nquit\n");
             var open = Screen(run, 0);
-            Assert.Contains("ProgressInfo  text \"孵化中\"", open);
-            Assert.Contains("Progress  text \"还需3天\"", open);
+            Assert.Contains("ProgressInfo  text \"孵化中\"\n          Progress  text \"还需1小时\"", open);
             Assert.Contains("Background  image egg_bg_2\n            Arabesques  image egg_arabesque_2\n            New", open);
             Assert.DoesNotContain("StudyCoin", open);
-            Assert.Contains("/pet/v1/balls/accelerated {\"ball_id\":301,\"stu_id\":10001,\"resource_id\":1000002,\"action_num\":3} -> {\"stat\":1", run.Output);
-            var sped = Screen(run, 1);
-            Assert.Matches("Energy\\n\\s+Text  text \"80\"", sped);
+            // One egg at a time: while 301 incubates, the waiting egg's incubate button is greyed.
+            var waiting = Screen(run, 1);
+            Assert.Contains("ProgressInfo  text \"待孵化\"\n          Progress  text \"0/5\"", waiting);
+            Assert.Contains("IncubationBtn  button disabled", waiting);
+            // The 30 s check asks again and finds 301 hatched by the clock.
+            Assert.Contains("ProgressInfo  text \"孵化成功\"", Screen(run, 2));
+            Assert.Contains("/pet/v1/balls/incubate {\"ball_id\":302,\"stu_id\":10001} -> {\"stat\":1", run.Output);
+            var incubating = Screen(run, 3);
+            Assert.Contains("ProgressInfo  text \"孵化中\"\n          Progress  text \"还需5天\"", incubating);
+            Assert.Contains("AccelerateBtn", incubating);
+            // A tap takes a day; a hold stops at the days left (4, not the 5 the energy allows).
+            Assert.Contains("/pet/v1/balls/accelerated {\"ball_id\":302,\"stu_id\":10001,\"resource_id\":1000002,\"action_num\":1} -> {\"stat\":1", run.Output);
+            Assert.Contains("/pet/v1/balls/accelerated {\"ball_id\":302,\"stu_id\":10001,\"resource_id\":1000002,\"action_num\":4} -> {\"stat\":1", run.Output);
+            var sped = Screen(run, 4);
+            Assert.Matches("Energy\\n\\s+Text  text \"40\"", sped);
             Assert.Contains("ProgressInfo  text \"孵化成功\"", sped);
+            Assert.Contains("Text  text \"宠物蛋孵化完成\"", sped);
+        }
+
+        [Fact]
+        public void HatchedEggsOpenToAGemOrANewPetAndFragmentsCompoundOnlyByFifty()
+        {
+            const string egg = "tap CharacterManager/EggPos/Egg\nwait 10\nscreen\ntap UIManager/Canvas/PetTips/CloseButton\nwait 1\n";
+            var run = Run("wait 20\ntap " + Bar + "Egg\nwait 1\n" + egg + egg + "tap " + Egg + "Right/CombinedBtn\nwait 1\nscreen\n" +
+                          "tap " + Egg + "EggCompoundPanel(Clone)/Close\nwait 1\ntap " + Egg + "Right/CombinedBtn\nscreen\nquit\n");
             Assert.Contains("/pet/v1/user/egg/break {\"stu_id\":10001,\"egg_id\":301} -> {\"stat\":1", run.Output);
-            Assert.Contains("PetName  text \"精灵重复，已生成红宝石，可用于进阶\"", Screen(run, 2));
-            Assert.Contains("/pet/v1/user/egg/compound {\"stu_id\":10001} -> {\"stat\":1", run.Output);
-            Assert.Contains("EggCompoundPanel(Clone)", Screen(run, 3));
+            Assert.Contains("PetName  text \"精灵重复，已生成红宝石，可用于进阶\"", Screen(run, 0));
+            Assert.Contains("/pet/v1/user/egg/break {\"stu_id\":10001,\"egg_id\":303} -> {\"stat\":1", run.Output);
+            Assert.Contains("pet_3_1_UI(Clone)  spine idle\n      PetMode\n        PetName  text \"小玉兔\"", Screen(run, 1));
+            Assert.Contains("EggCompoundPanel(Clone)", Screen(run, 2));
+            var fewer = Screen(run, 3);
+            Assert.Matches("Fragments\\n\\s+Text  text \"10\"", fewer);
+            Assert.Contains("Text  text \"碎片数量不足\"", fewer);
+            Assert.Single(Regex.Matches(run.Output, "\\[server\\] /pet/v1/user/egg/compound "));
         }
     }
 }
