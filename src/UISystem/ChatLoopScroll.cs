@@ -83,11 +83,14 @@ namespace UISystem
         }
 
         /// <summary>
-        /// True when the last message is in view (or the list is empty).
+        /// True when the last message is in view (or the list is empty): the cells from the first shown
+        /// that fit in the scroll's height reach the end of the list.
         /// </summary>
         public bool isScrollBottom()
         {
-            return ls.GetLastItem(out _) >= ls.totalCount - 1;
+            float cellHeight = ((RectTransform)item.transform).rect.height;
+            int shown = cellHeight > 0 ? Mathf.Max(1, (int)(((RectTransform)transform).rect.height / cellHeight)) : ls.totalCount;
+            return ls.GetFirstItem(out _) + shown >= ls.totalCount;
         }
     }
 }

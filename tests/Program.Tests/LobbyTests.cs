@@ -181,7 +181,9 @@ namespace Program.Tests
             string Chat(string sender, string id, string name, string msg) =>
                 "push app.app.api.ircMessage {\"key\":\"130\",\"sender\":\"" + sender + "\",\"messageInfo\":{\"chatType\":0,\"msg\":\"" + msg + "\",\"stuId\":\"" + id + "\",\"name\":\"" + name + "\"}}\n";
             var run = Run(Continue + Chat("t_801", "0", "王老师", "同学们好") + Chat("10002", "10002", "小红", "老师好") + "wait 0.2\nscreen\nwait 5.5\nscreen\n" +
-                          Chat("10003", "10003", "小刚", "我来了") + "wait 0.2\nscreen\nhold ChatWindow/Scroll 0.2\nscreen\n");
+                          Chat("10003", "10003", "小刚", "我来了") + "wait 0.2\nscreen\nhold ChatWindow/Scroll 0.2\nscreen\n" +
+                          Chat("10004", "10004", "小雪", "1") + Chat("10005", "10005", "小燕", "2") + Chat("10006", "10006", "小军", "3") +
+                          "wait 0.2\nscreen\ntap ChatWindow/RemindNumBg\nscreen\n");
             var shown = Screen(run, 0);
             Assert.Contains("Role  image chat_role_t\n                  Content  text \"\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0王老师:同学们好\"", shown);
             Assert.Contains("Content  text \"小红:老师好\"", shown);
@@ -192,6 +194,9 @@ namespace Program.Tests
             var history = Screen(run, 3);
             Assert.Contains("小红:老师好", history);
             Assert.Contains("小刚:我来了", history);
+            // Past what the list shows, new messages count on the unread badge; a tap on it jumps to the history.
+            Assert.Contains("RemindNum  text \"2条新消息\"", Screen(run, 4));
+            Assert.DoesNotContain("条新消息", Screen(run, 5));
         }
 
         [Fact]
