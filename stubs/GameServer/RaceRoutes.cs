@@ -1,6 +1,7 @@
 // Stand-in for the game server's boat-race paths (scene RaceThrough): the race material (topics, map, speed rules,
 // coins already eaten), the coin reports, the voice-score report, the finisher's game record and the final rank
-// list, answered from the seed "race" (race.json) and the requests; reports change the state they name.
+// list, answered from the seed "race" (race.json), the team of the class in the lobby seed (lobby.json) and the
+// requests; reports change the state they name.
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -35,11 +36,20 @@ namespace GameServer
             Server.routes["/puzzle/preGame/getRankList"] = RankList;
         }
 
-        static JsonNode Member(int stuId) => Race["team"].AsArray().FirstOrDefault(s => (int)s["stuId"] == stuId);
+        /// <summary>The team of the request's class: the lobby's class "teamIds" (GameServer's "lobby" seed), as students.</summary>
+        static JsonNode[] Team(JsonObject req)
+        {
+            var lobby = Server.State["lobby"];
+            var ids = lobby?["classes"]?[req["classId"]?.ToString() ?? ""]?["teamIds"]?.AsArray();
+            if (ids == null) return new JsonNode[0];
+            return ids.Select(id => lobby["students"].AsArray().FirstOrDefault(s => (int)s["stuId"] == (int)id)).Where(s => s != null).ToArray();
+        }
+
+        static JsonNode Member(JsonObject req) => Team(req).FirstOrDefault(s => (int)s["stuId"] == ((int?)req["stuId"] ?? 0));
 
         static JsonNode Material(JsonObject req)
         {
-            if (Member((int?)req["stuId"] ?? 0) == null) return Server.Fail("no race for student " + req["stuId"]);
+            if (Member(req) == null) return Server.Fail("no race for student " + req["stuId"]);
             var m = Race["material"].AsObject();
             return Server.Ok(new JsonObject
             {
@@ -74,7 +84,7 @@ namespace GameServer
         static JsonNode ReportScore(JsonObject req)
         {
             if ((bool)Race["reportScoreFails"]) return Server.Fail("score not saved");
-            if (Member((int?)req["stuId"] ?? 0) == null) return Server.Fail("no race for student " + req["stuId"]);
+            if (Member(req) == null) return Server.Fail("no race for student " + req["stuId"]);
             Race["scores"].AsArray().Add(req.DeepClone());
             return Server.Ok(null);
         }
@@ -83,7 +93,7 @@ namespace GameServer
         static JsonNode GameRecord(JsonObject req)
         {
             int stuId = (int?)req["stuId"] ?? 0;
-            if (Member(stuId) == null) return Server.Fail("no race for student " + stuId);
+            if (Member(req) == null) return Server.Fail("no race for student " + stuId);
             var records = Race["records"].AsArray();
             var rec = records.FirstOrDefault(r => (int)r["stuId"] == stuId)?.AsObject();
             if (rec == null)
@@ -109,10 +119,10 @@ namespace GameServer
         /// <summary>The team ranked: finishers in finish order, then the others unfinished; rewards by rank.</summary>
         static JsonNode RankList(JsonObject req)
         {
-            if (Member((int?)req["stuId"] ?? 0) == null) return Server.Fail("no race for student " + req["stuId"]);
+            if (Member(req) == null) return Server.Fail("no race for student " + req["stuId"]);
             var records = Race["records"].AsArray();
             var rewards = Race["rewardsByRank"].AsArray();
-            var ordered = Race["team"].AsArray()
+            var ordered = Team(req)
                 .OrderBy(s => { int i = records.ToList().FindIndex(r => (int)r["stuId"] == (int)s["stuId"]); return i < 0 ? int.MaxValue : i; })
                 .ThenBy(s => (int)s["sortId"]).ToList();
             var list = new JsonArray();

@@ -1,0 +1,157 @@
+using System;
+using System.Linq;
+using Google.Protobuf;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>The boat race (T1-T16) and its voice quiz (T7, S8), entered as the game enters it: from the lobby,
+    /// when the class server's race message (IRC 10214) starts the team's race.</summary>
+    public class RaceTests
+    {
+        /// <summary>Lobby settings plus the input that starts the race `startsIn` seconds from now (real time; the game's
+        /// waits run faster, so the 10 s wait counts down from about `startsIn` once in the race). Under 7 s, no guide.
+        /// "START" in the input pushes the same race start again.</summary>
+        static GameRun.Result Race(string input, string changes = null, int startsIn = 7, int timeout = 90)
+        {
+            long stamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + startsIn - 10;
+            string team = string.Join(",", new[] { 10001, 10002, 10003, 10004, 10005, 10006 }
+                .Select((id, i) => "{\"stuId\":" + id + ",\"gameStatus\":1,\"sortId\":" + (i + 1) + "}"));
+            string start = Irc("10214", "{\"type\":10214,\"planId\":5001,\"groupId\":1,\"roomId\":\"room-801\",\"gameStartTimeStamp\":" + stamp +
+                ",\"gameWaitTime\":10,\"batchId\":3,\"stuList\":[" + team + "]}", "t");
+            // The lobby's first-visit guide is continued, then the teacher starts the race.
+            return GameRun.Run(GameRun.Settings("BeforeClassGame", changes),
+                "wait 2.5\ntap GuidMonkey/ContinueBtn\nwait 1.5\n" + start + input.Replace("START\n", start) + "quit\n", timeout);
+        }
+
+        static string Irc(string key, string info, string sender) =>
+            "push app.app.api.ircMessage {\"key\":\"" + key + "\",\"sender\":\"" + sender + "\",\"messageInfo\":" + info + "}\n";
+
+        /// <summary>The text of the n-th `screen` print (from 0).</summary>
+        static string Screen(GameRun.Result run, int n) => Regex.Split(run.Output, "(?m)^ApplicationQuit$")[n + 1];
+
+        [Fact]
+        public void EnteringStartsTheRaceWithSixBoatsAndCoinsAreCollectedCountedAndReported()
+        {
+            var run = Race("wait 2\nscreen\nwait 14\nscreen\n");
+            string o = run.Output;
+            Assert.Contains("getMaterialInfo", o);
+            Assert.Contains("<- app.bus.joinChatSubRoom", o);
+            Assert.Contains("闯关准备", o);
+            foreach (var boat in new[] { "  player\n", "  player3\n", "  robot4\n", "  robot5\n" }) Assert.Contains(boat, o);
+            Assert.Contains("<- app.sys.irc.frameSynchronize", o);
+            Assert.Contains("<- app.sys.irc.coin {\"groupId\":0,\"roomId\":\"room-801\",\"coinName\":\"gold_0\"", o);
+            Assert.Contains("reportEatenCoins", o);
+            Assert.Contains("\"list\":[{\"resourceId\":1000003,\"num\":2}]", o);
+            Assert.Contains("Value  text \"2\"", o);
+        }
+
+        [Fact]
+        public void AtTheCheckpointTheQuizIsReadScoredSubmittedAndTheBoatBoostsToTheFinish()
+        {
+            var run = Race("wait 24\nsay 春眠不觉晓\nwait 1\nscreen\nwait 8\nscreen\n");
+            string o = run.Output;
+            Assert.Contains("<- app.bus.voiceRecoginze {\"content\":\"春眠不觉晓\"", o);
+            Assert.Contains("image voice_title_very_good", o);
+            Assert.Contains("HanZi  text \"春\"", o);
+            Assert.Contains("/puzzle/preGame/reportScore", o);
+            Assert.Contains("<- app.sys.irc.evalSuccess {\"stuId\":10001,\"roomId\":\"room-801\",\"type\":1000107,\"score\":90,\"evalIndex\":1}", o);
+            Assert.Contains("/puzzle/preGame/getGameRecord", o);
+        }
+
+        [Fact]
+        public void AFailedScoreReportIsCachedAndTheBoatStillGoesOn()
+        {
+            var run = Race("wait 24\nsay 春眠不觉\ntap Canvas/VoiceInteractManager/VoiceInteract(Clone)/Volume\nwait 1\nscreen\nwait 8\n", "{\"race\": {\"reportScoreFails\": true}}");
+            Assert.Contains("image voice_title_great", run.Output);
+            Assert.Contains("\"msg\":\"score not saved\"", run.Output);
+            Assert.Contains("<- app.sys.irc.evalSuccess", run.Output);
+        }
+
+        [Fact]
+        public void ADeniedMicrophoneShowsTheAlertAndTheSettingsChangeGoesOn()
+        {
+            var run = Race("wait 22\nscreen\ntap Canvas/CanvasMask/AlertPanel(Clone)/ForceSure\npush app.sys.permission {\"permissionType\":202,\"authorStatus\":3,\"actionType\":2}\nwait 4\nscreen\n",
+                "{\"micPermission\": false}");
+            Assert.Contains("闯关过程中需要使用麦克风", run.Output);
+            Assert.Contains("<- app.bus.voiceRecoginze {\"content\":\"春眠不觉晓\"", run.Output);
+        }
+
+        [Fact]
+        public void TheFirstRaceTeachesTheKeysTheReturnButtonLeavesAndTheNextRaceOpensThePreview()
+        {
+            var run = Race("wait 3\nscreen\ntap Canvas/CanvasMask/RaceGuide(Clone)/ContinueBtn\nwait 0.5\nscreen\nkey LeftArrow\nwait 2\nkey RightArrow\n" +
+                           "wait 2.5\nkey LeftArrow\nkey RightArrow\nwait 3\nscreen\ntap Canvas/CanvasTop/Return(Clone)/LeftReturn\nwait 0.5\nscreen\n" +
+                           "tap Canvas/CanvasTop/AlertPanel(Clone)/Sure\nwait 5\nscreen\nSTART\nwait 10\nscreen\n", startsIn: 40);
+            Assert.Contains("RaceGuide(Clone)\n      GuideMonkey\n        board", Screen(run, 0));
+            Assert.Matches("PcGuide\\n\\s+hand\\(Clone\\)\\n\\s+MesUp\\n\\s+Text  text \"按住键盘左键，控制小船前进方向\"", Screen(run, 1));
+            Assert.Contains("Name  text \"小明\"", Screen(run, 1));
+            // The guide closes after the three key steps and the voice preview opens.
+            Assert.DoesNotContain("RaceGuide", Screen(run, 2));
+            Assert.Contains("VoiceInteract(Clone)\n      TitleText  text \"<color=#FF7D20>第</color><color=#FA5F38>1</color>", Screen(run, 2));
+            Assert.Contains("AlertPanel(Clone)\n      Description  text \"确定退出闯关\"", Screen(run, 3));
+            Assert.Contains("<- app.bus.leaveChatSubRoom {\"roomId\":\"room-801\",\"groupId\":1,\"stuId\":10001,\"online\":false", run.Output);
+            Assert.Contains("MainPetPanel", Screen(run, 4));
+            // The returning player gets the preview without the guide.
+            var again = Screen(run, 5);
+            Assert.DoesNotContain("RaceGuide", again);
+            Assert.Contains("VoiceInteract(Clone)\n      TitleText", again);
+        }
+
+        /// <summary>A frame of another player as the relay pushes it: stuId at (-1, y), paddling left.</summary>
+        static string Frame(int stuId, float y)
+        {
+            var msg = new PbMessage.ClientMessage { Sender = new PbMessage.UserMessage { StuId = stuId, FrameIdx = 1, LeftPadding = true,
+                Location = new PbMessage.Location { X = -1, Y = y, Z = -20 } } };
+            return "push app.app.api.ircFrameSync {\"key\":\"100010215\",\"sender\":\"" + stuId + "\",\"messageInfo\":{\"groupId\":1,\"roomId\":\"room-801\"," +
+                   "\"key\":\"k\",\"msgId\":1,\"clientMes\":[" + string.Join(",", msg.ToByteArray()) + "]}}\n";
+        }
+
+        [Fact]
+        public void OthersFramesPassesAndCoinsShowThenTheFinishAndTheEndGiveRecordRankingPodiumAndResults()
+        {
+            var run = Race("wait 13\n" + Frame(10002, 20) +
+                           Irc("1000107", "{\"stuId\":10003,\"roomId\":\"room-801\",\"type\":1000107,\"score\":90,\"evalIndex\":1}", "10003") +
+                           Irc("1000106", "{\"roomId\":\"room-801\",\"coinName\":\"gold_2\",\"type\":0}", "10002") +
+                           "wait 1.2\nscreen\nwait 12\nsay 春眠不觉晓\nwait 12\nscreen\n" +
+                           Irc("10215", "{\"type\":10215,\"planId\":5001,\"groupId\":1,\"roomId\":\"room-801\",\"stuList\":[],\"gameStartTimeStamp\":0,\"gameWaitTime\":10,\"batchId\":3}", "t") +
+                           "wait 3\nscreen\nwait 12\nscreen\nwait 12\nscreen\n");
+            var racing = Screen(run, 0);
+            Assert.Contains("player1\n    title\n      name  text \"小红\"", racing);
+            Assert.Matches("player1\\n(.*\\n){4}    boat  spine left-paddling", racing);
+            Assert.Matches("robot4\\n(.*\\n){4}    boat  spine left-paddling", racing);
+            Assert.DoesNotContain("gold_2", racing);
+            Assert.Contains("whirlpool(Clone)", racing);
+            var finished = Screen(run, 1);
+            Assert.Contains("/puzzle/preGame/getGameRecord", run.Output);
+            Assert.Contains("ReadChar  text \"<size=100><b>5</b></size> 个\"", finished);
+            Assert.Contains("Level  text \"<size=100><b>1</b></size> 个\"", finished);
+            Assert.Contains("GameEnd  text \"闯关结束\"", Screen(run, 2));
+            Assert.Contains("/puzzle/preGame/getRankList", run.Output);
+            var results = Screen(run, 3);
+            Assert.Contains("RaceResultAward(Clone)", results);
+            Assert.Matches("result_item_other\\n\\s+PetImage  image pet_4_1\\n\\s+RankImage  image rank_1\\n(.*\\n)\\s+Content  text \"小刚\"\\n\\s+Time  text \"01:35\"", results);
+            Assert.Matches("result_item_mine\\n(.*\\n){2}.*\\n\\s+Content  text \"小明\"", results);
+            Assert.Contains("Unfinished  text \"未完成\"", results);
+            Assert.Contains("<- app.bus.leaveChatSubRoom", run.Output);
+            Assert.Contains("MainPetPanel", Screen(run, 4));
+        }
+
+        [Fact]
+        public void ADropOutShowsTheErrorPanelTheRejoinClosesItAndAClassSwitchGivesTheCompensationThenQuits()
+        {
+            string online(bool on) => Irc("100010218", "{\"online\":" + (on ? "true" : "false") + ",\"stuIds\":[10001]}", "t");
+            var run = Race("wait 14\n" + online(false) + "wait 2\nscreen\n" + online(true) + "wait 3\nscreen\n" +
+                           Irc("102", "{\"type\":102}", "t") + "wait 2\nscreen\nwait 3\n");
+            Assert.Contains("RaceNetErrorPanel(Clone)  text \"网络连接中断，正在重连…\"", Screen(run, 0));
+            var back = Screen(run, 1);
+            Assert.DoesNotContain("RaceNetErrorPanel", back);
+            Assert.Contains("Value  text \"2\"", back);
+            Assert.Equal(3, Regex.Matches(run.Output, "\\[server\\] /v1/student/puzzle/preGame/pet/report").Count);
+            Assert.Contains("/puzzle/pregame/honour/honourCompensate", run.Output);
+            Assert.Matches("RewardResult\\(Clone\\)\\n(.*\\n){3}\\s+Num  text \"能量\\+20\"", Screen(run, 2));
+            Assert.Contains("<- app.api.lifeCycle.close {\"type\":2,\"onlineTime\":0,\"closeType\":3,\"sceneTag\":\"BeforeClassGame_RaceTrough\"}", run.Output);
+        }
+    }
+}
