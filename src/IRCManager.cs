@@ -76,6 +76,10 @@ public class IRCManager : MonoSinglton<IRCManager>
             case IRCEventType.IRCEventType_Frame_Synchronize:
                 ReceivedFrameSyncMessage(json);
                 break;
+            case (IRCEventType)220:
+                // The race's end countdown (InteractiveDisplayView: "IRC220"); its listeners read no payload.
+                EventManager.instance.SendEvent(GameEvent.EndGameTimeStart, null);
+                break;
             default:
                 Debug.Log("IRCManager: no handler for key " + header.key);
                 break;

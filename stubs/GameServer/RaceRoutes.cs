@@ -83,7 +83,13 @@ namespace GameServer
 
         static JsonNode ReportScore(JsonObject req)
         {
-            if ((bool)Race["reportScoreFails"]) return Server.Fail("score not saved");
+            // true fails every report; a number fails that many reports, then they succeed.
+            var fails = Race["reportScoreFails"].AsValue();
+            if (fails.TryGetValue(out bool always) ? always : (int)fails > 0)
+            {
+                if (!fails.TryGetValue(out always)) Race["reportScoreFails"] = (int)fails - 1;
+                return Server.Fail("score not saved");
+            }
             if (Member(req) == null) return Server.Fail("no race for student " + req["stuId"]);
             Race["scores"].AsArray().Add(req.DeepClone());
             return Server.Ok(null);

@@ -1,12 +1,14 @@
 using System;
 using System.Linq;
 using Google.Protobuf;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>The boat race (T1-T16) and its voice quiz (T7, S8), entered as the game enters it: from the lobby,
+    /// <summary>The boat race (T1-T16) and its voice quiz (T7, T17, S8), entered as the game enters it: from the lobby,
     /// when the class server's race message (IRC 10214) starts the team's race.</summary>
     public class RaceTests
     {
@@ -153,5 +155,115 @@ namespace Program.Tests
             Assert.Matches("RewardResult\\(Clone\\)\\n(.*\\n){3}\\s+Num  text \"能量\\+20\"", Screen(run, 2));
             Assert.Contains("<- app.api.lifeCycle.close {\"type\":2,\"onlineTime\":0,\"closeType\":3,\"sceneTag\":\"BeforeClassGame_RaceTrough\"}", run.Output);
         }
+            /// <summary>The own boat's frames sent to the host (position in the output, location), in order.</summary>
+        static List<(int at, PbMessage.Location loc)> OwnFrames(string output) =>
+            Regex.Matches(output, "(?m)^\\[app\\] <- app.sys.irc.frameSynchronize (.*)$").Select(m =>
+                (m.Index, PbMessage.ClientMessage.Parser.ParseFrom(JsonNode.Parse(m.Groups[1].Value)["clientMes"].AsArray()
+                    .Select(b => (byte)(int)b).ToArray()).Sender.Location)).ToList();
+
+        /// <summary>The own boat's last frame sent before the n-th `screen` print.</summary>
+        static PbMessage.Location AtScreen(GameRun.Result run, int n)
+        {
+            int screen = Regex.Matches(run.Output, "(?m)^ApplicationQuit$")[n].Index;
+            return OwnFrames(run.Output).Last(f => f.at < screen).loc;
+        }
+
+        [Fact]
+        public void TheArrowKeysSteerAndSpeedTheBoatAndAWallDiziesAndStopsIt()
+        {
+            string lefts = string.Concat(Enumerable.Repeat("key LeftArrow\nwait 0.2\n", 5));
+            var run = Race("wait 12\nscreen\n" + lefts + "screen\nwait 0.5\nscreen\nwait 0.5\nscreen\nkey RightArrow\nwait 0.5\nscreen\n" +
+                           "key LeftArrow\nkey RightArrow\nwait 0.5\nscreen\n");
+            var frames = OwnFrames(run.Output);
+            // The largest move between two frames (1/15 s apart) from the n-th screen print to the next.
+            float most(int n, Func<PbMessage.Location, float> axis)
+            {
+                int from = frames.FindLastIndex(f => f.loc.Equals(AtScreen(run, n))), to = frames.FindLastIndex(f => f.loc.Equals(AtScreen(run, n + 1)));
+                return Enumerable.Range(from + 1, to - from).Max(k => axis(frames[k].loc) - axis(frames[k - 1].loc));
+            }
+            // Cruising: baseSpeed 180 px/s at 30 fps is 3 units a second, 0.2 between two frames.
+            var start = AtScreen(run, 0);
+            int i = frames.FindLastIndex(f => f.loc.Equals(start));
+            Assert.Equal(0.2f, frames[i].loc.Y - frames[i - 1].loc.Y, 3);
+            // The left arrow turns left, into the left wall: the hit is logged (100.8), the boat is dizzy and stays put.
+            Assert.True(AtScreen(run, 1).X < start.X - 0.5f);
+            int hit = run.Output.IndexOf("<- app.bus.api.sno {\"eventtype\":\"\",\"sno\":\"100.8\"", StringComparison.Ordinal);
+            Assert.True(hit > 0);
+            Assert.Matches("\\n  player\\n(.*\\n){5}    Dizziness\\n", Screen(run, 1) + Screen(run, 2));
+            var after = frames.Where(f => f.at > hit).Take(11).ToList();
+            Assert.True(after[10].loc.Y - after[0].loc.Y < 1f);
+            // The right arrow turns right (faster than the bounce's drift), both arrows speed the boat up (bothPaddle 360 px/s).
+            Assert.True(most(2, l => l.X) < 0.06f && most(3, l => l.X) > 0.08f);
+            Assert.True(most(4, l => l.Y) > 0.3f);
+        }
+
+        [Fact]
+        public void BelowSixtyTheQuizRetriesAndAfterTheFinishTheEndCountdownOpensTheReviewAndResendsTheCachedScore()
+        {
+            const string quiz = "Canvas/VoiceInteractManager/VoiceInteract(Clone)";
+            var run = Race("wait 24\nsay 春眠\ntap " + quiz + "/Volume\nwait 1.2\nscreen\nwait 6\nsay 春眠不觉晓\nwait 14\n" +
+                           Irc("220", "{}", "t") + "wait 7\nscreen\ntap " + quiz + "/CloseBtn\nwait 1\nscreen\n" +
+                           "tap Canvas/UIButtonParent/UIObservatePanel/evalResultBtn\nwait 1\nscreen\n", "{\"race\": {\"reportScoreFails\": 1}}");
+            string o = run.Output;
+            // Two of five words read: 48 points, "again", and reading starts over without a report.
+            Assert.Contains("EvalResult  spine again", Screen(run, 0));
+            var starts = Regex.Matches(o, "<- app.bus.voiceRecoginze \\{\"content\":\"春眠不觉晓\",\"isChinese\":true,\"timeOutLength\":120,\"type\":1");
+            Assert.Equal(2, starts.Count);
+            var reports = Regex.Matches(o, "\\[server\\] /v1/student/puzzle/preGame/reportScore .*totalScore\":(\\d+).* -> (.*)");
+            Assert.Equal(2, reports.Count);
+            Assert.True(reports[0].Index > starts[1].Index);
+            // The pass (90) is not saved, so it is cached; the boat goes on all the same.
+            Assert.Equal("90", reports[0].Groups[1].Value);
+            Assert.StartsWith("{\"stat\":0", reports[0].Groups[2].Value);
+            Assert.Contains("<- app.sys.irc.evalSuccess {\"stuId\":10001,\"roomId\":\"room-801\",\"type\":1000107,\"score\":90", o);
+            // After the finish the end countdown (IRC 220) starts spectating and opens the review, which sends the cache again.
+            int countdown = o.IndexOf("push app.app.api.ircMessage {\"key\":\"220\"", StringComparison.Ordinal);
+            Assert.True(reports[1].Index > countdown);
+            Assert.StartsWith("{\"stat\":1", reports[1].Groups[2].Value);
+            var review = Screen(run, 1);
+            Assert.Contains("EndTime  text \"倒计时：00:5", review);
+            Assert.Matches("UIObservatePanel\\n(.*\\n){3}\\s+icon  image head_default_\\d\\n\\s+name  text \"小[军芳红刚丽]\"", review);
+            Assert.Contains("VoiceInteract(Clone)\n      TitleText  text \"<color=#FF7D20>第</color><color=#FA5F38>1</color>", review);
+            Assert.Contains("HanZi  text \"春\"", review);
+            // The live ranking: the finisher first, then by distance (the robots ahead of the classmates left at the start).
+            var rows = Regex.Matches(review, "Content  text \"(.+)\"").Select(m => m.Groups[1].Value).ToList();
+            Assert.Equal("小明", rows[0]);
+            Assert.Equal(new[] { "小军", "小芳" }, rows.Skip(1).Take(2).OrderBy(n => n));
+            // Closed, then opened again from the observe panel's review button.
+            Assert.DoesNotContain("VoiceInteract(Clone)", Screen(run, 2));
+            Assert.Contains("VoiceInteract(Clone)\n      TitleText", Screen(run, 3));
+            Assert.Equal(2, Regex.Matches(o, "<- app.bus.api.sno \\{[^\\n]*\"sno\":\"100.7\"[^\\n]*reading_panel").Count);
+        }
+
+        [Fact]
+        public void TheWordsAreLaidOutWithTheirPunctuationAndTheSavedResultGivesTheReviewItsScores()
+        {
+            var measure = new UnityEngine.GameObject("WidthWord").AddComponent<VoiceWordItem>();
+            Text(out measure.hanZiText); Text(out measure.pinYinText); Text(out measure.leftSpecialText); Text(out measure.rightSpecialText);
+            var arr = new List<string> { "“", "春", "眠", "”", "，", "不", "觉", "晓", "。", "\n", "处", "处" };
+            var rows = HanZiCharTools.ParseWords("chun mian bu jue xiao chu chu", "“", arr, VoiceInteractType.VoiceInteractType_Answer, false, 301, measure.gameObject);
+            var words = rows.SelectMany(r => r.voiceWordslist).ToList();
+            // The opening quote joins the next word; closing marks go after the word before; no pinyin taken for marks.
+            Assert.Equal(new[] { "“春", "眠”，", "不", "觉", "晓。", "处", "处" }, words.Select(w => w.contentHanZi));
+            Assert.Equal(new[] { "“", "", "", "", "", "", "" }, words.Select(w => w.prefixPunctuation));
+            Assert.Equal("”，", words[1].suffixPunctuation);
+            Assert.Equal(new[] { "chun", "mian", "bu", "jue", "xiao", "chu", "chu" }, words.Select(w => w.contentPinYin));
+            // A line break starts a new row; every paragraph's first row is indented by 150.
+            Assert.Equal(new[] { 5, 2 }, rows.Select(r => r.voiceWordslist.Count));
+            Assert.Equal(150f, rows[1].voiceWordslist[0].location_x);
+            Assert.True(words[1].location_x > words[0].location_x);
+
+            // A review reads the scores from the result file saved for the topic, by word.
+            GameConfig.plan_id = 5001;
+            RecoginzeResultFile.WriteRecoginzeResultFile("{\"type\":2,\"recResult\":{\"asr_content\":{\"total_score\":62,\"nbest\":[" +
+                string.Join(",", new[] { 90, 20, 90, 90, 20, 90, 90 }.Select(n => "{\"word\":\"x\",\"score\":" + n + "}")) + "]}}}", 301);
+            var scored = HanZiCharTools.ParseWords("chun mian bu jue xiao chu chu", "“", arr, VoiceInteractType.VoiceInteractType_ResultReView, true, 301, measure.gameObject)
+                .SelectMany(r => r.voiceWordslist).Select(w => w.score);
+            Assert.Equal(new[] { 90, 20, 90, 90, 20, 90, 90 }, scored);
+            Assert.All(HanZiCharTools.ParseWords("chun", "“", new List<string> { "春" }, VoiceInteractType.VoiceInteractType_ResultReView, true, 999, measure.gameObject)
+                .SelectMany(r => r.voiceWordslist), w => Assert.Equal(0, w.score));
+        }
+
+        static void Text(out UnityEngine.UI.Text text) => text = new UnityEngine.GameObject("t").AddComponent<UnityEngine.UI.Text>();
     }
 }
