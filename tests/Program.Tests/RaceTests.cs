@@ -81,11 +81,12 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheFirstRaceTeachesTheKeysTheReturnButtonLeavesAndTheNextRaceOpensThePreview()
+        public void TheFirstRaceTeachesTheKeysTheReturnButtonLeavesAndTheNextRaceOpensThePreviewWhoseMicrophoneAlertCanBeCancelled()
         {
             var run = Race("wait 3\nscreen\ntap Canvas/CanvasMask/RaceGuide(Clone)/ContinueBtn\nwait 0.5\nscreen\nkey LeftArrow\nwait 2\nkey RightArrow\n" +
                            "wait 2.5\nkey LeftArrow\nkey RightArrow\nwait 3\nscreen\ntap Canvas/CanvasTop/Return(Clone)/LeftReturn\nwait 0.5\nscreen\n" +
-                           "tap Canvas/CanvasTop/AlertPanel(Clone)/Sure\nwait 5\nscreen\nSTART\nwait 10\nscreen\n", startsIn: 40);
+                           "tap Canvas/CanvasTop/AlertPanel(Clone)/Sure\nwait 5\nscreen\nSTART\nwait 10\nscreen\n" +
+                           "tap Canvas/CanvasMask/AlertPanel(Clone)/Cancel\nwait 1\nscreen\n", "{\"micPermission\": false}", startsIn: 40);
             Assert.Contains("RaceGuide(Clone)\n      GuideMonkey\n        board", Screen(run, 0));
             Assert.Matches("PcGuide\\n\\s+hand\\(Clone\\)\\n\\s+MesUp\\n\\s+Text  text \"按住键盘左键，控制小船前进方向\"", Screen(run, 1));
             Assert.Contains("Name  text \"小明\"", Screen(run, 1));
@@ -99,6 +100,10 @@ namespace Program.Tests
             var again = Screen(run, 5);
             Assert.DoesNotContain("RaceGuide", again);
             Assert.Contains("VoiceInteract(Clone)\n      TitleText", again);
+            // Its microphone check is optional: denied, the alert offers Cancel, which closes it without waiting for the settings.
+            Assert.Matches("CanvasMask\\n    AlertPanel\\(Clone\\)\\n      Description  text \"闯关过程中需要使用麦克风，请打开麦克风权限\"\\n(.*\\n){2}      Cancel\\n", again);
+            Assert.DoesNotContain("AlertPanel", Screen(run, 6));
+            Assert.DoesNotContain("麦克风异常", run.Output);
         }
 
         /// <summary>A frame of another player as the relay pushes it: stuId at (-1, y), paddling left.</summary>
