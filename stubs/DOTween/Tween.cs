@@ -362,5 +362,4 @@ namespace DG.Tweening.Plugins.Options
     public struct FloatOptions { public bool snapping; }
     public struct VectorOptions { public bool snapping; }
     public struct ColorOptions { public bool alphaOnly; }
-    public struct StringOptions { public bool richTextEnabled; }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI graphics: Graphic, MaskableGraphic, Text, Image, RawImage, masks and
-// the Shadow/Outline effects. Plain data: nothing is drawn; `screen` prints them through the describers.
+// Stand-in for Unity's UnityEngine.UI graphics: Graphic, MaskableGraphic, Text, Image, RawImage and the
+// Shadow/Outline effects. Plain data: nothing is drawn; `screen` prints them through the describers.
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -99,13 +99,6 @@ namespace UnityEngine.UI
     {
         public Texture texture;
     }
-
-    public class Mask : UIBehaviour
-    {
-        public bool showMaskGraphic = true;
-    }
-
-    public class RectMask2D : UIBehaviour { }
 
     public abstract class BaseMeshEffect : UIBehaviour { }
 

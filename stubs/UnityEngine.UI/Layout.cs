@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI layout components: LayoutGroup and its kinds, ContentSizeFitter,
+// Stand-in for Unity's UnityEngine.UI layout components: ContentSizeFitter,
 // LayoutElement, LayoutRebuilder. Plain data: there is no layout engine; ContentSizeFitter sets the size of
 // its object to the preferred size of a text on it when asked.
 using System;
@@ -50,36 +50,6 @@ namespace UnityEngine.UI
             w = h = 0;
             return false;
         }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public abstract class LayoutGroup : UIBehaviour { }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing;
-        public bool childForceExpandWidth = true;
-        public bool childForceExpandHeight = true;
-        public bool childControlWidth = true;
-        public bool childControlHeight = true;
-        public bool reverseArrangement;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-
-        public Corner startCorner = Corner.UpperLeft;
-        public Axis startAxis = Axis.Horizontal;
-        public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing = Vector2.zero;
-        public Constraint constraint = Constraint.Flexible;
-        public int constraintCount = 2;
     }
 
     public static class LayoutRebuilder

@@ -1,5 +1,5 @@
 // Stand-in for TextMesh Pro (namespace TMPro): TMP_Text, TextMeshProUGUI, TextMeshPro, TMP_FontAsset,
-// TMP_InputField, ShaderUtilities. Plain data: text, colour, font and material are held, nothing is drawn.
+// ShaderUtilities. Plain data: text, colour, font and material are held, nothing is drawn.
 using System;
 using UnityEngine;
 using UnityEngine.Events;
@@ -79,58 +79,4 @@ namespace TMPro
 
     /// <summary>The world-space text (a MeshRenderer in Unity); here the same plain data.</summary>
     public class TextMeshPro : TMP_Text { }
-
-    public class TMP_InputField : Selectable
-    {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class SelectionEvent : UnityEvent<string> { }
-
-        public TMP_Text textComponent;
-        public Graphic placeholder;
-        public int characterLimit;
-        public bool readOnly;
-        [SerializeField] private string m_Text = "";
-
-        private OnChangeEvent m_OnValueChanged;
-        private SubmitEvent m_OnEndEdit;
-        private SubmitEvent m_OnSubmit;
-        private SelectionEvent m_OnSelect;
-        private SelectionEvent m_OnDeselect;
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged ??= new OnChangeEvent(); set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit ??= new SubmitEvent(); set => m_OnEndEdit = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit ??= new SubmitEvent(); set => m_OnSubmit = value; }
-        public SelectionEvent onSelect { get => m_OnSelect ??= new SelectionEvent(); set => m_OnSelect = value; }
-        public SelectionEvent onDeselect { get => m_OnDeselect ??= new SelectionEvent(); set => m_OnDeselect = value; }
-
-        public bool isFocused => EventSystem.current.currentSelectedGameObject == gameObject;
-
-        public string text
-        {
-            get => m_Text;
-            set => SetText(value, true);
-        }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
-
-        private void SetText(string value, bool sendCallback)
-        {
-            value ??= "";
-            if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-            if (m_Text == value) return;
-            m_Text = value;
-            if (textComponent != null) textComponent.text = value;
-            if (placeholder != null) placeholder.enabled = value.Length == 0;
-            if (sendCallback) onValueChanged.Invoke(value);
-        }
-
-        public override void OnSelect(BaseEventData eventData) { onSelect.Invoke(m_Text); }
-        public override void OnDeselect(BaseEventData eventData) { onDeselect.Invoke(m_Text); }
-
-        public void ActivateInputField() { EventSystem.current.SetSelectedGameObject(gameObject); }
-        public void DeactivateInputField()
-        {
-            if (EventSystem.current.currentSelectedGameObject == gameObject) EventSystem.current.SetSelectedGameObject(null);
-        }
-    }
 }

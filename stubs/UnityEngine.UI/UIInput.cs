@@ -71,25 +71,15 @@ namespace UnityEngine.EventSystems
             var go = FindActive(path, "type");
             if (go == null) return;
             var field = go.GetComponent<InputField>();
-            var tmpField = go.GetComponent<TMP_InputField>();
-            if (field == null && tmpField == null)
+            if (field == null)
             {
                 Debug.Log("type: no input field on " + path);
                 return;
             }
             EventSystem.current.SetSelectedGameObject(go);
-            if (field != null)
-            {
-                field.text = text;
-                field.onEndEdit.Invoke(field.text);
-                field.onSubmit.Invoke(field.text);
-            }
-            else
-            {
-                tmpField.text = text;
-                tmpField.onEndEdit.Invoke(tmpField.text);
-                tmpField.onSubmit.Invoke(tmpField.text);
-            }
+            field.text = text;
+            field.onEndEdit.Invoke(field.text);
+            field.onSubmit.Invoke(field.text);
         }
 
         private static GameObject FindActive(string path, string command)
@@ -177,7 +167,6 @@ namespace UnityEngine.EventSystems
                 case Slider s: return "slider " + s.value.ToString("0.##", CultureInfo.InvariantCulture);
                 case Toggle t: return t.isOn ? "toggle on" : "toggle off";
                 case InputField f: return "input \"" + f.text + "\"";
-                case TMP_InputField f: return "input \"" + f.text + "\"";
                 case Button btn: return btn.interactable ? null : "button disabled";
                 default: return null;
             }

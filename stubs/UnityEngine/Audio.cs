@@ -48,13 +48,6 @@ namespace UnityEngine
         public void Stop() { startedAt = -1; paused = false; }
         public void Pause() => paused = true;
         public void UnPause() => paused = false;
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-    }
-
-    public sealed class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1;
-        public static bool pause { get; set; }
     }
 
     public static class Microphone

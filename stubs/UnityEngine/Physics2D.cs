@@ -109,7 +109,6 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class EdgeCollider2D : Collider2D { public Vector2[] points { get; set; } = new Vector2[0]; }
     public sealed class PhysicsMaterial2D : Object { public float friction { get; set; } = 0.4f; public float bounciness { get; set; } }
 
     public struct ContactPoint2D
@@ -266,7 +265,6 @@ namespace UnityEngine
     public class BoxCollider : Collider { public Vector3 size { get; set; } = Vector3.one; public Vector3 center { get; set; } }
     public class SphereCollider : Collider { public float radius { get; set; } = 0.5f; public Vector3 center { get; set; } }
     public class CapsuleCollider : Collider { public float radius { get; set; } = 0.5f; public float height { get; set; } = 2; public Vector3 center { get; set; } }
-    public class MeshCollider : Collider { }
     public static class Physics
     {
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, -1);

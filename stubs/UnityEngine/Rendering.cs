@@ -190,19 +190,6 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class MeshRenderer : Renderer { }
-    public sealed class LineRenderer : Renderer
-    {
-        Vector3[] pts = new Vector3[0];
-        public int positionCount { get => pts.Length; set => Array.Resize(ref pts, value); }
-        public void SetPosition(int i, Vector3 p) => pts[i] = p;
-        public Vector3 GetPosition(int i) => pts[i];
-        public float startWidth { get; set; }
-        public float endWidth { get; set; }
-        public Color startColor { get; set; }
-        public Color endColor { get; set; }
-        public bool useWorldSpace { get; set; } = true;
-    }
 
     public sealed class Camera : Behaviour
     {
@@ -276,13 +263,5 @@ namespace UnityEngine
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
-    }
-
-    public sealed class CanvasRenderer : Component
-    {
-        public bool cull { get; set; }
-        public void SetAlpha(float a) { }
-        public float GetAlpha() => 1;
-        public void SetColor(Color c) { }
     }
 }

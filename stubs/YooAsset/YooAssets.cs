@@ -12,8 +12,6 @@ namespace YooAsset
 {
     public enum EOperationStatus { None, Processing, Succeed, Failed }
 
-    public enum EPlayMode { EditorSimulateMode, OfflinePlayMode, HostPlayMode, WebPlayMode }
-
     public interface ILogger
     {
         void Log(string message);
@@ -23,9 +21,7 @@ namespace YooAsset
     }
 
     public abstract class InitializeParameters { }
-    public class EditorSimulateModeParameters : InitializeParameters { public string SimulateManifestFilePath; }
     public class OfflinePlayModeParameters : InitializeParameters { }
-    public class HostPlayModeParameters : InitializeParameters { public string DefaultHostServer; public string FallbackHostServer; }
 
     /// <summary>Runs queued work on the next frame (Player.onFrame), in order.</summary>
     internal static class NextFrame
