@@ -94,25 +94,10 @@ namespace DG.Tweening
             }
             return n;
         }
-
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in tweens.ToArray())
-            {
-                if (complete) t.DoComplete();
-                t.DoKill();
-                n++;
-            }
-            return n;
-        }
     }
 
     public static class TweenSettingsExtensions
     {
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { if (t != null) t.target = target; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { if (t != null && !t.started) t.loops = loops == 0 ? 1 : loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
@@ -125,25 +110,14 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null && !t.started && t.isActive) t.delay = delay; return t; }
         public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween { if (t != null && !t.started) t.speedBased = isSpeedBased; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPlay = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
 
         public static Sequence Append(this Sequence s, Tween t)
         {
             if (s == null || s.Locked || t == null) return s;
             s.lastAppendAt = s.duration;
             s.Add(s.duration, t, null);
-            return s;
-        }
-        public static Sequence Prepend(this Sequence s, Tween t)
-        {
-            if (s == null || s.Locked || t == null) return s;
-            s.ShiftAll(t.FullDuration);
-            s.lastAppendAt = 0f;
-            s.Add(0f, t, null);
             return s;
         }
         public static Sequence Join(this Sequence s, Tween t)
@@ -165,28 +139,10 @@ namespace DG.Tweening
             s.lastAppendAt = s.duration;
             return s;
         }
-        public static Sequence PrependInterval(this Sequence s, float interval)
-        {
-            if (s == null || s.Locked) return s;
-            s.ShiftAll(interval);
-            return s;
-        }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
             if (s == null || s.Locked || callback == null) return s;
             s.Add(s.duration, null, callback);
-            return s;
-        }
-        public static Sequence PrependCallback(this Sequence s, TweenCallback callback)
-        {
-            if (s == null || s.Locked || callback == null) return s;
-            s.Add(0f, null, callback);
-            return s;
-        }
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
-        {
-            if (s == null || s.Locked || callback == null) return s;
-            s.Add(atPosition, null, callback);
             return s;
         }
     }
@@ -212,11 +168,6 @@ namespace DG.Tweening
         {
             if (t != null && t.isActive && !t.isPlaying && !t.isComplete) { t.isPlaying = true; DOTween.Call(t.onPlay); }
             return t;
-        }
-        public static void TogglePause(this Tween t)
-        {
-            if (t == null) return;
-            if (t.isPlaying) t.Pause(); else t.Play();
         }
         public static void Restart(this Tween t, bool includeDelay = true)
         {
@@ -244,9 +195,6 @@ namespace DG.Tweening
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
             => On<Vector3, VectorOptions>(target, () => target.position, x => target.position = x, endValue, duration);
-
-        public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-            => On<Vector3, VectorOptions>(target, () => target.localPosition, x => target.localPosition = x, endValue, duration);
 
         public static TweenerCore<float, float, FloatOptions> DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
             => On<float, FloatOptions>(target, () => target.localPosition.x,

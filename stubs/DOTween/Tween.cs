@@ -181,13 +181,6 @@ namespace DG.Tweening
             if (end > duration) duration = end;
         }
 
-        internal void ShiftAll(float by)
-        {
-            foreach (var it in items) it.at += by;
-            duration += by;
-            lastAppendAt += by;
-        }
-
         internal override void Render(int loop, float t)
         {
             for (int i = 0; i < items.Count && isActive; i++)

@@ -194,7 +194,6 @@ namespace Spine
         public void SetToSetupPose() { SetBonesToSetupPose(); SetSlotsToSetupPose(); }
         public void SetBonesToSetupPose() { }
         public void SetSlotsToSetupPose() { foreach (var s in slots.Values) s.SetToSetupPose(); }
-        public void UpdateWorldTransform() { }
 
         public Bone FindBone(string boneName)
         {
@@ -217,11 +216,6 @@ namespace Spine
             if (!attachments.TryGetValue(key, out var a)) attachments[key] = a = new Attachment(attachmentName);
             return a;
         }
-
-        public void SetAttachment(string slotName, string attachmentName)
-        {
-            FindSlot(slotName).Attachment = GetAttachment(slotName, attachmentName);
-        }
     }
 
     public class AnimationStateData
@@ -231,7 +225,6 @@ namespace Spine
         public float DefaultMix { get; set; }
         public void SetMix(string fromName, string toName, float duration) { }
         public void SetMix(Animation from, Animation to, float duration) { }
-        public float GetMix(Animation from, Animation to) => DefaultMix;
     }
 
     public class TrackEntry
@@ -279,7 +272,6 @@ namespace Spine
         public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
         readonly List<TrackEntry> tracks = new List<TrackEntry>();
-        static readonly Animation emptyAnimation = new Animation("<empty>", 0f);
 
         public AnimationState(AnimationStateData data) { Data = data; }
 
@@ -337,26 +329,6 @@ namespace Spine
             entry.Delay = delay;
             last.next = entry;
             return entry;
-        }
-
-        public TrackEntry SetEmptyAnimation(int trackIndex, float mixDuration)
-        {
-            var e = SetAnimation(trackIndex, emptyAnimation, false);
-            e.MixDuration = mixDuration;
-            return e;
-        }
-
-        public TrackEntry AddEmptyAnimation(int trackIndex, float mixDuration, float delay)
-        {
-            var e = AddAnimation(trackIndex, emptyAnimation, false, delay);
-            e.MixDuration = mixDuration;
-            return e;
-        }
-
-        public void SetEmptyAnimations(float mixDuration)
-        {
-            for (int i = 0; i < tracks.Count; i++)
-                if (tracks[i] != null) SetEmptyAnimation(i, mixDuration);
         }
 
         public void ClearTrack(int trackIndex)

@@ -31,8 +31,6 @@ namespace Spine.Unity
             return data;
         }
 
-        public AnimationStateData GetAnimationStateData() => new AnimationStateData(GetSkeletonData(true)) { DefaultMix = defaultMix };
-
         public void Clear() { data = null; }
     }
 
@@ -196,8 +194,6 @@ namespace Spine.Unity
             _skeleton = null;
             _state = null;
         }
-
-        public bool MatchRectTransformWithBounds() => true;
 
         public virtual void Update()
         {

@@ -83,15 +83,6 @@ namespace UniFramework.Machine
             _curNode.OnEnter();
         }
 
-        public void SetBlackboardValue(string key, object value) => _blackboard[key] = value;
-
-        public object GetBlackboardValue(string key)
-        {
-            if (_blackboard.TryGetValue(key, out var v)) return v;
-            Debug.LogWarning($"Not found blackboard value : {key}");
-            return null;
-        }
-
         IStateNode TryGetNode(string nodeName)
         {
             _nodes.TryGetValue(nodeName, out var n);

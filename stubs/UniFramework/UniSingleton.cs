@@ -32,11 +32,6 @@ namespace UniFramework.Singleton
             if (_instance != null) throw new Exception($"{typeof(T)} instance already created.");
             _instance = this as T;
         }
-
-        protected void DestroyInstance()
-        {
-            _instance = null;
-        }
     }
 
     /// <summary>The MonoBehaviour that drives UniSingleton (kept by DontDestroyOnLoad).</summary>
@@ -87,14 +82,6 @@ namespace UniFramework.Singleton
                 w.singleton.OnUpdate();
         }
 
-        public static T GetSingleton<T>() where T : class, ISingleton
-        {
-            foreach (var w in _wrappers)
-                if (w.singleton.GetType() == typeof(T)) return (T)w.singleton;
-            Debug.LogError($"Not found manager : {typeof(T)}");
-            return null;
-        }
-
         public static T CreateSingleton<T>(int priority = 0) where T : class, ISingleton => CreateSingleton<T>(null, priority);
 
         public static T CreateSingleton<T>(object createParam, int priority = 0) where T : class, ISingleton
@@ -113,18 +100,6 @@ namespace UniFramework.Singleton
             _wrappers.Add(wrapper);
             _wrappers.Sort((a, b) => b.priority.CompareTo(a.priority));
             return module;
-        }
-
-        public static bool DestroySingleton<T>() where T : class, ISingleton
-        {
-            for (int i = 0; i < _wrappers.Count; i++)
-            {
-                if (_wrappers[i].singleton.GetType() != typeof(T)) continue;
-                _wrappers[i].singleton.OnDestroy();
-                _wrappers.RemoveAt(i);
-                return true;
-            }
-            return false;
         }
 
         public static bool Contains<T>() where T : class, ISingleton

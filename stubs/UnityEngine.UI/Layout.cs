@@ -34,13 +34,6 @@ namespace UnityEngine.UI
             if (PreferredSize(out float w, out _)) rt.sizeDelta = new Vector2(w, rt.sizeDelta.y);
         }
 
-        public virtual void SetLayoutVertical()
-        {
-            var rt = transform as RectTransform;
-            if (verticalFit != FitMode.PreferredSize || rt == null) return;
-            if (PreferredSize(out _, out float h)) rt.sizeDelta = new Vector2(rt.sizeDelta.x, h);
-        }
-
         private bool PreferredSize(out float w, out float h)
         {
             var text = GetComponent<Text>();
@@ -54,7 +47,5 @@ namespace UnityEngine.UI
 
     public static class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }

@@ -79,13 +79,6 @@ namespace UnityEngine.UI
             m_First = Clamp(m_First);
         }
 
-        public void ClearCells()
-        {
-            ReturnAll();
-            totalCount = 0;
-            m_First = 0;
-        }
-
         public void ScrollToCell(int index, float speed) => ScrollTo(index);
         public void ScrollToCellWithinTime(int index, float time) => ScrollTo(index);
 

@@ -168,23 +168,6 @@ namespace UnityEngine.UI
             foreach (var t in m_Toggles) if (t != null && t.isOn) return true;
             return false;
         }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            foreach (var t in m_Toggles) if (t != null && t.isOn) yield return t;
-        }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (t == null) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
-            allowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable
@@ -218,8 +201,6 @@ namespace UnityEngine.UI
             get => Math.Abs(maxValue - minValue) < 1e-6f ? 0f : (value - minValue) / (maxValue - minValue);
             set => this.value = minValue + (maxValue - minValue) * value;
         }
-
-        public void SetValueWithoutNotify(float input) => Set(input, false);
 
         private void Set(float input, bool sendCallback)
         {
@@ -290,8 +271,6 @@ namespace UnityEngine.UI
             set => SetText(value, true);
         }
 
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
-
         private void SetText(string value, bool sendCallback)
         {
             value ??= "";
@@ -301,12 +280,6 @@ namespace UnityEngine.UI
             if (textComponent != null) textComponent.text = value;
             if (placeholder != null) placeholder.enabled = value.Length == 0;
             if (sendCallback) onValueChanged.Invoke(value);
-        }
-
-        public void ActivateInputField() { EventSystem.current.SetSelectedGameObject(gameObject); }
-        public void DeactivateInputField()
-        {
-            if (EventSystem.current.currentSelectedGameObject == gameObject) EventSystem.current.SetSelectedGameObject(null);
         }
     }
 

@@ -72,7 +72,6 @@ namespace TMPro
         public float preferredHeight => (text ?? "").Split('\n').Length * fontSize;
 
         public void SetText(string sourceText) { text = sourceText; }
-        public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false) { }
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -19,7 +19,6 @@ namespace UnityEngine
     {
         internal string stateName;
         internal double startedAt;
-        public bool IsName(string name) => stateName == name;
         public int shortNameHash => Animator.StringToHash(stateName ?? "");
         public int fullPathHash => shortNameHash;
         public float length => 1f;
@@ -50,19 +49,12 @@ namespace UnityEngine
         public void Play(string stateName, int layer) => Play(stateName, layer, 0);
         public void Play(string stateName, int layer, float normalizedTime) { state = stateName; stateStart = Player.scaledTime; }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0) { state = stateNameHash.ToString(); stateStart = Player.scaledTime; }
-        public void CrossFade(string stateName, float duration, int layer = -1) => Play(stateName, layer);
-        public void CrossFadeInFixedTime(string stateName, float duration, int layer = -1) => Play(stateName, layer);
         public void SetTrigger(string name) => triggers.Add(name);
         public void SetTrigger(int id) => triggers.Add(id.ToString());
         public void ResetTrigger(string name) => triggers.Remove(name);
         public void ResetTrigger(int id) => triggers.Remove(id.ToString());
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { stateName = state, startedAt = stateStart };
         public void Rebind() { }
         public void Update(float deltaTime) { }
     }
@@ -92,7 +84,6 @@ namespace UnityEngine
         public void Stop() => playingUntil = -1;
         public void Stop(string name) => playingUntil = -1;
         public bool IsPlaying(string name) => isPlaying;
-        public void AddClip(AnimationClip c, string newName) => states[newName] = new AnimationState { name = newName, clip = c };
         public System.Collections.IEnumerator GetEnumerator() => states.Values.GetEnumerator();
     }
 }

@@ -66,7 +66,6 @@ namespace UnityEngine
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }
         public static bool autorotateToLandscapeRight { get; set; }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
     }
 
     public static class SystemInfo
@@ -96,6 +95,5 @@ namespace UnityEngine
         public static Object Load(string path, Type type) => null;
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation(true);
-        public static void UnloadAsset(Object o) { }
     }
 }

@@ -14,11 +14,8 @@ namespace UnityEngine
         public int channels { get; set; } = 1;
         public int samples => (int)(length * frequency);
         public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
-        public bool LoadAudioData() => true;
-        public bool UnloadAudioData() => true;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => new AudioClip(name, frequency > 0 ? (float)lengthSamples / frequency : 1f) { channels = channels, frequency = frequency };
-        public bool SetData(float[] data, int offsetSamples) => true;
         public bool GetData(float[] data, int offsetSamples) => true;
     }
 
@@ -42,20 +39,16 @@ namespace UnityEngine
         public bool isPlaying => startedAt >= 0 && !paused && clip != null && (loop || Player.unscaledTime - startedAt < clip.length - 1e-6);
         public void Play() { startedAt = Player.unscaledTime; paused = false; }
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) { startedAt = Player.unscaledTime + delay; paused = false; }
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
         public void Stop() { startedAt = -1; paused = false; }
         public void Pause() => paused = true;
-        public void UnPause() => paused = false;
     }
 
     public static class Microphone
     {
         public static string[] devices => new string[0];
-        public static bool IsRecording(string deviceName) => false;
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) => new AudioClip("Microphone", lengthSec);
         public static void End(string deviceName) { }
-        public static int GetPosition(string deviceName) => 0;
     }
 }

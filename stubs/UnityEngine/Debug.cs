@@ -9,10 +9,8 @@ namespace UnityEngine
         static void W(string kind, object m) => Console.WriteLine(kind + (m == null ? "Null" : m.ToString()));
         public static void Log(object message) => W("", message);
         public static void Log(object message, Object context) => W("", message);
-        public static void LogFormat(string format, params object[] args) => W("", string.Format(format, args));
         public static void LogWarning(object message) => W("[Warning] ", message);
         public static void LogWarning(object message, Object context) => W("[Warning] ", message);
-        public static void LogWarningFormat(string format, params object[] args) => W("[Warning] ", string.Format(format, args));
         public static void LogError(object message) => W("[Error] ", message);
         public static void LogError(object message, Object context) => W("[Error] ", message);
         public static void LogErrorFormat(string format, params object[] args) => W("[Error] ", string.Format(format, args));

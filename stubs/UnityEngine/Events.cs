@@ -13,7 +13,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
-        public int GetPersistentEventCount() => 0;
         public abstract void RemoveAllListeners();
         internal static void Each<D>(List<D> ls, Action<D> call) where D : Delegate
         {

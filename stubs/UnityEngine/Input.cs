@@ -48,15 +48,11 @@ namespace UnityEngine
         public static bool anyKey { get { lock (gate) return held.Count > 0; } }
         public static bool anyKeyDown { get { lock (gate) return down.Count > 0; } }
         // Mouse buttons are the keys Mouse0..2 (the UI stand-in's tap presses Mouse0).
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         // Where the last tap or hold was (the UI stand-in sets it: a world object's screen point).
         public static Vector3 mousePosition { get; set; }
         public static int touchCount => 0;
         public static bool multiTouchEnabled { get; set; }
-        public static float GetAxis(string axisName) => 0;
-        public static float GetAxisRaw(string axisName) => 0;
     }
 
     public enum KeyCode

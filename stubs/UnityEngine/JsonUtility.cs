@@ -152,12 +152,6 @@ namespace UnityEngine
             Fill(obj, root, 0);
             return obj;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrEmpty(json)) return;
-            Fill(objectToOverwrite, Parse(json), 0);
-        }
 
         static JsonObject Parse(string json)
         {

@@ -63,8 +63,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
 
         public void SetRequestHeader(string name, string value) => headers[name] = value;
-        public string GetRequestHeader(string name) => headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name, out var v) ? v : null;
         public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -131,10 +129,8 @@ namespace UnityEngine.Networking
             return true;
         }
 
-        public void Abort() { if (!isDone) { isDone = true; result = Result.ConnectionError; error = "Request aborted"; op?.MarkDone(); UnityEngine.Player.pollers.Remove(Poll); } }
         public void Dispose() { }
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation

@@ -44,12 +44,6 @@ namespace UnityEngine
             float m = mass <= 0 ? 1 : mass;
             velocity += mode == ForceMode2D.Impulse ? force / m : force / m * Time.fixedDeltaTime;
         }
-        public void MovePosition(Vector2 p) => position = p;
-        public void MoveRotation(float angle) => rotation = angle;
-        public void Sleep() { }
-        public void WakeUp() { }
-        public bool IsSleeping() => false;
-        public bool IsAwake() => true;
     }
 
     public class Collider2D : Behaviour
@@ -71,7 +65,6 @@ namespace UnityEngine
             }
         }
         public bool OverlapPoint(Vector2 point) { var b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; }
-        public bool IsTouching(Collider2D other) => Physics2D.Overlaps(this, other);
     }
     public sealed class BoxCollider2D : Collider2D
     {
@@ -96,8 +89,6 @@ namespace UnityEngine
         Vector2[] pts = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
         public Vector2[] points { get => pts; set => pts = value ?? new Vector2[0]; }
         public int pathCount { get; set; } = 1;
-        public Vector2[] GetPath(int index) => pts;
-        public void SetPath(int index, Vector2[] points) => pts = points;
         internal override Vector2 LocalSize
         {
             get
@@ -133,8 +124,6 @@ namespace UnityEngine
         public bool enabled => true;
         public ContactPoint2D[] contacts { get; internal set; }
         public int contactCount => contacts.Length;
-        public ContactPoint2D GetContact(int index) => contacts[index];
-        public int GetContacts(ContactPoint2D[] result) { int n = Math.Min(result.Length, contacts.Length); Array.Copy(contacts, result, n); return n; }
     }
 
     public static class Physics2D
@@ -225,21 +214,9 @@ namespace UnityEngine
             foreach (var c in Player.AllComponents(false)) if (c is Collider2D col && col.enabledValue && col.OverlapPoint(point)) return col;
             return null;
         }
-        public static Collider2D OverlapCircle(Vector2 point, float radius)
-        {
-            foreach (var c in Player.AllComponents(false))
-                if (c is Collider2D col && col.enabledValue)
-                {
-                    var b = col.bounds;
-                    if (point.x + radius >= b.min.x && point.x - radius <= b.max.x && point.y + radius >= b.min.y && point.y - radius <= b.max.y) return col;
-                }
-            return null;
-        }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default;
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => default;
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => default;
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
-        public static void IgnoreCollision(Collider2D a, Collider2D b, bool ignore = true) { }
     }
 
     public struct RaycastHit2D

@@ -65,19 +65,10 @@ namespace UnityEngine
             return false;
         }
         static int BE(byte[] d, int o) => (d[o] << 24) | (d[o + 1] << 16) | (d[o + 2] << 8) | d[o + 3];
-        public bool LoadRawTextureData(byte[] data) { raw = data; return true; }
-        public byte[] GetRawTextureData() => raw ?? new byte[0];
         public byte[] EncodeToPNG() => raw ?? new byte[0];
-        public byte[] EncodeToJPG() => raw ?? new byte[0];
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public Color GetPixel(int x, int y) => Color.white;
-        public Color[] GetPixels() => new Color[Math.Max(0, width * height)];
-        public void SetPixel(int x, int y, Color c) { }
-        public void SetPixels(Color[] colors) { }
-        public bool Resize(int w, int h) { width = w; height = h; return true; }
-        public bool Reinitialize(int w, int h) => Resize(w, h);
     }
 
     public class RenderTexture : Texture
@@ -138,8 +129,6 @@ namespace UnityEngine
         public int GetInt(string n) => Get(n, 0);
         public void SetColor(string n, Color v) => props[n] = v;
         public Color GetColor(string n) => Get(n, Color.white);
-        public void SetVector(string n, Vector4 v) => props[n] = v;
-        public Vector4 GetVector(string n) => Get(n, Vector4.zero);
         public void SetTexture(string n, Texture v) => props[n] = v;
         public Texture GetTexture(string n) => Get<Texture>(n, null);
         static string K(int id) => "#" + id;
@@ -153,8 +142,6 @@ namespace UnityEngine
         public Texture GetTexture(int id) => Get<Texture>(K(id), null);
         public bool HasProperty(string n) => true;
         public bool HasProperty(int id) => true;
-        public void EnableKeyword(string k) { }
-        public void DisableKeyword(string k) { }
     }
 
     public class Renderer : Component
@@ -230,9 +217,6 @@ namespace UnityEngine
             return new Vector3((s.x - Screen.width / 2f) / (Screen.width / 2f) * orthographicSize * aspect + c.x,
                                (s.y - Screen.height / 2f) / (Screen.height / 2f) * orthographicSize + c.y, s.z + c.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / Screen.width, s.y / Screen.height, s.z);
         public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), Vector3.forward);
         public void Render() { }
     }
@@ -252,7 +236,6 @@ namespace UnityEngine
         public bool isRootCanvas { get { for (var t = transform.parent; t != null; t = t.parent) if (t.GetComponent<Canvas>() != null) return false; return true; } }
         public Canvas rootCanvas { get { Canvas r = this; for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) r = c; } return r; } }
         public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
-        public static void ForceUpdateCanvases() { }
         // A root canvas covers the screen.
         internal override void OnAdded() { if (transform.parent == null || isRootCanvas) ((RectTransform)transform).sizeDelta = new Vector2(Screen.width, Screen.height); }
     }

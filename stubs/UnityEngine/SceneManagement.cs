@@ -31,8 +31,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, Scene> activeSceneChanged;
         public static int sceneCount => 1;
         public static Scene GetActiveScene() => new Scene(Player.sceneName);
-        public static Scene GetSceneByName(string name) => name == Player.sceneName ? GetActiveScene() : default;
-        public static bool SetActiveScene(Scene scene) => true;
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         public Material material { get; set; } = new Material((Shader)null) { name = "Font Material" };
         public int fontSize { get; set; } = 14;
         public bool dynamic => true;
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontSize = size };
     }
 
     public struct TextGenerationSettings
@@ -57,7 +56,5 @@ namespace UnityEngine
             lineCount = perLine > 0 ? (str.Length + perLine - 1) / perLine : 0;
             return true;
         }
-        public float GetPreferredWidth(string str, TextGenerationSettings settings) => (str ?? "").Length * (settings.fontSize > 0 ? settings.fontSize : 14);
-        public float GetPreferredHeight(string str, TextGenerationSettings settings) => (settings.fontSize > 0 ? settings.fontSize : 14) * (settings.lineSpacing > 0 ? settings.lineSpacing : 1f);
     }
 }

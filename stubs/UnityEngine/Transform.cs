@@ -45,11 +45,6 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle) => lr = lr * Quaternion.AngleAxis(angle, axis);
         public void LookAt(Transform target) { }
         public void LookAt(Vector3 worldPosition) { }
-        public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(lossyScale, p);
-        public Vector3 InverseTransformPoint(Vector3 p) => Div(p - position, lossyScale);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         // ---- hierarchy
         public Transform parent { get => parentT; set => SetParent(value, true); }
@@ -66,9 +61,7 @@ namespace UnityEngine
             var l = parentT.children; l.Remove(this);
             l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
         public Transform Find(string n)
         {
@@ -106,8 +99,6 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
         Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f), _pivot = new Vector2(0.5f, 0.5f), _sizeDelta = new Vector2(100, 100);
         public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
         public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
@@ -128,30 +119,6 @@ namespace UnityEngine
         {
             get => anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
             set { var d = value - offsetMax; _sizeDelta += d; anchoredPosition += Vector2.Scale(d, _pivot); }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float s)
-        {
-            var ps = parentSize;
-            if (axis == Axis.Horizontal) _sizeDelta.x = s - ps.x * (_anchorMax.x - _anchorMin.x);
-            else _sizeDelta.y = s - ps.y * (_anchorMax.y - _anchorMin.y);
-        }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float s)
-        {
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, s);
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect; var p = position; var sc = lossyScale;
-            corners[0] = p + Vector3.Scale(sc, new Vector3(r.xMin, r.yMin));
-            corners[1] = p + Vector3.Scale(sc, new Vector3(r.xMin, r.yMax));
-            corners[2] = p + Vector3.Scale(sc, new Vector3(r.xMax, r.yMax));
-            corners[3] = p + Vector3.Scale(sc, new Vector3(r.xMax, r.yMin));
-        }
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
         }
         internal void CopyRect(RectTransform o) { _anchorMin = o._anchorMin; _anchorMax = o._anchorMax; _pivot = o._pivot; _sizeDelta = o._sizeDelta; }
     }

@@ -17,7 +17,5 @@ namespace UnityEngine.U2D
             if (!sprites.TryGetValue(name, out var s)) sprites[name] = s = Sprite.Placeholder(name);
             return s;
         }
-        public int GetSprites(Sprite[] result) { int i = 0; foreach (var s in sprites.Values) { if (i >= result.Length) break; result[i++] = s; } return i; }
-        public bool CanBindTo(Sprite sprite) => true;
     }
 }

@@ -136,22 +136,9 @@ namespace YooAsset
             c?.Invoke(this);
         }
 
-        public TAsset GetAssetObject<TAsset>() where TAsset : UnityEngine.Object => AssetObject as TAsset;
-
         public GameObject InstantiateSync() => Instantiate(null, false);
         public GameObject InstantiateSync(Transform parent) => Instantiate(parent, false);
         public GameObject InstantiateSync(Transform parent, bool worldPositionStays) => Instantiate(parent, worldPositionStays);
-
-        public InstantiateOperation InstantiateAsync(Transform parent = null, bool worldPositionStays = false)
-        {
-            var op = new InstantiateOperation();
-            NextFrame.Add(() =>
-            {
-                op.Result = Instantiate(parent, worldPositionStays);
-                op.Finish(op.Result != null, op.Result != null ? null : "Failed to instantiate " + location);
-            });
-            return op;
-        }
 
         GameObject Instantiate(Transform parent, bool worldPositionStays)
         {
@@ -191,9 +178,7 @@ namespace YooAsset
             c?.Invoke(this);
         }
 
-        public string GetRawFilePath() => path;
         public string GetRawFileText() => path == null ? null : System.IO.File.ReadAllText(path);
-        public byte[] GetRawFileData() => path == null ? null : System.IO.File.ReadAllBytes(path);
         public override string ToString() => $"RawFileOperationHandle({location}, {status})";
     }
 
@@ -217,7 +202,6 @@ namespace YooAsset
             c?.Invoke(this);
         }
 
-        public bool ActivateScene() => IsDone && status == EOperationStatus.Succeed;
         public override string ToString() => $"SceneOperationHandle({location}, {status})";
     }
 
@@ -240,8 +224,6 @@ namespace YooAsset
 
         public void UnloadUnusedAssets() { }
         public void ForceUnloadAllAssets() { }
-
-        public bool CheckLocationValid(string location) => AssetStore.Exists(location);
 
         public AssetOperationHandle LoadAssetSync<TObject>(string location) where TObject : UnityEngine.Object => LoadAssetSync(location, typeof(TObject));
 
