@@ -227,10 +227,9 @@ namespace DG.Tweening.Core
     /// <summary>A tweener of one value: start read by the getter at startup, end value, linear path.</summary>
     public class TweenerCore<T1, T2, TPlugOptions> : DG.Tweening.Tweener where TPlugOptions : struct
     {
-        public T2 startValue, endValue, changeValue;
+        public T2 startValue, endValue;
         public DOGetter<T1> getter;
         public DOSetter<T1> setter;
-        public TPlugOptions plugOptions;
         internal bool hasStart;
 
         internal override void Startup()

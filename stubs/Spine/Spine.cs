@@ -26,9 +26,7 @@ namespace Spine
         public int Int { get; set; }
         public float Float { get; set; }
         public string String { get; set; }
-        public string AudioPath { get; set; }
         public float Volume { get; set; } = 1f;
-        public float Balance { get; set; }
         public override string ToString() => Name;
     }
 
@@ -142,8 +140,6 @@ namespace Spine
         public float Rotation { get; set; }
         public float ScaleX { get; set; } = 1f;
         public float ScaleY { get; set; } = 1f;
-        public float WorldX => X;
-        public float WorldY => Y;
         public override string ToString() => Data.Name;
     }
 
@@ -222,7 +218,6 @@ namespace Spine
     {
         public AnimationStateData(SkeletonData skeletonData) { SkeletonData = skeletonData; }
         public SkeletonData SkeletonData { get; }
-        public float DefaultMix { get; set; }
         public void SetMix(string fromName, string toName, float duration) { }
         public void SetMix(Animation from, Animation to, float duration) { }
     }
@@ -241,7 +236,6 @@ namespace Spine
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
         public float Alpha { get; set; } = 1f;
-        public float MixDuration { get; set; }
         public float AnimationStart { get; set; }
         public float AnimationEnd { get; set; }
         public TrackEntry Next => next;

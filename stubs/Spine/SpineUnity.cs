@@ -22,7 +22,6 @@ namespace Spine.Unity
     public class SkeletonDataAsset : ScriptableObject
     {
         public float scale = 0.01f;
-        public float defaultMix = 0.2f;
         SkeletonData data;
 
         public SkeletonData GetSkeletonData(bool quiet)
@@ -207,7 +206,6 @@ namespace Spine.Unity
     {
         public SkeletonRenderer skeletonRenderer;
         public string boneName;
-        public bool followXYPosition = true, followZPosition = true, followBoneRotation = true, followSkeletonFlip = true, followLocalScale;
 
         public Bone bone
         {

@@ -43,16 +43,12 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter;
         public GameObject pointerPress;
         public GameObject rawPointerPress;
-        public GameObject pointerDrag;
         public int pointerId;
         public Vector2 position;
         public Vector2 delta;
-        public Vector2 pressPosition;
         public float clickTime;
         public int clickCount;
         public bool eligibleForClick;
-        public bool dragging;
-        public bool useDragThreshold = true;
         public InputButton button = InputButton.Left;
     }
 

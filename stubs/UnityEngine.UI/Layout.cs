@@ -9,14 +9,8 @@ namespace UnityEngine.UI
 {
     public class LayoutElement : UIBehaviour
     {
-        public bool ignoreLayout;
-        public float minWidth = -1;
-        public float minHeight = -1;
         public float preferredWidth = -1;
         public float preferredHeight = -1;
-        public float flexibleWidth = -1;
-        public float flexibleHeight = -1;
-        public int layoutPriority = 1;
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -25,7 +19,6 @@ namespace UnityEngine.UI
         public enum FitMode { Unconstrained, MinSize, PreferredSize }
 
         public FitMode horizontalFit = FitMode.Unconstrained;
-        public FitMode verticalFit = FitMode.Unconstrained;
 
         public virtual void SetLayoutHorizontal()
         {

@@ -34,7 +34,6 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical;
-        public bool reverseDirection;
         public Vector2 velocity;
 
         private readonly List<Transform> m_Cells = new List<Transform>();

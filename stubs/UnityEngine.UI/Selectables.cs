@@ -74,10 +74,8 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
@@ -175,7 +173,6 @@ namespace UnityEngine.UI
         public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        public RectTransform fillRect;
         public RectTransform handleRect;
         public Direction direction = Direction.LeftToRight;
         public float minValue = 0f;
@@ -218,7 +215,6 @@ namespace UnityEngine.UI
 
         public RectTransform handleRect;
         public float size = 0.2f;
-        public int numberOfSteps;
         [SerializeField] private float m_Value;
 
         private ScrollEvent m_OnValueChanged;
@@ -244,16 +240,13 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         public Text textComponent;
         public Graphic placeholder;
         public ContentType contentType = ContentType.Standard;
-        public LineType lineType = LineType.SingleLine;
         public int characterLimit;
-        public bool readOnly;
         [SerializeField] private string m_Text = "";
 
         private OnChangeEvent m_OnValueChanged;
@@ -285,19 +278,13 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public MovementType movementType = MovementType.Elastic;
         public bool inertia = true;
-        public float decelerationRate = 0.135f;
-        public float scrollSensitivity = 1f;
-        public Scrollbar horizontalScrollbar;
-        public Scrollbar verticalScrollbar;
         public Vector2 velocity;
         [SerializeField] private Vector2 m_NormalizedPosition;
 

@@ -35,7 +35,6 @@ namespace TMPro
         public string text = "";
         public float fontSize = 36f;
         public bool richText = true;
-        public bool enableWordWrapping = true;
         [SerializeField] private TMP_FontAsset m_fontAsset;
         private Material m_FontMaterial;
 

@@ -3,29 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; }
     public sealed class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30;
-        public bool legacy { get; set; }
         public WrapMode wrapMode { get; set; }
     }
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-
-    public struct AnimatorStateInfo
-    {
-        internal string stateName;
-        internal double startedAt;
-        public int shortNameHash => Animator.StringToHash(stateName ?? "");
-        public int fullPathHash => shortNameHash;
-        public float length => 1f;
-        public float normalizedTime => (float)(Player.scaledTime - startedAt);
-        public bool loop => false;
-        public float speed => 1f;
-    }
 
     public class Animator : Behaviour
     {
@@ -33,16 +16,7 @@ namespace UnityEngine
         readonly HashSet<string> triggers = new HashSet<string>();
         string state;
         double stateStart;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1;
-        public bool applyRootMotion { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
-        public bool keepAnimatorStateOnDisable { get; set; }
-        public bool isInitialized => true;
-        public int layerCount => 1;
-        public string currentState => state;                 // stand-in API: the state last played
-        public IEnumerable<string> pendingTriggers => triggers;   // stand-in API: triggers set and not reset
 
         public static int StringToHash(string name) { unchecked { int h = 17; foreach (var c in name) h = h * 31 + c; return h; } }
         public void Play(string stateName) => Play(stateName, -1, 0);
@@ -75,7 +49,6 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         double playingUntil = -1;
         public AnimationClip clip { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
         public AnimationState this[string name] => states.TryGetValue(name, out var s) ? s : (states[name] = new AnimationState { name = name });
         public bool isPlaying => Player.scaledTime < playingUntil;

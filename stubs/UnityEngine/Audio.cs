@@ -3,7 +3,6 @@
 namespace UnityEngine
 {
     public enum AudioType { UNKNOWN = 0, ACC = 1, AIFF = 2, MOD = 12, MPEG = 13, OGGVORBIS = 14, S3M = 17, WAV = 20, XM = 21 }
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
 
     public sealed class AudioClip : Object
     {
@@ -13,7 +12,6 @@ namespace UnityEngine
         public int frequency { get; set; } = 44100;
         public int channels { get; set; } = 1;
         public int samples => (int)(length * frequency);
-        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
             => new AudioClip(name, frequency > 0 ? (float)lengthSamples / frequency : 1f) { channels = channels, frequency = frequency };
         public bool GetData(float[] data, int offsetSamples) => true;
@@ -25,11 +23,7 @@ namespace UnityEngine
         bool paused;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public float pitch { get; set; } = 1;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public float spatialBlend { get; set; }
         public int priority { get; set; } = 128;
         public float time
         {

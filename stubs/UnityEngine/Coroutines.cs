@@ -41,7 +41,6 @@ namespace UnityEngine
         Action<AsyncOperation> completedHandlers;
         public bool isDone { get => done; internal set { if (done || !value) return; done = true; completedHandlers?.Invoke(this); } }
         public virtual float progress => done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         public event Action<AsyncOperation> completed { add { if (done) value(this); else completedHandlers += value; } remove { completedHandlers -= value; } }
         public AsyncOperation() { }

@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void W(string kind, object m) => Console.WriteLine(kind + (m == null ? "Null" : m.ToString()));
         public static void Log(object message) => W("", message);
         public static void Log(object message, Object context) => W("", message);

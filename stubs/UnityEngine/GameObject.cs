@@ -36,7 +36,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy { get { for (var t = tr; t != null; t = t.parentT) if (!t.go.activeSelfValue) return false; return true; } }
-        public bool isStatic { get; set; }
         public SceneManagement.Scene scene => new SceneManagement.Scene(isLive ? Player.sceneName : null);
         internal bool isLive { get { if (destroyed) return false; var t = tr; while (t.parentT != null) t = t.parentT; return !t.go.isAsset; } }
         internal bool isRunning => isLive && activeInHierarchy;   // lifecycle runs on it
@@ -193,5 +192,4 @@ namespace UnityEngine
             return l.ToArray();
         }
     }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -51,8 +51,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         // Where the last tap or hold was (the UI stand-in sets it: a world object's screen point).
         public static Vector3 mousePosition { get; set; }
-        public static int touchCount => 0;
-        public static bool multiTouchEnabled { get; set; }
     }
 
     public enum KeyCode

@@ -18,7 +18,6 @@ namespace UnityEngine
             get => this is Component c ? (c.go == null ? null : c.go.name) : _name;
             set { if (this is Component c) { if (c.go != null) c.go.name = value; } else _name = value; }
         }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 

@@ -11,20 +11,16 @@ namespace UnityEngine
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
     public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum RigidbodySleepMode2D { NeverSleep = 0, StartAwake = 1, StartAsleep = 2 }
     public enum CapsuleDirection2D { Vertical = 0, Horizontal = 1 }
 
     public sealed class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
         public RigidbodyType2D bodyType { get; set; }
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
         public float gravityScale { get; set; } = 1;
         public bool simulated { get; set; } = true;
         public float mass { get; set; } = 1;
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public RigidbodyConstraints2D constraints { get; set; }
         public bool freezeRotation
         {
@@ -33,8 +29,6 @@ namespace UnityEngine
         }
         public CollisionDetectionMode2D collisionDetectionMode { get; set; }
         public RigidbodyInterpolation2D interpolation { get; set; }
-        public RigidbodySleepMode2D sleepMode { get; set; }
-        public bool useFullKinematicContacts { get; set; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
         public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
         public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
@@ -50,7 +44,6 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public bool usedByEffector { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
         public Rigidbody2D attachedRigidbody => go == null ? null : go.GetComponentInParent<Rigidbody2D>(true);
         internal virtual Vector2 LocalSize => Vector2.zero;
@@ -69,8 +62,6 @@ namespace UnityEngine
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        public float edgeRadius { get; set; }
-        public bool autoTiling { get; set; }
         internal override Vector2 LocalSize => size;
     }
     public sealed class CircleCollider2D : Collider2D
@@ -88,7 +79,6 @@ namespace UnityEngine
     {
         Vector2[] pts = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
         public Vector2[] points { get => pts; set => pts = value ?? new Vector2[0]; }
-        public int pathCount { get; set; } = 1;
         internal override Vector2 LocalSize
         {
             get
@@ -123,14 +113,11 @@ namespace UnityEngine
         public Vector2 relativeVelocity { get; internal set; }
         public bool enabled => true;
         public ContactPoint2D[] contacts { get; internal set; }
-        public int contactCount => contacts.Length;
     }
 
     public static class Physics2D
     {
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
-        public static bool queriesHitTriggers { get; set; } = true;
-        public static bool autoSimulation { get; set; } = true;
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         internal static bool Overlaps(Collider2D a, Collider2D b)

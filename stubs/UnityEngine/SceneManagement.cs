@@ -13,9 +13,7 @@ namespace UnityEngine.SceneManagement
         public Scene(string name) { sceneName = name; }
         public string name => sceneName;
         public string path => sceneName == null ? null : "Assets/Scenes/" + sceneName + ".unity";
-        public bool isLoaded => sceneName != null;
         public bool IsValid() => sceneName != null;
-        public int buildIndex => -1;
         public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects() => new List<GameObject>(Player.SceneRoots).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
@@ -29,7 +27,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
-        public static int sceneCount => 1;
         public static Scene GetActiveScene() => new Scene(Player.sceneName);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode)

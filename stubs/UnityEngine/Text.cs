@@ -1,8 +1,6 @@
 // Stands in for UnityEngine's text types used by uGUI: Font, TextGenerator (a plain width estimate), settings and enums.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
 
@@ -12,7 +10,6 @@ namespace UnityEngine
         public Font(string name) { this.name = name; }
         public Material material { get; set; } = new Material((Shader)null) { name = "Font Material" };
         public int fontSize { get; set; } = 14;
-        public bool dynamic => true;
     }
 
     public struct TextGenerationSettings
@@ -23,17 +20,10 @@ namespace UnityEngine
         public float lineSpacing;
         public bool richText;
         public float scaleFactor;
-        public FontStyle fontStyle;
-        public TextAnchor textAnchor;
-        public bool alignByGeometry;
-        public bool resizeTextForBestFit;
-        public int resizeTextMinSize, resizeTextMaxSize;
-        public bool updateBounds;
         public VerticalWrapMode verticalOverflow;
         public HorizontalWrapMode horizontalOverflow;
         public Vector2 generationExtents;
         public Vector2 pivot;
-        public bool generateOutOfBounds;
     }
 
     // Every character is fontSize wide and each line fontSize * lineSpacing high.

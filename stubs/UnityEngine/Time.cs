@@ -6,17 +6,12 @@ namespace UnityEngine
         static float scale = 1f;
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
         public static float deltaTime => Player.frameTime * scale;
-        public static float unscaledDeltaTime => Player.frameTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get; set; } = Player.frameTime;
-        public static float fixedUnscaledDeltaTime => Player.frameTime;
         public static float time => (float)Player.scaledTime;
         public static float fixedTime => (float)Player.scaledTime;
         public static float unscaledTime => (float)Player.unscaledTime;
         public static float realtimeSinceStartup => (float)Player.unscaledTime;
-        public static double realtimeSinceStartupAsDouble => Player.unscaledTime;
         public static float timeSinceLevelLoad => (float)Player.scaledTime;
         public static int frameCount => Player.frame;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
     }
 }

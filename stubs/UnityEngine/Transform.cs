@@ -15,7 +15,6 @@ namespace UnityEngine
         internal Vector3 ls = Vector3.one;
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 position
@@ -51,7 +50,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public bool hasChanged { get; set; }
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
         public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
         public int GetSiblingIndex() => parentT == null ? Math.Max(0, Player.roots.IndexOf(go)) : parentT.children.IndexOf(this);
@@ -100,13 +98,10 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f), _pivot = new Vector2(0.5f, 0.5f), _sizeDelta = new Vector2(100, 100);
-        public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
-        public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
         public Vector2 pivot { get => _pivot; set => _pivot = value; }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
         // No layout: the anchored position is the local position.
         public Vector2 anchoredPosition { get => new Vector2(lp.x, lp.y); set => lp = new Vector3(value.x, value.y, lp.z); }
-        public Vector3 anchoredPosition3D { get => lp; set => lp = value; }
         Vector2 parentSize => parentT is RectTransform pr ? pr.rect.size : Vector2.zero;
         Vector2 size { get { var ps = parentSize; return new Vector2(ps.x * (_anchorMax.x - _anchorMin.x) + _sizeDelta.x, ps.y * (_anchorMax.y - _anchorMin.y) + _sizeDelta.y); } }
         public Rect rect { get { var s = size; return new Rect(-_pivot.x * s.x, -_pivot.y * s.y, s.x, s.y); } }

@@ -98,16 +98,10 @@ namespace YooAsset
 
     public sealed class InitializationOperation : AsyncOperationBase { }
 
-    public sealed class InstantiateOperation : AsyncOperationBase
-    {
-        public GameObject Result { get; internal set; }
-    }
-
     public abstract class OperationHandleBase : AsyncStatus, IDisposable
     {
         bool released;
 
-        public string LastError => error;
         public bool IsValid => !released;
 
         public void Release() { released = true; }
@@ -187,7 +181,6 @@ namespace YooAsset
         Action<SceneOperationHandle> completed;
         internal string location;
 
-        public Scene SceneObject { get; internal set; }
 
         public event Action<SceneOperationHandle> Completed
         {
