@@ -73,30 +73,11 @@ namespace YooAsset
             InvokeCompleted();
         }
 
-        internal abstract void InvokeCompleted();
+        /// <summary>Runs the handlers of a handle's Completed event (only asset handles have one).</summary>
+        internal virtual void InvokeCompleted() { }
     }
 
-    public abstract class AsyncOperationBase : AsyncStatus
-    {
-        Action<AsyncOperationBase> completed;
-
-        public string Error => error;
-
-        public event Action<AsyncOperationBase> Completed
-        {
-            add { if (IsDone) value?.Invoke(this); else completed += value; }
-            remove { completed -= value; }
-        }
-
-        internal override void InvokeCompleted()
-        {
-            var c = completed;
-            completed = null;
-            c?.Invoke(this);
-        }
-    }
-
-    public sealed class InitializationOperation : AsyncOperationBase { }
+    public sealed class InitializationOperation : AsyncStatus { }
 
     public abstract class OperationHandleBase : AsyncStatus, IDisposable
     {
@@ -155,22 +136,8 @@ namespace YooAsset
 
     public sealed class RawFileOperationHandle : OperationHandleBase
     {
-        Action<RawFileOperationHandle> completed;
         internal string path;
         internal string location;
-
-        public event Action<RawFileOperationHandle> Completed
-        {
-            add { if (IsDone) value?.Invoke(this); else completed += value; }
-            remove { completed -= value; }
-        }
-
-        internal override void InvokeCompleted()
-        {
-            var c = completed;
-            completed = null;
-            c?.Invoke(this);
-        }
 
         public string GetRawFileText() => path == null ? null : System.IO.File.ReadAllText(path);
         public override string ToString() => $"RawFileOperationHandle({location}, {status})";
@@ -178,22 +145,7 @@ namespace YooAsset
 
     public sealed class SceneOperationHandle : OperationHandleBase
     {
-        Action<SceneOperationHandle> completed;
         internal string location;
-
-
-        public event Action<SceneOperationHandle> Completed
-        {
-            add { if (IsDone) value?.Invoke(this); else completed += value; }
-            remove { completed -= value; }
-        }
-
-        internal override void InvokeCompleted()
-        {
-            var c = completed;
-            completed = null;
-            c?.Invoke(this);
-        }
 
         public override string ToString() => $"SceneOperationHandle({location}, {status})";
     }
