@@ -50,10 +50,17 @@ namespace Program.Tests
             return new Result { Ended = ended, Output = output.Result + errors.Result };
         }
 
+        /// <summary>An input line: the app forwards a class-server (IRC) message with that key and payload.</summary>
+        public static string Irc(string key, string info, string sender = "t_801") =>
+            "push app.app.api.ircMessage {\"key\":\"" + key + "\",\"sender\":\"" + sender + "\",\"messageInfo\":" + info + "}\n";
+
         public class Result
         {
             public bool Ended;
             public string Output;
+
+            /// <summary>The text of the n-th `screen` print (from 0).</summary>
+            public string Screen(int n) => System.Text.RegularExpressions.Regex.Split(Output, "(?m)^ApplicationQuit$")[n + 1];
             public override string ToString() => Output;
         }
     }

@@ -21,15 +21,9 @@ namespace Program.Tests
         static GameRun.Result Run(string input, string changes = null) =>
             GameRun.Run(GameRun.Settings("BeforeClassGame", changes), input + "quit\n");
 
-        /// <summary>The text of the n-th `screen` print (from 0).</summary>
-        static string Screen(GameRun.Result run, int n) => Regex.Split(run.Output, "(?m)^ApplicationQuit$")[n + 1];
-
-        static string Irc(string key, string info, string sender = "t_801") =>
-            "push app.app.api.ircMessage {\"key\":\"" + key + "\",\"sender\":\"" + sender + "\",\"messageInfo\":" + info + "}\n";
-
         /// <summary>The race message of a group: its six students with a game status.</summary>
         static string Race(string key, int group, int firstId, int status) =>
-            Irc(key, "{\"type\":" + key + ",\"planId\":5001,\"groupId\":" + group + ",\"roomId\":\"room-801-g" + group + "\",\"stuList\":[" +
+            GameRun.Irc(key, "{\"type\":" + key + ",\"planId\":5001,\"groupId\":" + group + ",\"roomId\":\"room-801-g" + group + "\",\"stuList\":[" +
                 string.Join(",", new[] { 0, 1, 2, 3, 4, 5 }.Select(i => "{\"stuId\":" + (firstId + i) + ",\"gameStatus\":" + status + ",\"sortId\":" + (i + 1) + "}")) +
                 "],\"gameStartTimeStamp\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ",\"gameWaitTime\":10,\"batchId\":1}");
 
@@ -39,10 +33,10 @@ namespace Program.Tests
             var run = Run("wait 2.5\nscreen\ntap GuidMonkey/ContinueBtn\nwait 4\nscreen\nfocus false\nfocus true\nwait 0.5\n");
             Assert.Contains("[server] /pet/v1/resource/get", run.Output);
             Assert.Contains("<- app.api.lifeCycle.sceneDidLoad {\"status\":\"1\"}", run.Output);
-            var guide = Screen(run, 0);
+            var guide = run.Screen(0);
             Assert.Contains("GuidMonkey\n      ContinueBtn\n    RectMask", guide);
             Assert.DoesNotContain("StuName  text \"小红\"", guide);
-            var lobby = Screen(run, 1);
+            var lobby = run.Screen(1);
             Assert.DoesNotContain("GuidMonkey", lobby);
             Assert.Equal(2, Regex.Matches(run.Output, "\\[server\\] /v1/student/puzzle/preGame/pet/report").Count);
             Assert.Contains("<- app.api.lifeCycle.mesPipelineLoaded", run.Output);
@@ -60,14 +54,14 @@ namespace Program.Tests
         public void TheGuideGoesOnByItselfOnceAndThePagesTurnToAClassmatesHotWord()
         {
             var run = Run("wait 13\nscreen\ntap NextPageBtn\n" +
-                          Irc("130", "{\"chatType\":2,\"msg\":\"[ok]\",\"stuId\":\"10022\",\"name\":\"小悦\"}", "10022") +
+                          GameRun.Irc("130", "{\"chatType\":2,\"msg\":\"[ok]\",\"stuId\":\"10022\",\"name\":\"小悦\"}", "10022") +
                           "wait 0.2\nscreen\npush app.app.api.reloadScene {}\nwait 3\nscreen\n");
-            Assert.Contains("StuName  text \"小红\"", Screen(run, 0));
-            var page = Screen(run, 1);
+            Assert.Contains("StuName  text \"小红\"", run.Screen(0));
+            var page = run.Screen(1);
             Assert.Contains("LastPageBtn", page);
             Assert.DoesNotContain("NextPageBtn", page);
             Assert.Matches("HotWords  image hot_word_item_5\\n(.*\\n)?\\s+ItemBtn\\n\\s+StuName  text \"小悦\"", page);
-            var reloaded = Screen(run, 2);
+            var reloaded = run.Screen(2);
             Assert.Equal(2, Regex.Matches(run.Output, "<- app.api.lifeCycle.start").Count);
             Assert.Contains("StuName  text \"小悦\"", reloaded);
             Assert.DoesNotContain("GuidMonkey", reloaded);
@@ -80,21 +74,21 @@ namespace Program.Tests
             Assert.Contains("<- app.api.lifeCycle.sceneDidLoad {\"status\":\"1\"}", run.Output);
             Assert.Contains("<- app.api.lifeCycle.mesPipelineLoaded", run.Output);
             Assert.DoesNotContain("pet/report", run.Output);
-            Assert.DoesNotContain("FullLoadingImg", Screen(run, 0));
+            Assert.DoesNotContain("FullLoadingImg", run.Screen(0));
         }
 
         [Fact]
         public void ClassmatesJoinChangePetRaceAndGetLikesThatScrollAcross()
         {
             var run = Run(Continue +
-                          Irc("10212", "{\"type\":10212,\"stuInfos\":[{\"stuId\":10030,\"name\":\"小新\",\"petInfo\":{\"petId\":1,\"resourceId\":2000033,\"level\":9,\"eqInfos\":[{\"resourceId\":4000008,\"type\":2}]},\"gameStatus\":1}," +
+                          GameRun.Irc("10212", "{\"type\":10212,\"stuInfos\":[{\"stuId\":10030,\"name\":\"小新\",\"petInfo\":{\"petId\":1,\"resourceId\":2000033,\"level\":9,\"eqInfos\":[{\"resourceId\":4000008,\"type\":2}]},\"gameStatus\":1}," +
                               "{\"stuId\":10002,\"name\":\"小红\",\"petInfo\":{\"petId\":100002,\"resourceId\":2000022,\"level\":21,\"eqInfos\":[{\"resourceId\":4000006,\"type\":2}]}}],\"currentTop\":[]}") +
                           Race("10214", 2, 10007, 1) +
                           "wait 1.5\nkey Mouse0 down\ntap UpLeft1/ItemBtn\nwait 0.2\ntap UpLeft1/PetPos/LikeButton\nwait 0.2\n" +
                           "key Mouse0 down\ntap UpLeft1/ItemBtn\nwait 0.2\ntap UpLeft1/PetPos/LikeButton\nwait 0.2\nscreen\n" +
-                          Irc("10213", "{\"type\":1,\"likeType\":1,\"fromStudent\":{\"stuId\":10002,\"name\":\"小红\"},\"toStudent\":{\"stuId\":10003,\"name\":\"小刚\"}}") +
+                          GameRun.Irc("10213", "{\"type\":1,\"likeType\":1,\"fromStudent\":{\"stuId\":10002,\"name\":\"小红\"},\"toStudent\":{\"stuId\":10003,\"name\":\"小刚\"}}") +
                           "wait 0.2\nscreen\nwait 12\nscreen\n");
-            var seen = Screen(run, 0);
+            var seen = run.Screen(0);
             Assert.Matches("pet_3_3_UI\\(Clone\\)  spine idle\\n\\s+ItemBtn\\n\\s+StuName  text \"小新\"\\n\\s+GameStatus", seen);
             Assert.Matches("pet_2_2_UI\\(Clone\\)  spine idle\\n\\s+ItemBtn\\n\\s+StuName  text \"小红\"", seen);
             Assert.Matches("StuName  text \"小强\"\\n\\s+GameStatus", seen);
@@ -103,24 +97,24 @@ namespace Program.Tests
             Assert.Contains("\"logType\":\"likes_click\"", run.Output);
             Assert.Contains("Text  text \"发送消息频繁，1s后重试\"", seen);
             Assert.Matches("BarrageItem\\(Clone\\)\\n\\s+BarrageBg  image barrage_bg_1\\n\\s+content  text \"我给小.点了一个赞\"", seen);
-            Assert.Contains("content  text \"小红给小刚点了一个赞\"", Screen(run, 1));
-            Assert.DoesNotContain("BarrageItem", Screen(run, 2));
+            Assert.Contains("content  text \"小红给小刚点了一个赞\"", run.Screen(1));
+            Assert.DoesNotContain("BarrageItem", run.Screen(2));
         }
 
         [Fact]
         public void TheBoxOpensOnATapAndAClassSwitchGivesTheCompensationThenQuits()
         {
             var run = Run(Continue + "wait 2\nscreen\ntap PetBoxPanel/Box\nwait 0.5\nscreen\nwait 3\nscreen\n" +
-                          Irc("102", "{}") + "wait 1\nscreen\nwait 4\n");
-            Assert.Contains("PetBoxPanel\n    Box  spine", Screen(run, 0));
+                          GameRun.Irc("102", "{}") + "wait 1\nscreen\nwait 4\n");
+            Assert.Contains("PetBoxPanel\n    Box  spine", run.Screen(0));
             Assert.Contains("/honour/signbox {\"stuId\":10001,\"classId\":801,\"planId\":5001,\"bizId\":2} -> {\"stat\":1", run.Output);
             Assert.Contains("\"logType\":\"submit\",\"Interactionid\":\"\",\"type\":1,\"ex\":\"Y\",\"extra\":{\"type\":\"1\"", run.Output);
-            var rewards = Screen(run, 1);
+            var rewards = run.Screen(1);
             Assert.Contains("Num  text \"知识果实+3\"", rewards);
             Assert.Contains("Num  text \"学习币+20\"", rewards);
             Assert.Contains("Num  text \"能量+10\"", rewards);
-            Assert.DoesNotContain("PetBoxPanel", Screen(run, 2));
-            Assert.Contains("Num  text \"能量+20\"", Screen(run, 3));
+            Assert.DoesNotContain("PetBoxPanel", run.Screen(2));
+            Assert.Contains("Num  text \"能量+20\"", run.Screen(3));
             Assert.Contains("<- app.api.lifeCycle.close {\"type\":2,\"onlineTime\":0,\"closeType\":3,\"sceneTag\":\"BeforeClassGame\"}", run.Output);
             Assert.True(run.Ended);
         }
@@ -128,13 +122,13 @@ namespace Program.Tests
         [Fact]
         public void TheClassCountsDownToItsStartWithNoRainAndADismissalQuits()
         {
-            var run = Run("wait 1\ntap IconRoot\nwait 0.2\nscreen\nwait 3\nscreen\nwait 2.4\nscreen\n" + Irc("221", "{}") + "wait 1\n", "{\"classId\":802}");
-            var first = Screen(run, 0);
+            var run = Run("wait 1\ntap IconRoot\nwait 0.2\nscreen\nwait 3\nscreen\nwait 2.4\nscreen\n" + GameRun.Irc("221", "{}") + "wait 1\n", "{\"classId\":802}");
+            var first = run.Screen(0);
             Assert.DoesNotContain("GuidMonkey", first);
             Assert.Contains("RedTime  text \"已结束\"", first);
             Assert.Contains("Text  text \"奖励发放完毕，下次早点来哦\"", first);
-            Assert.Contains("CountDown\n      CountDown321", Screen(run, 1));
-            Assert.Contains("CountDown\n      BeginClass", Screen(run, 2));
+            Assert.Contains("CountDown\n      CountDown321", run.Screen(1));
+            Assert.Contains("CountDown\n      BeginClass", run.Screen(2));
             // Nothing to compensate: the dismissal (221) closes the game.
             Assert.Contains("{\"boxList\":[]}", run.Output);
             Assert.Contains("<- app.api.lifeCycle.close {\"type\":2,\"onlineTime\":0,\"closeType\":2,", run.Output);
@@ -144,11 +138,11 @@ namespace Program.Tests
         public void TheRaceStartWaitsForTheBoxToCloseThenLoadsTheRace()
         {
             var run = Run(Continue + "wait 2\n" + Race("10214", 1, 10001, 1) + "wait 1.5\nscreen\nwait 6\nscreen\n");
-            var waiting = Screen(run, 0);
+            var waiting = run.Screen(0);
             Assert.Contains("PetBoxPanel", waiting);
             Assert.Contains("Title  text \"闯关进行中：00:0", waiting);
             Assert.Contains("\"sno\":\"103\",\"stable\":\"\",\"logType\":\"click\"", run.Output);
-            var race = Screen(run, 1);
+            var race = run.Screen(1);
             Assert.DoesNotContain("MainPetPanel", race);
             Assert.Contains("RaceGameManager", race);
         }
@@ -157,20 +151,20 @@ namespace Program.Tests
         public void TheRaceEntryButtonOfARacingGroupLoadsTheRace()
         {
             var run = Run(Continue + "screen\ntap JumpToGame\nwait 1\nscreen\n", "{\"classId\":804}");
-            Assert.Contains("JumpToGame\n      PetIcon  image pet_1_1", Screen(run, 0));
-            Assert.Contains("RaceGameManager", Screen(run, 1));
+            Assert.Contains("JumpToGame\n      PetIcon  image pet_1_1", run.Screen(0));
+            Assert.Contains("RaceGameManager", run.Screen(1));
         }
 
         [Fact]
         public void TheRaceOverToastWaitsForTheBoxAndTheGroupsEndHidesTheEntry()
         {
             var over = Run(Continue + "wait 8\nscreen\nwait 2.5\nscreen\n", "{\"classId\":803}");
-            Assert.Contains("RaceGameEndToast\n    Text  text \"本场闯关已结束\"", Screen(over, 0));
-            Assert.DoesNotContain("PetBoxPanel", Screen(over, 0));
-            Assert.DoesNotContain("RaceGameEndToast", Screen(over, 1));
+            Assert.Contains("RaceGameEndToast\n    Text  text \"本场闯关已结束\"", over.Screen(0));
+            Assert.DoesNotContain("PetBoxPanel", over.Screen(0));
+            Assert.DoesNotContain("RaceGameEndToast", over.Screen(1));
             var ended = Run(Continue + "screen\n" + Race("10215", 1, 10001, 2) + "wait 1.5\nscreen\n", "{\"classId\":804}");
-            Assert.Matches("StuName  text \"小刚\"\\n\\s+GameStatus", Screen(ended, 0));
-            var lobby = Screen(ended, 1);
+            Assert.Matches("StuName  text \"小刚\"\\n\\s+GameStatus", ended.Screen(0));
+            var lobby = ended.Screen(1);
             Assert.DoesNotContain("JumpToGame", lobby);
             Assert.DoesNotMatch("StuName  text \"小刚\"\\n\\s+GameStatus", lobby);
         }
@@ -184,19 +178,19 @@ namespace Program.Tests
                           Chat("10003", "10003", "小刚", "我来了") + "wait 0.2\nscreen\nhold ChatWindow/Scroll 0.2\nscreen\n" +
                           Chat("10004", "10004", "小雪", "1") + Chat("10005", "10005", "小燕", "2") + Chat("10006", "10006", "小军", "3") +
                           "wait 0.2\nscreen\ntap ChatWindow/RemindNumBg\nscreen\n");
-            var shown = Screen(run, 0);
+            var shown = run.Screen(0);
             Assert.Contains("Role  image chat_role_t\n                  Content  text \"\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0王老师:同学们好\"", shown);
             Assert.Contains("Content  text \"小红:老师好\"", shown);
-            Assert.DoesNotMatch("ChatWindow\\n\\s+Scroll", Screen(run, 1));
-            var latest = Screen(run, 2);
+            Assert.DoesNotMatch("ChatWindow\\n\\s+Scroll", run.Screen(1));
+            var latest = run.Screen(2);
             Assert.Contains("Content  text \"小刚:我来了\"", latest);
             Assert.DoesNotContain("小红:老师好", latest);
-            var history = Screen(run, 3);
+            var history = run.Screen(3);
             Assert.Contains("小红:老师好", history);
             Assert.Contains("小刚:我来了", history);
             // Past what the list shows, new messages count on the unread badge; a tap on it jumps to the history.
-            Assert.Contains("RemindNum  text \"2条新消息\"", Screen(run, 4));
-            Assert.DoesNotContain("条新消息", Screen(run, 5));
+            Assert.Contains("RemindNum  text \"2条新消息\"", run.Screen(4));
+            Assert.DoesNotContain("条新消息", run.Screen(5));
         }
 
         [Fact]
@@ -206,31 +200,31 @@ namespace Program.Tests
                           "wait 3.5\ntap ChatWindow/BottomIcons/text\nwait 0.2\nscreen\ntype ChatPcInput(Clone)/TextRoot/Content " + new string('好', 45) + "\nscreen\n" +
                           "key Return\nwait 3.5\ntap ChatWindow/BottomIcons/audio\nwait 0.2\nsay 我准备好上课了\nscreen\nwait 1.5\nscreen\n" +
                           "tap ChatPcInput(Clone)/TextRoot/Send\nwait 3.5\ntap ChatWindow/BottomIcons/audio\nwait 0.2\nsay\nwait 0.2\nscreen\n" +
-                          "tap ChatPcInput(Clone)/TextRoot/Cancel\n" + Irc("103", "{\"type\":\"1\",\"open\":false}") +
+                          "tap ChatPcInput(Clone)/TextRoot/Cancel\n" + GameRun.Irc("103", "{\"type\":\"1\",\"open\":false}") +
                           "wait 0.2\nscreen\ntap ChatWindow/BottomIcons/clearScreen\nwait 0.2\nscreen\n");
             // Emoji: sent, echoed as mine (on my pet too), then a 3 s cooldown.
             Assert.Contains("<- app.sys.irc.chat {\"chatType\":2,\"msg\":\"[666]\",\"stuId\":10001}", run.Output);
-            var emoji = Screen(run, 0);
+            var emoji = run.Screen(0);
             Assert.Contains("Content  text \"我:\"\n                  Emoji  image emoji_4", emoji);
             Assert.Contains("HotWord  image hot_word_item_4", emoji);
             Assert.Contains("Text  text \"3秒后才能再次点击!\"", emoji);
             // Typed: the send button waits for text; 40 characters at most; Enter sends.
-            Assert.Contains("Send  image chat_send_off | button disabled", Screen(run, 1));
-            var typed = Screen(run, 2);
+            Assert.Contains("Send  image chat_send_off | button disabled", run.Screen(1));
+            var typed = run.Screen(2);
             Assert.Contains("Size  text \"(40/40)\"", typed);
             Assert.Contains("Send  image chat_send_on\n", typed);
             Assert.Contains("<- app.sys.irc.chat {\"chatType\":0,\"msg\":\"" + new string('好', 40) + "\",\"stuId\":10001}", run.Output);
             // Spoken: the partial text, then the final one to send.
-            Assert.Matches("VoiceIng\\n\\s+EffectUI\\n\\s+VoiceEffect  spine idle\\n\\s+Content  input \"我准备好\"", Screen(run, 3));
-            Assert.Contains("Content  input \"我准备好上课了\"", Screen(run, 4));
+            Assert.Matches("VoiceIng\\n\\s+EffectUI\\n\\s+VoiceEffect  spine idle\\n\\s+Content  input \"我准备好\"", run.Screen(3));
+            Assert.Contains("Content  input \"我准备好上课了\"", run.Screen(4));
             Assert.Contains("<- app.sys.irc.chat {\"chatType\":0,\"msg\":\"我准备好上课了\",\"stuId\":10001}", run.Output);
-            Assert.Contains("Content  text \"我:我准备好上课了\"", Screen(run, 5));
-            Assert.Contains("Text  text \"语音识别异常\"", Screen(run, 5));
+            Assert.Contains("Content  text \"我:我准备好上课了\"", run.Screen(5));
+            Assert.Contains("Text  text \"语音识别异常\"", run.Screen(5));
             // The teacher closes chat: the input buttons are off; clearing the screen hides them.
-            var closed = Screen(run, 6);
+            var closed = run.Screen(6);
             Assert.Contains("emoji  button disabled", closed);
             Assert.Contains("audio  button disabled", closed);
-            var cleared = Screen(run, 7);
+            var cleared = run.Screen(7);
             Assert.Contains("clearScreen  image chat_clear_on", cleared);
             Assert.DoesNotContain("audio  button", cleared);
         }
@@ -240,20 +234,20 @@ namespace Program.Tests
         {
             string taps = string.Concat(Enumerable.Repeat("tap RedRainFalls/RedWarItem(Clone)/RedIcon\ntap RedRainFalls/RedWarItem(Clone)/AwardIconSprite\nwait 0.6\n", 6));
             var run = Run(Continue + "screen\nwait 27.5\n" + taps + "screen\nwait 3.6\nscreen\nwait 3.5\nscreen\n");
-            var before = Screen(run, 0);
+            var before = run.Screen(0);
             Assert.Contains("RedNum  text \"2\"", before);
             Assert.Matches("RedTime  text \"00:(1\\d|20)\"", before);
-            var rain = Screen(run, 1);
+            var rain = run.Screen(1);
             Assert.Contains("RedRainRoot\n            RedRainFalls\n              RedWarItem(Clone)", rain);
             Assert.Contains("RedNum  text \"1\"", rain);
             var settled = Regex.Match(run.Output, "/honour/petChange \\{\"stuId\":10001,\"classId\":801,\"planId\":5001,\"bizId\":2,\"rewordInfos\":\\[\\{\"resourceId\":\"1000001\",\"num\":(\\d+),\"idx\":0\\},\\{\"resourceId\":\"1000003\",\"num\":(\\d+),\"idx\":0\\}\\],\"index\":0\\} -> \\{\"stat\":1");
             Assert.True(settled.Success);
             Assert.True(int.Parse(settled.Groups[1].Value) + int.Parse(settled.Groups[2].Value) > 0);
-            var result = Screen(run, 2);
+            var result = run.Screen(2);
             Assert.Contains("Num  text \"知识果实+" + settled.Groups[1].Value + "\"", result);
             Assert.Contains("Num  text \"学习币+" + settled.Groups[2].Value + "\"", result);
             Assert.Contains("\"eventtype\":\"Classred_rain\",\"sno\":\"100.3\",\"stable\":\"1\",\"logType\":\"click\",\"Interactionid\":\"\",\"type\":0,\"ex\":\"Y\"", run.Output);
-            var after = Screen(run, 3);
+            var after = run.Screen(3);
             Assert.DoesNotContain("RewardResult(Clone)", after);
             Assert.DoesNotContain("WarRoot", after);
             Assert.Matches("RedTime  text \"0[34]:\\d\\d\"", after);

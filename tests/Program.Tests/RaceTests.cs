@@ -20,18 +20,12 @@ namespace Program.Tests
             long stamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + startsIn - 10;
             string team = string.Join(",", new[] { 10001, 10002, 10003, 10004, 10005, 10006 }
                 .Select((id, i) => "{\"stuId\":" + id + ",\"gameStatus\":1,\"sortId\":" + (i + 1) + "}"));
-            string start = Irc("10214", "{\"type\":10214,\"planId\":5001,\"groupId\":1,\"roomId\":\"room-801\",\"gameStartTimeStamp\":" + stamp +
+            string start = GameRun.Irc("10214", "{\"type\":10214,\"planId\":5001,\"groupId\":1,\"roomId\":\"room-801\",\"gameStartTimeStamp\":" + stamp +
                 ",\"gameWaitTime\":10,\"batchId\":3,\"stuList\":[" + team + "]}", "t");
             // The lobby's first-visit guide is continued, then the teacher starts the race.
             return GameRun.Run(GameRun.Settings("BeforeClassGame", changes),
                 "wait 2.5\ntap GuidMonkey/ContinueBtn\nwait 1.5\n" + start + input.Replace("START\n", start) + "quit\n", timeout);
         }
-
-        static string Irc(string key, string info, string sender) =>
-            "push app.app.api.ircMessage {\"key\":\"" + key + "\",\"sender\":\"" + sender + "\",\"messageInfo\":" + info + "}\n";
-
-        /// <summary>The text of the n-th `screen` print (from 0).</summary>
-        static string Screen(GameRun.Result run, int n) => Regex.Split(run.Output, "(?m)^ApplicationQuit$")[n + 1];
 
         [Fact]
         public void EnteringStartsTheRaceWithSixBoatsAndCoinsAreCollectedCountedAndReported()
@@ -87,22 +81,22 @@ namespace Program.Tests
                            "wait 2.5\nkey LeftArrow\nkey RightArrow\nwait 3\nscreen\ntap Canvas/CanvasTop/Return(Clone)/LeftReturn\nwait 0.5\nscreen\n" +
                            "tap Canvas/CanvasTop/AlertPanel(Clone)/Sure\nwait 5\nscreen\nSTART\nwait 10\nscreen\n" +
                            "tap Canvas/CanvasMask/AlertPanel(Clone)/Cancel\nwait 1\nscreen\n", "{\"micPermission\": false}", startsIn: 40);
-            Assert.Contains("RaceGuide(Clone)\n      GuideMonkey\n        board", Screen(run, 0));
-            Assert.Matches("PcGuide\\n\\s+hand\\(Clone\\)\\n\\s+MesUp\\n\\s+Text  text \"按住键盘左键，控制小船前进方向\"", Screen(run, 1));
-            Assert.Contains("Name  text \"小明\"", Screen(run, 1));
+            Assert.Contains("RaceGuide(Clone)\n      GuideMonkey\n        board", run.Screen(0));
+            Assert.Matches("PcGuide\\n\\s+hand\\(Clone\\)\\n\\s+MesUp\\n\\s+Text  text \"按住键盘左键，控制小船前进方向\"", run.Screen(1));
+            Assert.Contains("Name  text \"小明\"", run.Screen(1));
             // The guide closes after the three key steps and the voice preview opens.
-            Assert.DoesNotContain("RaceGuide", Screen(run, 2));
-            Assert.Contains("VoiceInteract(Clone)\n      TitleText  text \"<color=#FF7D20>第</color><color=#FA5F38>1</color>", Screen(run, 2));
-            Assert.Contains("AlertPanel(Clone)\n      Description  text \"确定退出闯关\"", Screen(run, 3));
+            Assert.DoesNotContain("RaceGuide", run.Screen(2));
+            Assert.Contains("VoiceInteract(Clone)\n      TitleText  text \"<color=#FF7D20>第</color><color=#FA5F38>1</color>", run.Screen(2));
+            Assert.Contains("AlertPanel(Clone)\n      Description  text \"确定退出闯关\"", run.Screen(3));
             Assert.Contains("<- app.bus.leaveChatSubRoom {\"roomId\":\"room-801\",\"groupId\":1,\"stuId\":10001,\"online\":false", run.Output);
-            Assert.Contains("MainPetPanel", Screen(run, 4));
+            Assert.Contains("MainPetPanel", run.Screen(4));
             // The returning player gets the preview without the guide.
-            var again = Screen(run, 5);
+            var again = run.Screen(5);
             Assert.DoesNotContain("RaceGuide", again);
             Assert.Contains("VoiceInteract(Clone)\n      TitleText", again);
             // Its microphone check is optional: denied, the alert offers Cancel, which closes it without waiting for the settings.
             Assert.Matches("CanvasMask\\n    AlertPanel\\(Clone\\)\\n      Description  text \"闯关过程中需要使用麦克风，请打开麦克风权限\"\\n(.*\\n){2}      Cancel\\n", again);
-            Assert.DoesNotContain("AlertPanel", Screen(run, 6));
+            Assert.DoesNotContain("AlertPanel", run.Screen(6));
             Assert.DoesNotContain("麦克风异常", run.Output);
         }
 
@@ -119,45 +113,45 @@ namespace Program.Tests
         public void OthersFramesPassesAndCoinsShowThenTheFinishAndTheEndGiveRecordRankingPodiumAndResults()
         {
             var run = Race("wait 13\n" + Frame(10002, 20) +
-                           Irc("1000107", "{\"stuId\":10003,\"roomId\":\"room-801\",\"type\":1000107,\"score\":90,\"evalIndex\":1}", "10003") +
-                           Irc("1000106", "{\"roomId\":\"room-801\",\"coinName\":\"gold_2\",\"type\":0}", "10002") +
+                           GameRun.Irc("1000107", "{\"stuId\":10003,\"roomId\":\"room-801\",\"type\":1000107,\"score\":90,\"evalIndex\":1}", "10003") +
+                           GameRun.Irc("1000106", "{\"roomId\":\"room-801\",\"coinName\":\"gold_2\",\"type\":0}", "10002") +
                            "wait 1.2\nscreen\nwait 12\nsay 春眠不觉晓\nwait 12\nscreen\n" +
-                           Irc("10215", "{\"type\":10215,\"planId\":5001,\"groupId\":1,\"roomId\":\"room-801\",\"stuList\":[],\"gameStartTimeStamp\":0,\"gameWaitTime\":10,\"batchId\":3}", "t") +
+                           GameRun.Irc("10215", "{\"type\":10215,\"planId\":5001,\"groupId\":1,\"roomId\":\"room-801\",\"stuList\":[],\"gameStartTimeStamp\":0,\"gameWaitTime\":10,\"batchId\":3}", "t") +
                            "wait 3\nscreen\nwait 12\nscreen\nwait 12\nscreen\n");
-            var racing = Screen(run, 0);
+            var racing = run.Screen(0);
             Assert.Contains("player1\n    title\n      name  text \"小红\"", racing);
             Assert.Matches("player1\\n(.*\\n){4}    boat  spine left-paddling", racing);
             Assert.Matches("robot4\\n(.*\\n){4}    boat  spine left-paddling", racing);
             Assert.DoesNotContain("gold_2", racing);
             Assert.Contains("whirlpool(Clone)", racing);
-            var finished = Screen(run, 1);
+            var finished = run.Screen(1);
             Assert.Contains("/puzzle/preGame/getGameRecord", run.Output);
             Assert.Contains("ReadChar  text \"<size=100><b>5</b></size> 个\"", finished);
             Assert.Contains("Level  text \"<size=100><b>1</b></size> 个\"", finished);
-            Assert.Contains("GameEnd  text \"闯关结束\"", Screen(run, 2));
+            Assert.Contains("GameEnd  text \"闯关结束\"", run.Screen(2));
             Assert.Contains("/puzzle/preGame/getRankList", run.Output);
-            var results = Screen(run, 3);
+            var results = run.Screen(3);
             Assert.Contains("RaceResultAward(Clone)", results);
             Assert.Matches("result_item_other\\n\\s+PetImage  image pet_4_1\\n\\s+RankImage  image rank_1\\n(.*\\n)\\s+Content  text \"小刚\"\\n\\s+Time  text \"01:35\"", results);
             Assert.Matches("result_item_mine\\n(.*\\n){2}.*\\n\\s+Content  text \"小明\"", results);
             Assert.Contains("Unfinished  text \"未完成\"", results);
             Assert.Contains("<- app.bus.leaveChatSubRoom", run.Output);
-            Assert.Contains("MainPetPanel", Screen(run, 4));
+            Assert.Contains("MainPetPanel", run.Screen(4));
         }
 
         [Fact]
         public void ADropOutShowsTheErrorPanelTheRejoinClosesItAndAClassSwitchGivesTheCompensationThenQuits()
         {
-            string online(bool on) => Irc("100010218", "{\"online\":" + (on ? "true" : "false") + ",\"stuIds\":[10001]}", "t");
+            string online(bool on) => GameRun.Irc("100010218", "{\"online\":" + (on ? "true" : "false") + ",\"stuIds\":[10001]}", "t");
             var run = Race("wait 14\n" + online(false) + "wait 2\nscreen\n" + online(true) + "wait 3\nscreen\n" +
-                           Irc("102", "{\"type\":102}", "t") + "wait 2\nscreen\nwait 3\n");
-            Assert.Contains("RaceNetErrorPanel(Clone)  text \"网络连接中断，正在重连…\"", Screen(run, 0));
-            var back = Screen(run, 1);
+                           GameRun.Irc("102", "{\"type\":102}", "t") + "wait 2\nscreen\nwait 3\n");
+            Assert.Contains("RaceNetErrorPanel(Clone)  text \"网络连接中断，正在重连…\"", run.Screen(0));
+            var back = run.Screen(1);
             Assert.DoesNotContain("RaceNetErrorPanel", back);
             Assert.Contains("Value  text \"2\"", back);
             Assert.Equal(3, Regex.Matches(run.Output, "\\[server\\] /v1/student/puzzle/preGame/pet/report").Count);
             Assert.Contains("/puzzle/pregame/honour/honourCompensate", run.Output);
-            Assert.Matches("RewardResult\\(Clone\\)\\n(.*\\n){3}\\s+Num  text \"能量\\+20\"", Screen(run, 2));
+            Assert.Matches("RewardResult\\(Clone\\)\\n(.*\\n){3}\\s+Num  text \"能量\\+20\"", run.Screen(2));
             Assert.Contains("<- app.api.lifeCycle.close {\"type\":2,\"onlineTime\":0,\"closeType\":3,\"sceneTag\":\"BeforeClassGame_RaceTrough\"}", run.Output);
         }
             /// <summary>The own boat's frames sent to the host (position in the output, location), in order.</summary>
@@ -194,7 +188,7 @@ namespace Program.Tests
             Assert.True(AtScreen(run, 1).X < start.X - 0.5f);
             int hit = run.Output.IndexOf("<- app.bus.api.sno {\"eventtype\":\"\",\"sno\":\"100.8\"", StringComparison.Ordinal);
             Assert.True(hit > 0);
-            Assert.Matches("\\n  player\\n(.*\\n){5}    Dizziness\\n", Screen(run, 1) + Screen(run, 2));
+            Assert.Matches("\\n  player\\n(.*\\n){5}    Dizziness\\n", run.Screen(1) + run.Screen(2));
             var after = frames.Where(f => f.at > hit).Take(11).ToList();
             Assert.True(after[10].loc.Y - after[0].loc.Y < 1f);
             // The right arrow turns right (faster than the bounce's drift), both arrows speed the boat up (bothPaddle 360 px/s).
@@ -207,11 +201,11 @@ namespace Program.Tests
         {
             const string quiz = "Canvas/VoiceInteractManager/VoiceInteract(Clone)";
             var run = Race("wait 24\nsay 春眠\ntap " + quiz + "/Volume\nwait 1.2\nscreen\nwait 6\nsay 春眠不觉晓\nwait 14\n" +
-                           Irc("220", "{}", "t") + "wait 7\nscreen\ntap " + quiz + "/CloseBtn\nwait 1\nscreen\n" +
+                           GameRun.Irc("220", "{}", "t") + "wait 7\nscreen\ntap " + quiz + "/CloseBtn\nwait 1\nscreen\n" +
                            "tap Canvas/UIButtonParent/UIObservatePanel/evalResultBtn\nwait 1\nscreen\n", "{\"race\": {\"reportScoreFails\": 1}}");
             string o = run.Output;
             // Two of five words read: 48 points, "again", and reading starts over without a report.
-            Assert.Contains("EvalResult  spine again", Screen(run, 0));
+            Assert.Contains("EvalResult  spine again", run.Screen(0));
             var starts = Regex.Matches(o, "<- app.bus.voiceRecoginze \\{\"content\":\"春眠不觉晓\",\"isChinese\":true,\"timeOutLength\":120,\"type\":1");
             Assert.Equal(2, starts.Count);
             var reports = Regex.Matches(o, "\\[server\\] /v1/student/puzzle/preGame/reportScore .*totalScore\":(\\d+).* -> (.*)");
@@ -225,7 +219,7 @@ namespace Program.Tests
             int countdown = o.IndexOf("push app.app.api.ircMessage {\"key\":\"220\"", StringComparison.Ordinal);
             Assert.True(reports[1].Index > countdown);
             Assert.StartsWith("{\"stat\":1", reports[1].Groups[2].Value);
-            var review = Screen(run, 1);
+            var review = run.Screen(1);
             Assert.Contains("EndTime  text \"倒计时：00:5", review);
             Assert.Matches("UIObservatePanel\\n(.*\\n){3}\\s+icon  image head_default_\\d\\n\\s+name  text \"小[军芳红刚丽]\"", review);
             Assert.Contains("VoiceInteract(Clone)\n      TitleText  text \"<color=#FF7D20>第</color><color=#FA5F38>1</color>", review);
@@ -235,8 +229,8 @@ namespace Program.Tests
             Assert.Equal("小明", rows[0]);
             Assert.Equal(new[] { "小军", "小芳" }, rows.Skip(1).Take(2).OrderBy(n => n));
             // Closed, then opened again from the observe panel's review button.
-            Assert.DoesNotContain("VoiceInteract(Clone)", Screen(run, 2));
-            Assert.Contains("VoiceInteract(Clone)\n      TitleText", Screen(run, 3));
+            Assert.DoesNotContain("VoiceInteract(Clone)", run.Screen(2));
+            Assert.Contains("VoiceInteract(Clone)\n      TitleText", run.Screen(3));
             Assert.Equal(2, Regex.Matches(o, "<- app.bus.api.sno \\{[^\\n]*\"sno\":\"100.7\"[^\\n]*reading_panel").Count);
         }
 
