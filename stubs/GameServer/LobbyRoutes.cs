@@ -28,20 +28,18 @@ namespace GameServer
         /// <summary>The class of the request and the student in it; false when either is unknown.</summary>
         static bool Find(JsonObject req, out JsonObject cls, out JsonObject stu)
         {
-            cls = Lobby["classes"][Int(req, "classId").ToString()] as JsonObject;
-            int id = Int(req, "stuId");
-            stu = Lobby["students"].AsArray().Select(s => s.AsObject()).FirstOrDefault(s => Int(s, "stuId") == id);
+            cls = Lobby["classes"][Server.Int(req, "classId").ToString()] as JsonObject;
+            int id = Server.Int(req, "stuId");
+            stu = Lobby["students"].AsArray().Select(s => s.AsObject()).FirstOrDefault(s => Server.Int(s, "stuId") == id);
             if (cls == null || stu == null) return false;
             if (cls["clock0"] == null) cls["clock0"] = Now;
             return true;
         }
 
-        static int Int(JsonObject o, string key) => o[key] == null ? 0 : (int)o[key];
-
         /// <summary>A student as the class reports it: gameStatus 1 while in the class's "racing" list.</summary>
         static JsonObject Student(JsonObject cls, int id)
         {
-            var s = Lobby["students"].AsArray().First(x => Int(x.AsObject(), "stuId") == id).DeepClone().AsObject();
+            var s = Lobby["students"].AsArray().First(x => Server.Int(x.AsObject(), "stuId") == id).DeepClone().AsObject();
             bool racing = cls["racing"]?.AsArray().Any(r => (int)r == id) == true;
             s["gameStatus"] = racing ? 1 : 0;
             s["gameStartTimeStamp"] = racing ? (long)cls["clock0"] : 0;
@@ -57,11 +55,11 @@ namespace GameServer
             var list = new JsonArray();
             foreach (var t in cls[key].AsArray())
             {
-                long stamp = clock0 + Int(t.AsObject(), "startIn");
+                long stamp = clock0 + Server.Int(t.AsObject(), "startIn");
                 list.Add(new JsonObject
                 {
-                    ["taskType"] = Int(t.AsObject(), "taskType"), ["taskName"] = (string)t["taskName"],
-                    ["configId"] = Int(t.AsObject(), "configId"), ["timeStamp"] = stamp, ["coutdown"] = stamp - now,
+                    ["taskType"] = Server.Int(t.AsObject(), "taskType"), ["taskName"] = (string)t["taskName"],
+                    ["configId"] = Server.Int(t.AsObject(), "configId"), ["timeStamp"] = stamp, ["coutdown"] = stamp - now,
                 });
             }
             return list;
@@ -76,10 +74,10 @@ namespace GameServer
             var honours = Honours(stuId);
             foreach (var r in rewards)
             {
-                int res = int.Parse((string)r["resourceId"]), num = Int(r.AsObject(), "num");
-                var h = honours.FirstOrDefault(x => Int(x.AsObject(), "resourceId") == res);
+                int res = int.Parse((string)r["resourceId"]), num = Server.Int(r.AsObject(), "num");
+                var h = honours.FirstOrDefault(x => Server.Int(x.AsObject(), "resourceId") == res);
                 if (h == null) honours.Add(new JsonObject { ["resourceId"] = res, ["num"] = num });
-                else h["num"] = Int(h.AsObject(), "num") + num;
+                else h["num"] = Server.Int(h.AsObject(), "num") + num;
             }
             Lobby["honours"][stuId.ToString()] = honours;
         }
@@ -102,15 +100,15 @@ namespace GameServer
             if (!Find(req, out var cls, out var stu)) return Server.Fail("no such class or student");
             var times = new JsonObject { ["tipTask"] = Tasks(cls, "tipTask"), ["redTask"] = Tasks(cls, "redTask") };
             if (!whole) return Server.Ok(new JsonObject { ["taskStartTimes"] = times });
-            int me = Int(stu, "stuId");
+            int me = Server.Int(stu, "stuId");
             var game = cls["gameConfig"].DeepClone().AsObject();
-            int next = Int(game, "nextStartIn");
+            int next = Server.Int(game, "nextStartIn");
             game.Remove("nextStartIn");
             game["gameNextStartTimeStamp"] = next > 0 ? (long)cls["clock0"] + next : 0;
             game["gameStopTimeStamp"] = 0;
-            var all = new JsonArray(Lobby["students"].AsArray().Select(s => (JsonNode)Student(cls, Int(s.AsObject(), "stuId"))).ToArray());
+            var all = new JsonArray(Lobby["students"].AsArray().Select(s => (JsonNode)Student(cls, Server.Int(s.AsObject(), "stuId"))).ToArray());
             var team = cls["teamIds"].DeepClone();
-            long classStart = (long)cls["clock0"] + Int(cls["tipTask"].AsArray().FirstOrDefault(t => Int(t.AsObject(), "taskType") == 2)?.AsObject() ?? new JsonObject(), "startIn");
+            long classStart = (long)cls["clock0"] + Server.Int(cls["tipTask"].AsArray().FirstOrDefault(t => Server.Int(t.AsObject(), "taskType") == 2)?.AsObject() ?? new JsonObject(), "startIn");
             return Server.Ok(new JsonObject
             {
                 ["stuInfo"] = Student(cls, me),
@@ -121,7 +119,7 @@ namespace GameServer
                 ["planHonours"] = Honours(me).DeepClone(),
                 ["redConfig"] = cls["redConfig"].DeepClone(),
                 ["gameConfig"] = game,
-                ["boxState"] = Int(cls, "boxState") == 1 || Done(cls, me, "box") ? 1 : 0,
+                ["boxState"] = Server.Int(cls, "boxState") == 1 || Done(cls, me, "box") ? 1 : 0,
                 ["nowTime"] = Now,
                 ["roomId"] = (string)cls["roomId"],
                 ["curCutDownTimeStamp"] = Math.Max(0, classStart - Now),
@@ -133,8 +131,8 @@ namespace GameServer
         static JsonNode SignBox(JsonObject req)
         {
             if (!Find(req, out var cls, out var stu)) return Server.Fail("no such class or student");
-            int me = Int(stu, "stuId");
-            if (Int(cls, "boxState") == 1 || !Mark(cls, me, "box")) return Server.Fail("the box is already open");
+            int me = Server.Int(stu, "stuId");
+            if (Server.Int(cls, "boxState") == 1 || !Mark(cls, me, "box")) return Server.Fail("the box is already open");
             var box = cls["box"].DeepClone().AsArray();
             AddHonours(me, box);
             return Server.Ok(new JsonObject { ["boxList"] = box });
@@ -144,7 +142,7 @@ namespace GameServer
         static JsonNode PetChange(JsonObject req)
         {
             if (!Find(req, out var cls, out var stu)) return Server.Fail("no such class or student");
-            int me = Int(stu, "stuId"), index = Int(req, "index");
+            int me = Server.Int(stu, "stuId"), index = Server.Int(req, "index");
             if (index < 0 || index >= cls["redTask"].AsArray().Count) return Server.Fail("no such rain");
             if (!Mark(cls, me, "rain" + index)) return Server.Fail("this rain is already settled");
             AddHonours(me, req["rewordInfos"]?.AsArray() ?? new JsonArray());
@@ -155,7 +153,7 @@ namespace GameServer
         static JsonNode Compensate(JsonObject req)
         {
             if (!Find(req, out var cls, out var stu)) return Server.Fail("no such class or student");
-            int me = Int(stu, "stuId");
+            int me = Server.Int(stu, "stuId");
             var box = Mark(cls, me, "compensation") ? cls["compensation"].DeepClone().AsArray() : new JsonArray();
             AddHonours(me, box);
             return Server.Ok(new JsonObject { ["boxList"] = box });

@@ -15,7 +15,6 @@ namespace GameServer
     {
         static JsonObject P => PetRoutes.P;
         static JsonArray Eggs => P["eggs"].AsArray();
-        static int I(JsonNode n, string key) => n?[key] == null ? 0 : (int)n[key];
 
         [ModuleInitializer]
         internal static void Register()
@@ -27,16 +26,16 @@ namespace GameServer
             r["/pet/v1/user/egg/compound"] = Compound;
         }
 
-        public static JsonNode Find(int id) => Eggs.FirstOrDefault(e => I(e, "egg_id") == id);
+        public static JsonNode Find(int id) => Eggs.FirstOrDefault(e => Server.Int(e, "egg_id") == id);
 
         static double Now => UnityEngine.Time.realtimeSinceStartup;
 
         /// <summary>An egg as the backpack lists it, its time left (whole hours, rounded up) brought up to the clock.</summary>
         public static JsonNode Egg(JsonNode e)
         {
-            if (I(e, "status") == 2)
+            if (Server.Int(e, "status") == 2)
             {
-                double left = (double)e["hatch_start"] + (I(e, "hatch_condition_day") - I(e, "accelerated_day")) * 86400.0 - Now;
+                double left = (double)e["hatch_start"] + (Server.Int(e, "hatch_condition_day") - Server.Int(e, "accelerated_day")) * 86400.0 - Now;
                 int hours = System.Math.Max(0, (int)System.Math.Ceiling(left / 3600));
                 e["hatch_day"] = hours / 24;
                 e["hatch_hour"] = hours % 24;
@@ -48,27 +47,27 @@ namespace GameServer
             return egg;
         }
 
-        static string Title(JsonNode e) => I(e, "status") != 2 ? "" :
-            "还需" + (I(e, "hatch_day") > 0 ? I(e, "hatch_day") + "天" : "") + (I(e, "hatch_hour") > 0 ? I(e, "hatch_hour") + "小时" : "");
+        static string Title(JsonNode e) => Server.Int(e, "status") != 2 ? "" :
+            "还需" + (Server.Int(e, "hatch_day") > 0 ? Server.Int(e, "hatch_day") + "天" : "") + (Server.Int(e, "hatch_hour") > 0 ? Server.Int(e, "hatch_hour") + "小时" : "");
 
         /// <summary>The egg in the shape of ballsincubate_sc_Data / ballsaccelerated_sc's Data.</summary>
         static JsonObject State(JsonNode e) => new JsonObject
         {
-            ["ball_id"] = I(e, "egg_id"), ["stu_id"] = I(P, "stu_id"), ["background_color_id"] = I(e, "background_color_id"),
-            ["arabesques_id"] = I(e, "arabesques_id"), ["arabesques_shape_id"] = I(e, "arabesques_shape_id"), ["status"] = I(e, "status"),
-            ["accelerated_day"] = I(e, "accelerated_day"), ["hatch_day"] = I(e, "hatch_day"), ["hatch_condition_day"] = I(e, "hatch_condition_day"),
-            ["hatch_hour"] = I(e, "hatch_hour"), ["hatch_title"] = Title(e),
+            ["ball_id"] = Server.Int(e, "egg_id"), ["stu_id"] = Server.Int(P, "stu_id"), ["background_color_id"] = Server.Int(e, "background_color_id"),
+            ["arabesques_id"] = Server.Int(e, "arabesques_id"), ["arabesques_shape_id"] = Server.Int(e, "arabesques_shape_id"), ["status"] = Server.Int(e, "status"),
+            ["accelerated_day"] = Server.Int(e, "accelerated_day"), ["hatch_day"] = Server.Int(e, "hatch_day"), ["hatch_condition_day"] = Server.Int(e, "hatch_condition_day"),
+            ["hatch_hour"] = Server.Int(e, "hatch_hour"), ["hatch_title"] = Title(e),
         };
 
         static JsonNode Incubate(JsonObject q)
         {
             var fail = PetRoutes.Student(q);
             if (fail != null) return fail;
-            var egg = Find(I(q, "ball_id"));
+            var egg = Find(Server.Int(q, "ball_id"));
             foreach (var e in Eggs) Egg(e);
             if ((bool)P["hatch_limit"]) return Server.Fail("已获得所有学伴精灵，暂不可孵化");
-            if (Eggs.Any(e => I(e, "status") == 2)) return Server.Fail("不能同时孵化多个蛋");
-            if (egg == null || I(egg, "status") != 1) return Server.Fail("这个蛋不能孵化");
+            if (Eggs.Any(e => Server.Int(e, "status") == 2)) return Server.Fail("不能同时孵化多个蛋");
+            if (egg == null || Server.Int(egg, "status") != 1) return Server.Fail("这个蛋不能孵化");
             egg["status"] = 2;
             egg["hatch_start"] = Now;
             Egg(egg);
@@ -80,14 +79,14 @@ namespace GameServer
         {
             var fail = PetRoutes.Student(q);
             if (fail != null) return fail;
-            var egg = Find(I(q, "ball_id"));
+            var egg = Find(Server.Int(q, "ball_id"));
             if (egg != null) Egg(egg);
-            int n = I(q, "action_num"), energy = I(q, "resource_id");
-            if (egg == null || I(egg, "status") != 2) return Server.Fail("这个蛋不在孵化中");
-            if (n < 1 || n > I(egg, "hatch_day") + (I(egg, "hatch_hour") > 0 ? 1 : 0)) return Server.Fail("加速天数不对");
+            int n = Server.Int(q, "action_num"), energy = Server.Int(q, "resource_id");
+            if (egg == null || Server.Int(egg, "status") != 2) return Server.Fail("这个蛋不在孵化中");
+            if (n < 1 || n > Server.Int(egg, "hatch_day") + (Server.Int(egg, "hatch_hour") > 0 ? 1 : 0)) return Server.Fail("加速天数不对");
             if (PetRoutes.Count(energy) < 40 * n) return Server.Fail("能量不足");
             PetRoutes.AddProp(energy, -40 * n);
-            egg["accelerated_day"] = I(egg, "accelerated_day") + n;
+            egg["accelerated_day"] = Server.Int(egg, "accelerated_day") + n;
             Egg(egg);
             var state = State(egg);
             state["remain_energy"] = PetRoutes.Count(energy);
@@ -100,20 +99,20 @@ namespace GameServer
         {
             var fail = PetRoutes.Student(q);
             if (fail != null) return fail;
-            var egg = Find(I(q, "egg_id"));
+            var egg = Find(Server.Int(q, "egg_id"));
             if (egg == null) return Server.Fail("没有这个蛋");
             Egg(egg);
-            if (I(egg, "status") != 3) return Server.Ok(new JsonObject { ["type"] = 3 });
-            int pet = (int)P["egg_kinds"][I(egg, "background_color_id").ToString()];
+            if (Server.Int(egg, "status") != 3) return Server.Ok(new JsonObject { ["type"] = 3 });
+            int pet = (int)P["egg_kinds"][Server.Int(egg, "background_color_id").ToString()];
             var line = P["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == pet)).Value;
             Eggs.Remove(egg);
-            if (P["pets"].AsArray().Any(p => line["stages"].AsArray().Any(s => (int)s == I(p, "resource_id"))))
+            if (P["pets"].AsArray().Any(p => line["stages"].AsArray().Any(s => (int)s == Server.Int(p, "resource_id"))))
             {
                 int gem = (int)line["gem"];
                 PetRoutes.AddProp(gem, 1);
                 return Server.Ok(new JsonObject { ["type"] = 2, ["jem_info"] = new JsonObject { ["resource_id"] = gem, ["count"] = 1, ["pet_resource_id"] = pet } });
             }
-            int id = P["pets"].AsArray().Max(p => I(p, "pet_id")) + 1;
+            int id = P["pets"].AsArray().Max(p => Server.Int(p, "pet_id")) + 1;
             var info = new JsonObject { ["pet_id"] = id, ["resource_id"] = pet, ["is_new"] = true, ["is_show"] = 0, ["star"] = 1, ["stage_level"] = 0,
                 ["exp"] = 0, ["level"] = 1, ["eq_info"] = new JsonArray(new JsonObject { ["resource_id"] = 4000005, ["dress_type"] = 9, ["is_show"] = 1 }) };
             P["pets"].AsArray().Add(info);
@@ -130,8 +129,8 @@ namespace GameServer
             if (PetRoutes.Count(1000004) < 50) return Server.Fail("碎片数量不足");
             PetRoutes.AddProp(1000004, -50);
             var kinds = P["egg_kinds"].AsObject().Select(k => int.Parse(k.Key)).ToList();
-            int kind = (I(P, "eggs_made") % kinds.Count) + 1, id = Eggs.Select(e => I(e, "egg_id")).Append(I(P, "last_egg_id")).Max() + 1;
-            P["eggs_made"] = I(P, "eggs_made") + 1;
+            int kind = (Server.Int(P, "eggs_made") % kinds.Count) + 1, id = Eggs.Select(e => Server.Int(e, "egg_id")).Append(Server.Int(P, "last_egg_id")).Max() + 1;
+            P["eggs_made"] = Server.Int(P, "eggs_made") + 1;
             P["last_egg_id"] = id;
             var egg = new JsonObject { ["egg_id"] = id, ["background_color_id"] = 5000000 + kind, ["arabesques_id"] = 5000100 + kind, ["arabesques_shape_id"] = kind,
                 ["status"] = 1, ["hatch_condition_day"] = 1 + 2 * kind, ["accelerated_day"] = 0, ["hatch_day"] = 1 + 2 * kind, ["hatch_hour"] = 0, ["is_new"] = true };

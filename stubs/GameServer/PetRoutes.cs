@@ -16,7 +16,6 @@ namespace GameServer
     {
         public static JsonObject P => Server.State["pet"].AsObject();
         static JsonArray A(string key) => P[key].AsArray();
-        static int I(JsonNode n, string key) => n?[key] == null ? 0 : (int)n[key];
 
         [ModuleInitializer]
         internal static void Register()
@@ -29,7 +28,7 @@ namespace GameServer
             r["/pet/v1/user/onboarding/report"] = Report;
             r["/pet/v1/pet/attribute"] = Attribute;
             r["/pet/v1/pet/show"] = Show;
-            r["/pet/v1/resource/indulge"] = q => Server.Ok(new JsonObject { ["is_indulge"] = I(P, "is_indulge") });
+            r["/pet/v1/resource/indulge"] = q => Server.Ok(new JsonObject { ["is_indulge"] = Server.Int(P, "is_indulge") });
             r["/pet/v1/malls/personal/info"] = q => Student(q) ?? Server.Ok(ShopInfo());
             r["/pet/v1/malls/list"] = q => Student(q) ?? MallsList();
             r["/pet/v1/malls/personal/buy"] = Buy;
@@ -38,10 +37,10 @@ namespace GameServer
         }
 
         static JsonObject Shop => P["shop"].AsObject();
-        static JsonNode Resource(int id) => A("resources").FirstOrDefault(x => I(x, "resource_id") == id);
+        static JsonNode Resource(int id) => A("resources").FirstOrDefault(x => Server.Int(x, "resource_id") == id);
         static bool Owned(int id) => id == 4000005 || Count(id) > 0;
 
-        static JsonObject ShopInfo() => new JsonObject { ["stu_id"] = I(P, "stu_id"), ["allow_buy_time"] = I(Shop, "allow_buy_time"), ["price"] = Count(1000003) };
+        static JsonObject ShopInfo() => new JsonObject { ["stu_id"] = Server.Int(P, "stu_id"), ["allow_buy_time"] = Server.Int(Shop, "allow_buy_time"), ["price"] = Count(1000003) };
 
         /// <summary>The shop's items in two lists (stages, light plates), as Datum with the resource's detail as extra.</summary>
         static JsonNode MallsList()
@@ -53,7 +52,7 @@ namespace GameServer
                 foreach (var id in Shop["items"].AsArray().Select(x => (int)x))
                 {
                     var res = Resource(id);
-                    if (res == null || I(res, "dress_type") != dress) continue;
+                    if (res == null || Server.Int(res, "dress_type") != dress) continue;
                     var detail = res["detail"].DeepClone().AsObject();
                     detail["unity_equipment_iconPath"] = Image((string)detail["unity_equipment_iconPath"]);
                     detail["unity_equipment_prefabPath"] = Image((string)detail["unity_equipment_prefabPath"]);
@@ -70,14 +69,14 @@ namespace GameServer
         {
             var fail = Student(q);
             if (fail != null) return fail;
-            int id = I(q, "resource_id");
+            int id = Server.Int(q, "resource_id");
             var res = Resource(id);
             if (res == null || !Shop["items"].AsArray().Any(x => (int)x == id)) return Server.Fail("商品不存在");
             if (Owned(id)) return Server.Fail("已经拥有");
-            if (I(Shop, "allow_buy_time") < 1) return Server.Fail("本周购买次数已经用完！");
-            if (Count(1000003) < I(res, "price")) return Server.Fail("学习币不足");
-            AddProp(1000003, -I(res, "price"));
-            Shop["allow_buy_time"] = I(Shop, "allow_buy_time") - 1;
+            if (Server.Int(Shop, "allow_buy_time") < 1) return Server.Fail("本周购买次数已经用完！");
+            if (Count(1000003) < Server.Int(res, "price")) return Server.Fail("学习币不足");
+            AddProp(1000003, -Server.Int(res, "price"));
+            Shop["allow_buy_time"] = Server.Int(Shop, "allow_buy_time") - 1;
             AddProp(id, 1);
             return Server.Ok(ShopInfo());
         }
@@ -85,17 +84,17 @@ namespace GameServer
         /// <summary>Shows the given owned stage/light plate on the pet, in place of what it showed of that kind.</summary>
         static JsonNode Equip(JsonObject q)
         {
-            var pet = Pet(I(q, "pet_id"));
+            var pet = Pet(Server.Int(q, "pet_id"));
             if (pet == null) return Server.Fail("no such pet " + q["pet_id"]);
             var items = q["resource_info"]?.AsArray() ?? new JsonArray();
-            if (items.Count == 0 || items.Any(x => !Owned(I(x, "resource_id")) || Resource(I(x, "resource_id")) == null)) return Server.Fail("没有这件装扮");
+            if (items.Count == 0 || items.Any(x => !Owned(Server.Int(x, "resource_id")) || Resource(Server.Int(x, "resource_id")) == null)) return Server.Fail("没有这件装扮");
             var eq = pet["eq_info"].AsArray();
             int shown = 0;
             foreach (var item in items)
             {
-                int id = I(item, "resource_id"), dress = I(Resource(id), "dress_type");
-                foreach (var e in eq.Where(e => I(e, "dress_type") == dress)) e["is_show"] = 0;
-                var mine = eq.FirstOrDefault(e => I(e, "resource_id") == id);
+                int id = Server.Int(item, "resource_id"), dress = Server.Int(Resource(id), "dress_type");
+                foreach (var e in eq.Where(e => Server.Int(e, "dress_type") == dress)) e["is_show"] = 0;
+                var mine = eq.FirstOrDefault(e => Server.Int(e, "resource_id") == id);
                 if (mine == null) eq.Add(new JsonObject { ["resource_id"] = id, ["dress_type"] = dress, ["is_show"] = 1 });
                 else mine["is_show"] = 1;
                 shown = id;
@@ -105,15 +104,15 @@ namespace GameServer
 
         static JsonNode Unload(JsonObject q)
         {
-            var pet = Pet(I(q, "pet_id"));
+            var pet = Pet(Server.Int(q, "pet_id"));
             if (pet == null) return Server.Fail("no such pet " + q["pet_id"]);
-            foreach (var e in pet["eq_info"].AsArray().Where(e => I(e, "dress_type") == I(q, "equip_type"))) e["is_show"] = 0;
+            foreach (var e in pet["eq_info"].AsArray().Where(e => Server.Int(e, "dress_type") == Server.Int(q, "equip_type"))) e["is_show"] = 0;
             return Server.Ok(null);
         }
 
         /// <summary>A failure when the request names another student than the seed's; null when it is ours or names none.</summary>
         public static JsonObject Student(JsonObject q) =>
-            q["stu_id"] == null || (int)q["stu_id"] == I(P, "stu_id") ? null : Server.Fail("no such student " + q["stu_id"]);
+            q["stu_id"] == null || (int)q["stu_id"] == Server.Int(P, "stu_id") ? null : Server.Fail("no such student " + q["stu_id"]);
 
         public static string Image(string name)
         {
@@ -121,16 +120,16 @@ namespace GameServer
             return new Uri(Path.Combine(dir, name)).AbsoluteUri;
         }
 
-        public static JsonNode Pet(int id) => A("pets").FirstOrDefault(p => I(p, "pet_id") == id);
-        public static JsonNode Prop(int id) => A("props").FirstOrDefault(p => I(p, "resource_id") == id);
-        public static int Count(int id) => I(Prop(id), "count");
+        public static JsonNode Pet(int id) => A("pets").FirstOrDefault(p => Server.Int(p, "pet_id") == id);
+        public static JsonNode Prop(int id) => A("props").FirstOrDefault(p => Server.Int(p, "resource_id") == id);
+        public static int Count(int id) => Server.Int(Prop(id), "count");
 
         /// <summary>Adds n (may be negative) to the count of a prop, adding the prop when it is new.</summary>
         public static void AddProp(int id, int n)
         {
             var prop = Prop(id);
             if (prop == null) A("props").Add(new JsonObject { ["resource_id"] = id, ["count"] = n, ["is_new"] = true });
-            else prop["count"] = I(prop, "count") + n;
+            else prop["count"] = Server.Int(prop, "count") + n;
         }
 
         static JsonNode Resources(JsonObject q)
@@ -197,13 +196,13 @@ namespace GameServer
         {
             var fail = Student(q);
             if (fail != null) return fail;
-            var pet = Pet(I(q, "pet_id"));
+            var pet = Pet(Server.Int(q, "pet_id"));
             if (pet == null) return Server.Fail("no such pet " + q["pet_id"]);
-            int level = I(pet, "level"), exp = I(pet, "exp"), stage = I(pet, "stage_level"), n = I(q, "action_num");
-            var line = P["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == I(pet, "resource_id"))).Value;
+            int level = Server.Int(pet, "level"), exp = Server.Int(pet, "exp"), stage = Server.Int(pet, "stage_level"), n = Server.Int(q, "action_num");
+            var line = P["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == Server.Int(pet, "resource_id"))).Value;
             var spent = new JsonArray();
             bool upgrade = false;
-            if (I(q, "action_type") == 2)
+            if (Server.Int(q, "action_type") == 2)
             {
                 int gem = (int)line["gem"], need = level == 20 && stage == 0 ? 2 : level == 40 && stage == 1 ? 3 : 0;
                 if (need == 0) return Server.Fail("还不能进阶");
@@ -253,9 +252,9 @@ namespace GameServer
         {
             var fail = Student(q);
             if (fail != null) return fail;
-            int id = I(q, "pet_id");
+            int id = Server.Int(q, "pet_id");
             if (Pet(id) == null) return Server.Fail("no such pet " + id);
-            foreach (var p in A("pets")) p["is_show"] = I(p, "pet_id") == id && I(q, "status") == 1 ? 1 : 0;
+            foreach (var p in A("pets")) p["is_show"] = Server.Int(p, "pet_id") == id && Server.Int(q, "status") == 1 ? 1 : 0;
             return Server.Ok(new JsonObject { ["show_pet_id"] = id });
         }
     }

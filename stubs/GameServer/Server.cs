@@ -47,6 +47,9 @@ namespace GameServer
             return reply;
         }
 
+        /// <summary>The number under key in a seed or request object; 0 when it is absent.</summary>
+        public static int Int(JsonNode n, string key) => n?[key] == null ? 0 : (int)n[key];
+
         public static JsonObject Ok(JsonNode data) => new JsonObject { ["stat"] = 1, ["code"] = 0, ["msg"] = "ok", ["data"] = data };
         public static JsonObject Fail(string msg) => new JsonObject { ["stat"] = 0, ["code"] = 1, ["msg"] = msg };
     }
