@@ -350,7 +350,7 @@ public class ChatController : MonoBehaviour
         contentNum++;
         showChatWindow(true);
 
-        // The list fully refreshes and snaps to the top of the data in three cases: short lists
+        // The list fully refreshes and shows its newest messages in three cases: short lists
         // under 5, when already at the bottom, or for the user's own message. Otherwise the item
         // is appended and the unread badge updates.
         if (chatList.Count < 5 || scroll.isScrollBottom() || GameConfig.stu_id.ToString().Equals(chat.messageInfo.stuId))

@@ -296,6 +296,7 @@ public class RaceNewUserGuide : MonoBehaviour
 
         // Step 3 shows both hands again; only hand2's bubble carries the message.
         hand1Obj.SetActive(true);
+        hand2Obj.SetActive(true);
 
         MonoSinglton<AudioManager>.Instance.PlayCommonAudio("race_guide_pc_doubleclick");
 

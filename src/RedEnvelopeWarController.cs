@@ -545,7 +545,7 @@ public class RedEnvelopeWarController : MonoBehaviour
                 GameConfig.package.LoadAssetAsync<GameObject>("RewardResult").Completed += (handle) =>
                 {
                     rewardResult.SetActive(true);
-                    GameObject.Instantiate(handle.AssetObject as GameObject, rewardResult.transform).SendMessage("getRewardResultData", new RewardResultData("", (int)ResultModel.REWARD, rewordInfos));
+                    GameObject.Instantiate(handle.AssetObject as GameObject, rewardResult.transform).SendMessage("getRewardResultData", new RewardResultData("RedEnvelopeWar", (int)ResultModel.REWARD, rewordInfos));
                     // The totals are static and are reset only after the result page loads, so
                     // envelopes collected before then count toward this round.
                     singleAllKnowledge = 0;
@@ -624,8 +624,7 @@ public class RedEnvelopeWarController : MonoBehaviour
         string pageName = (string)data[0];
 
         // The same hide event is shared by pages. Only the one named RedEnvelopeWar is handled
-        // here. The normal rain result is created with an empty name, so only the compensation
-        // page passes this check.
+        // here: the rain's result and the compensation page.
         if (string.IsNullOrEmpty(pageName) || !pageName.Equals("RedEnvelopeWar"))
         {
             return;

@@ -63,13 +63,13 @@ namespace UISystem
         }
 
         /// <summary>
-        /// Shows the whole list again, starting at startItem.
+        /// Shows the whole list again, filled from its end: the message endItem places before the newest shows last.
         /// </summary>
-        public void RefreshList(List<ircmessage_sc_chat> chatList, int startItem)
+        public void RefreshList(List<ircmessage_sc_chat> chatList, int endItem)
         {
             dataList = chatList;
             ls.totalCount = dataList.Count;
-            ls.RefillCells(startItem, 0f);
+            ls.RefillCellsFromEnd(endItem);
         }
 
         /// <summary>

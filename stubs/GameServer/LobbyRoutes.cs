@@ -106,12 +106,14 @@ namespace GameServer
             game.Remove("nextStartIn");
             game["gameNextStartTimeStamp"] = next > 0 ? (long)cls["clock0"] + next : 0;
             game["gameStopTimeStamp"] = 0;
+            var mine = Student(cls, me);
+            if (Server.Int(mine, "gameStatus") == 1) RaceClock.Told((long)mine["gameStartTimeStamp"], Server.Int(game, "gameWaitTime"));
             var all = new JsonArray(Lobby["students"].AsArray().Select(s => (JsonNode)Student(cls, Server.Int(s.AsObject(), "stuId"))).ToArray());
             var team = cls["teamIds"].DeepClone();
             long classStart = (long)cls["clock0"] + Server.Int(cls["tipTask"].AsArray().FirstOrDefault(t => Server.Int(t.AsObject(), "taskType") == 2)?.AsObject() ?? new JsonObject(), "startIn");
             return Server.Ok(new JsonObject
             {
-                ["stuInfo"] = Student(cls, me),
+                ["stuInfo"] = mine,
                 ["teamIds"] = team,
                 ["currentTop"] = new JsonArray(cls["currentTop"].AsArray().Select(id => (JsonNode)Student(cls, (int)id)).ToArray()),
                 ["allStuInfo"] = all,

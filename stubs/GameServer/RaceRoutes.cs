@@ -6,6 +6,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
+using UnityEngine;
 
 namespace GameServer
 {
@@ -108,10 +109,9 @@ namespace GameServer
                     .Select(s => (int)s["topicId"]).Distinct().ToList();
                 var topics = Race["material"]["topicList"].AsArray();
                 int words = passed.Sum(id => ((string)topics.First(t => (int)t["id"] == id)["contentHanZi"]).Length);
-                long started = RaceClock.StartStamp(Race) + (int)Race["gameWaitTime"];
                 rec = new JsonObject
                 {
-                    ["stuId"] = stuId, ["usedTime"] = (int)Math.Max(0, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - started),
+                    ["stuId"] = stuId, ["usedTime"] = RaceClock.UsedTime(Race),
                     ["wordCount"] = words, ["passNum"] = passed.Count, ["finishType"] = (int?)req["finishType"] ?? 1,
                 };
                 records.Add(rec);
@@ -150,14 +150,31 @@ namespace GameServer
         }
     }
 
-    /// <summary>The race's start time: fixed the first time it is asked, `startsInSeconds` before the wait ends.</summary>
+    /// <summary>The race's start on the game's clock (Time.realtimeSinceStartup): the class's gameStartTimeStamp plus
+    /// gameWaitTime (unix seconds) that the team is given, that far ahead of the moment it is given, as the game counts
+    /// its wait.</summary>
     public static class RaceClock
     {
-        public static long StartStamp(JsonObject race)
+        public static void Told(long gameStartTimeStamp, int gameWaitTime)
         {
-            if (race["startStamp"] == null)
-                race["startStamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (int)race["startsInSeconds"] - (int)race["gameWaitTime"];
-            return (long)race["startStamp"];
+            var race = RaceRoutes.Race;
+            long startsAt = gameStartTimeStamp + gameWaitTime;
+            if ((long?)race["startsAt"] == startsAt) return;
+            race["startsAt"] = startsAt;
+            race["startTime"] = (double)Time.realtimeSinceStartup + (startsAt - DateTimeOffset.UtcNow.ToUnixTimeSeconds());
         }
+
+        /// <summary>A room message the app forwards: the race start (IRC 10214) of the student's group gives the start.</summary>
+        public static void Forwarded(JsonNode message)
+        {
+            var info = message?["messageInfo"];
+            int me = Server.Int(PhoneApp.PhoneApp.settings, "stuId");
+            if (message?["key"]?.ToString() == "10214" && info?["stuList"]?.AsArray().Any(s => Server.Int(s, "stuId") == me) == true)
+                Told((long)info["gameStartTimeStamp"], Server.Int(info, "gameWaitTime"));
+        }
+
+        /// <summary>Whole seconds on the game's clock since the race began; 0 before it or when no start was given.</summary>
+        public static int UsedTime(JsonObject race) =>
+            race["startTime"] == null ? 0 : (int)Math.Max(0, Time.realtimeSinceStartup - (double)race["startTime"]);
     }
 }

@@ -62,6 +62,7 @@ namespace PhoneApp
         public static void Push(string api, string result)
         {
             Console.WriteLine("[app] push " + api + " " + result);
+            if (api == "app.app.api.ircMessage") GameServer.RaceClock.Forwarded(JsonNode.Parse(result));
             Deliver(Message("-1", api, result));
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems (UI event system): the event data, handler interfaces,
 // UIBehaviour and EventSystem (current, selected object). Pointer events are sent by the player's
-// `tap`/`hold` commands (UIInput.cs), not by a raycaster.
+// `tap`/`hold`/`scroll` commands (UIInput.cs), not by a raycaster.
 using System;
 using UnityEngine;
 
@@ -12,6 +12,7 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 
@@ -46,6 +47,7 @@ namespace UnityEngine.EventSystems
         public int pointerId;
         public Vector2 position;
         public Vector2 delta;
+        public Vector2 scrollDelta;
         public float clickTime;
         public int clickCount;
         public bool eligibleForClick;

@@ -2,7 +2,7 @@
 // Plain form: no virtualisation. Every cell 0..totalCount-1 is made, in order, from
 // prefabSource.GetObject(index), placed under `content` and filled by dataSource.ProvideData(cell, index);
 // cells no longer needed go back through prefabSource.ReturnObject. The scroll position is the index of the
-// first shown cell; scroll calls move it at once.
+// first shown cell; scroll calls and the mouse wheel move it at once.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,7 +23,7 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class LoopScrollRect : UIBehaviour
+    public class LoopScrollRect : UIBehaviour, IScrollHandler
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
@@ -63,6 +63,19 @@ namespace UnityEngine.UI
             MoveTo(startItem);
         }
 
+        /// <summary>Returns every cell and makes them again, the last shown being totalCount - 1 - endItem, after as many
+        /// cells as the scroll's height holds.</summary>
+        public void RefillCellsFromEnd(int endItem = 0)
+        {
+            ReturnAll();
+            for (int i = 0; i < totalCount; i++) AddCell(i);
+            velocity = Vector2.zero;
+            int first = totalCount - 1 - endItem;
+            float room = ((RectTransform)transform).rect.height - CellHeight(first);
+            while (first > 0 && (room -= CellHeight(first - 1)) >= 0) first--;
+            MoveTo(first);
+        }
+
         /// <summary>Keeps the cells, gives them their data again, and adds or returns cells to match totalCount.</summary>
         public void RefreshCells()
         {
@@ -80,6 +93,9 @@ namespace UnityEngine.UI
 
         public void ScrollToCell(int index, float speed) => ScrollTo(index);
         public void ScrollToCellWithinTime(int index, float time) => ScrollTo(index);
+
+        /// <summary>The mouse wheel: a line a cell, up toward the first.</summary>
+        public void OnScroll(PointerEventData data) => MoveTo(m_First - (int)data.scrollDelta.y);
 
         public void StopMovement() { velocity = Vector2.zero; }
 
@@ -110,6 +126,8 @@ namespace UnityEngine.UI
                 if (i < m_First) offset -= w;
             }
         }
+
+        private float CellHeight(int index) => index >= 0 && index < m_Cells.Count && m_Cells[index] is RectTransform rt ? rt.rect.height : 0f;
 
         private static float CellWidth(Transform cell)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's input module (StandaloneInputModule): turns the player's input lines `tap <path>`,
-// `hold <path> <seconds>` and `type <path> <text>` into UI events, and adds the `screen` describers of the
+// `hold <path> <seconds>`, `scroll <path> <lines>` and `type <path> <text>` into UI events, and adds the `screen` describers of the
 // UI components. Registered from a module initializer, so it is in place before the engine reads input.
 using System;
 using System.Globalization;
@@ -18,34 +18,29 @@ namespace UnityEngine.EventSystems
         {
             Player.commands["tap"] = Tap;
             Player.commands["hold"] = Hold;
+            Player.commands["scroll"] = Scroll;
             Player.commands["type"] = Type;
             Player.describers.Add(Describe);
         }
 
-        /// <summary>`tap <path>`: pointer down, up and click on the object.</summary>
+        /// <summary>`tap <path>`: pointer down in one frame, up and click in the next.</summary>
         public static void Tap(string rest)
         {
             var go = FindActive(rest.Trim(), "tap");
             if (go == null) return;
             // A world object (no RectTransform) is tapped at its screen point, for Physics.Raycast; UI taps are off screen.
             Input.mousePosition = !(go.transform is RectTransform) && Camera.main != null ? Camera.main.WorldToScreenPoint(go.transform.position) : new Vector3(-1, -1, 0);
-            Mouse("");
+            Mouse(" down");
             var press = PointerDown(go, out var clickTarget);
+            Player.Step();
+            Mouse(" up");
             PointerUp(press, clickTarget, true);
         }
 
         /// <summary>`hold <path> <seconds>`: pointer down, frames for that game time, pointer up; no click.</summary>
         public static void Hold(string rest)
         {
-            rest = rest.Trim();
-            int cut = rest.LastIndexOf(' ');
-            float seconds;
-            if (cut < 0 || !float.TryParse(rest.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
-            {
-                Debug.Log("hold: usage hold <path> <seconds>");
-                return;
-            }
-            var go = FindActive(rest.Substring(0, cut).Trim(), "hold");
+            var go = PathAndNumber(rest, "hold", "seconds", out float seconds);
             if (go == null) return;
             Mouse(" down");
             var press = PointerDown(go, out var clickTarget);
@@ -53,6 +48,29 @@ namespace UnityEngine.EventSystems
             for (int i = 0; i < frames && !Player.quit; i++) Player.Step();
             Mouse(" up");
             PointerUp(press, clickTarget, false);
+        }
+
+        /// <summary>`scroll <path> <lines>`: the mouse wheel over the object, that many lines up (negative: down).</summary>
+        public static void Scroll(string rest)
+        {
+            var go = PathAndNumber(rest, "scroll", "lines", out float lines);
+            if (go == null) return;
+            var ev = new PointerEventData(EventSystem.current) { pointerEnter = go, scrollDelta = new Vector2(0, lines) };
+            Execute<IScrollHandler>(GetEventHandler<IScrollHandler>(go), h => h.OnScroll(ev));
+        }
+
+        /// <summary>The active object and the number of a `&lt;command&gt; &lt;path&gt; &lt;number&gt;` line; null after a usage note.</summary>
+        private static GameObject PathAndNumber(string rest, string command, string what, out float number)
+        {
+            rest = rest.Trim();
+            int cut = rest.LastIndexOf(' ');
+            number = 0;
+            if (cut < 0 || !float.TryParse(rest.Substring(cut + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                Debug.Log(command + ": usage " + command + " <path> <" + what + ">");
+                return null;
+            }
+            return FindActive(rest.Substring(0, cut).Trim(), command);
         }
 
         /// <summary>The touch is also mouse button 0 for Input (GetMouseButtonDown(0) is KeyCode.Mouse0).</summary>

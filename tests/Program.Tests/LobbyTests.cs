@@ -84,13 +84,14 @@ namespace Program.Tests
                           GameRun.Irc("10212", "{\"type\":10212,\"stuInfos\":[{\"stuId\":10030,\"name\":\"小新\",\"petInfo\":{\"petId\":1,\"resourceId\":2000033,\"level\":9,\"eqInfos\":[{\"resourceId\":4000008,\"type\":2}]},\"gameStatus\":1}," +
                               "{\"stuId\":10002,\"name\":\"小红\",\"petInfo\":{\"petId\":100002,\"resourceId\":2000022,\"level\":21,\"eqInfos\":[{\"resourceId\":4000006,\"type\":2}]}}],\"currentTop\":[]}") +
                           Race("10214", 2, 10007, 1) +
-                          "wait 1.5\nkey Mouse0 down\ntap UpLeft1/ItemBtn\nwait 0.2\ntap UpLeft1/PetPos/LikeButton\nwait 0.2\n" +
-                          "key Mouse0 down\ntap UpLeft1/ItemBtn\nwait 0.2\ntap UpLeft1/PetPos/LikeButton\nwait 0.2\nscreen\n" +
+                          "wait 1.5\ntap UpLeft1/ItemBtn\nwait 0.2\ntap UpLeft1/PetPos/LikeButton\nwait 0.2\n" +
+                          "tap UpLeft1/ItemBtn\nwait 0.2\ntap UpLeft1/PetPos/LikeButton\nwait 0.2\nscreen\n" +
                           GameRun.Irc("10213", "{\"type\":1,\"likeType\":1,\"fromStudent\":{\"stuId\":10002,\"name\":\"小红\"},\"toStudent\":{\"stuId\":10003,\"name\":\"小刚\"}}") +
                           "wait 0.2\nscreen\nwait 12\nscreen\n");
             var seen = run.Screen(0);
             Assert.Matches("pet_3_3_UI\\(Clone\\)  spine idle\\n\\s+ItemBtn\\n\\s+StuName  text \"小新\"\\n\\s+GameStatus", seen);
-            Assert.Matches("pet_2_2_UI\\(Clone\\)  spine idle\\n\\s+ItemBtn\\n\\s+StuName  text \"小红\"", seen);
+            // (The like bubble stays open over the seat first tapped, which may be hers.)
+            Assert.Matches("pet_2_2_UI\\(Clone\\)  spine idle\\n(.*\\n){0,3}\\s+ItemBtn\\n\\s+StuName  text \"小红\"", seen);
             Assert.Matches("StuName  text \"小强\"\\n\\s+GameStatus", seen);
             // One like goes out; the second, within a second, is refused.
             Assert.Single(Regex.Matches(run.Output, "<- app.sys.irc.like "));
@@ -176,8 +177,8 @@ namespace Program.Tests
                 "push app.app.api.ircMessage {\"key\":\"130\",\"sender\":\"" + sender + "\",\"messageInfo\":{\"chatType\":0,\"msg\":\"" + msg + "\",\"stuId\":\"" + id + "\",\"name\":\"" + name + "\"}}\n";
             var run = Run(Continue + Chat("t_801", "0", "王老师", "同学们好") + Chat("10002", "10002", "小红", "老师好") + "wait 0.2\nscreen\nwait 5.5\nscreen\n" +
                           Chat("10003", "10003", "小刚", "我来了") + "wait 0.2\nscreen\nhold ChatWindow/Scroll 0.2\nscreen\n" +
-                          Chat("10004", "10004", "小雪", "1") + Chat("10005", "10005", "小燕", "2") + Chat("10006", "10006", "小军", "3") +
-                          "wait 0.2\nscreen\ntap ChatWindow/RemindNumBg\nscreen\n");
+                          Chat("10004", "10004", "小雪", "1") + Chat("10005", "10005", "小燕", "2") + "scroll ChatWindow/Scroll 2\n" + Chat("10006", "10006", "小军", "3") +
+                          "wait 0.2\nscreen\ntap ChatWindow/RemindNumBg\nscreen\n" + Chat("10007", "10007", "小丽", "4") + "wait 0.2\nscreen\n");
             var shown = run.Screen(0);
             Assert.Contains("Role  image chat_role_t\n                  Content  text \"\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0\u00A0王老师:同学们好\"", shown);
             Assert.Contains("Content  text \"小红:老师好\"", shown);
@@ -188,9 +189,12 @@ namespace Program.Tests
             var history = run.Screen(3);
             Assert.Contains("小红:老师好", history);
             Assert.Contains("小刚:我来了", history);
-            // Past what the list shows, new messages count on the unread badge; a tap on it jumps to the history.
-            Assert.Contains("RemindNum  text \"2条新消息\"", run.Screen(4));
+            // Scrolled up, new messages count on the unread badge; a tap on it brings the newest into view, so the next one adds no badge.
+            Assert.Contains("RemindNum  text \"1条新消息\"", run.Screen(4));
             Assert.DoesNotContain("条新消息", run.Screen(5));
+            var next = run.Screen(6);
+            Assert.DoesNotContain("条新消息", next);
+            Assert.Equal("小丽:4", Regex.Matches(next, "Content  text \"(.+)\"").Last().Groups[1].Value);
         }
 
         [Fact]
@@ -199,7 +203,7 @@ namespace Program.Tests
             var run = Run(Continue + "tap ChatWindow/BottomIcons/emoji\ntap EmojiWindow/Emoji4\nwait 0.2\ntap ChatWindow/BottomIcons/text\nwait 0.1\nscreen\n" +
                           "wait 3.5\ntap ChatWindow/BottomIcons/text\nwait 0.2\nscreen\ntype ChatPcInput(Clone)/TextRoot/Content " + new string('好', 45) + "\nscreen\n" +
                           "key Return\nwait 3.5\ntap ChatWindow/BottomIcons/audio\nwait 0.2\nsay 我准备好上课了\nscreen\nwait 1.5\nscreen\n" +
-                          "tap ChatPcInput(Clone)/TextRoot/Send\nwait 3.5\ntap ChatWindow/BottomIcons/audio\nwait 0.2\nsay\nwait 0.2\nscreen\n" +
+                          "tap ChatPcInput(Clone)/TextRoot/Send\nwait 3.5\ntap ChatWindow/BottomIcons/audio\nwait 0.2\nsay\nwait 0.2\nscreen\ntap ChatPcInput(Clone)/TextRoot/Send\n" +
                           "tap ChatPcInput(Clone)/TextRoot/Cancel\n" + GameRun.Irc("103", "{\"type\":\"1\",\"open\":false}") +
                           "wait 0.2\nscreen\ntap ChatWindow/BottomIcons/clearScreen\nwait 0.2\nscreen\n");
             // Emoji: sent, echoed as mine (on my pet too), then a 3 s cooldown.
@@ -219,7 +223,10 @@ namespace Program.Tests
             Assert.Contains("Content  input \"我准备好上课了\"", run.Screen(4));
             Assert.Contains("<- app.sys.irc.chat {\"chatType\":0,\"msg\":\"我准备好上课了\",\"stuId\":10001}", run.Output);
             Assert.Contains("Content  text \"我:我准备好上课了\"", run.Screen(5));
+            // Nothing heard: an error tip, and an empty box cannot be sent.
             Assert.Contains("Text  text \"语音识别异常\"", run.Screen(5));
+            Assert.Contains("Send  button disabled", run.Screen(5));
+            Assert.DoesNotContain("\"msg\":\"\"", run.Output);
             // The teacher closes chat: the input buttons are off; clearing the screen hides them.
             var closed = run.Screen(6);
             Assert.Contains("emoji  button disabled", closed);
@@ -233,7 +240,8 @@ namespace Program.Tests
         public void TheRedEnvelopeRainCountsDownFallsIsCaughtAndSettled()
         {
             string taps = string.Concat(Enumerable.Repeat("tap RedRainFalls/RedWarItem(Clone)/RedIcon\ntap RedRainFalls/RedWarItem(Clone)/AwardIconSprite\nwait 0.6\n", 6));
-            var run = Run(Continue + "screen\nwait 27.5\n" + taps + "screen\nwait 3.6\nscreen\nwait 3.5\nscreen\n");
+            var run = Run(Continue + "screen\nwait 27.5\n" + taps + "screen\nwait 3.6\nscreen\nwait 3.5\nscreen\n" +
+                          "wait 225\ntap RedRainFalls/RedWarItem(Clone)/RedIcon\nwait 15\nscreen\ntap IconRoot\nwait 0.2\nscreen\n");
             var before = run.Screen(0);
             Assert.Contains("RedNum  text \"2\"", before);
             Assert.Matches("RedTime  text \"00:(1\\d|20)\"", before);
@@ -251,6 +259,11 @@ namespace Program.Tests
             Assert.DoesNotContain("RewardResult(Clone)", after);
             Assert.DoesNotContain("WarRoot", after);
             Assert.Matches("RedTime  text \"0[34]:\\d\\d\"", after);
+            // After the last rain's result the icon shows the end, and a tap on it says so.
+            var last = run.Screen(4);
+            Assert.Contains("RedTime  text \"已结束\"", last);
+            Assert.DoesNotContain("RewardResult", last);
+            Assert.Contains("Text  text \"奖励发放完毕，下次早点来哦\"", run.Screen(5));
             // The PC ping was answered every 5 s all along.
             Assert.Contains("<- app.api.pc.ping {\"ackNum\":8}", run.Output);
         }

@@ -78,25 +78,26 @@ namespace Program.Tests
         public void TheFirstRaceTeachesTheKeysTheReturnButtonLeavesAndTheNextRaceOpensThePreviewWhoseMicrophoneAlertCanBeCancelled()
         {
             var run = Race("wait 3\nscreen\ntap Canvas/CanvasMask/RaceGuide(Clone)/ContinueBtn\nwait 0.5\nscreen\nkey LeftArrow\nwait 2\nkey RightArrow\n" +
-                           "wait 2.5\nkey LeftArrow\nkey RightArrow\nwait 3\nscreen\ntap Canvas/CanvasTop/Return(Clone)/LeftReturn\nwait 0.5\nscreen\n" +
+                           "wait 2.5\nscreen\nkey LeftArrow\nkey RightArrow\nwait 3\nscreen\ntap Canvas/CanvasTop/Return(Clone)/LeftReturn\nwait 0.5\nscreen\n" +
                            "tap Canvas/CanvasTop/AlertPanel(Clone)/Sure\nwait 5\nscreen\nSTART\nwait 10\nscreen\n" +
                            "tap Canvas/CanvasMask/AlertPanel(Clone)/Cancel\nwait 1\nscreen\n", "{\"micPermission\": false}", startsIn: 40);
             Assert.Contains("RaceGuide(Clone)\n      GuideMonkey\n        board", run.Screen(0));
             Assert.Matches("PcGuide\\n\\s+hand\\(Clone\\)\\n\\s+MesUp\\n\\s+Text  text \"按住键盘左键，控制小船前进方向\"", run.Screen(1));
             Assert.Contains("Name  text \"小明\"", run.Screen(1));
+            Assert.Matches("PcGuide\\n(.*\\n){3}\\s+MesUp\\n\\s+Text  text \"同时按住键盘左右键，小船加速前进\"", run.Screen(2));
             // The guide closes after the three key steps and the voice preview opens.
-            Assert.DoesNotContain("RaceGuide", run.Screen(2));
-            Assert.Contains("VoiceInteract(Clone)\n      TitleText  text \"<color=#FF7D20>第</color><color=#FA5F38>1</color>", run.Screen(2));
-            Assert.Contains("AlertPanel(Clone)\n      Description  text \"确定退出闯关\"", run.Screen(3));
+            Assert.DoesNotContain("RaceGuide", run.Screen(3));
+            Assert.Contains("VoiceInteract(Clone)\n      TitleText  text \"<color=#FF7D20>第</color><color=#FA5F38>1</color>", run.Screen(3));
+            Assert.Contains("AlertPanel(Clone)\n      Description  text \"确定退出闯关\"", run.Screen(4));
             Assert.Contains("<- app.bus.leaveChatSubRoom {\"roomId\":\"room-801\",\"groupId\":1,\"stuId\":10001,\"online\":false", run.Output);
-            Assert.Contains("MainPetPanel", run.Screen(4));
+            Assert.Contains("MainPetPanel", run.Screen(5));
             // The returning player gets the preview without the guide.
-            var again = run.Screen(5);
+            var again = run.Screen(6);
             Assert.DoesNotContain("RaceGuide", again);
             Assert.Contains("VoiceInteract(Clone)\n      TitleText", again);
             // Its microphone check is optional: denied, the alert offers Cancel, which closes it without waiting for the settings.
             Assert.Matches("CanvasMask\\n    AlertPanel\\(Clone\\)\\n      Description  text \"闯关过程中需要使用麦克风，请打开麦克风权限\"\\n(.*\\n){2}      Cancel\\n", again);
-            Assert.DoesNotContain("AlertPanel", run.Screen(6));
+            Assert.DoesNotContain("AlertPanel", run.Screen(7));
             Assert.DoesNotContain("麦克风异常", run.Output);
         }
 
@@ -121,19 +122,28 @@ namespace Program.Tests
             var racing = run.Screen(0);
             Assert.Contains("player1\n    title\n      name  text \"小红\"", racing);
             Assert.Matches("player1\\n(.*\\n){4}    boat  spine left-paddling", racing);
-            Assert.Matches("robot4\\n(.*\\n){4}    boat  spine left-paddling", racing);
+            // The robots paddle by themselves: ahead of the classmate who sent no frame.
+            var ranked = Regex.Matches(racing, "Content  text \"(.+)\"").Select(m => m.Groups[1].Value).ToList();
+            Assert.True(ranked.IndexOf("小军") < ranked.IndexOf("小丽") && ranked.IndexOf("小芳") < ranked.IndexOf("小丽"));
             Assert.DoesNotContain("gold_2", racing);
             Assert.Contains("whirlpool(Clone)", racing);
             var finished = run.Screen(1);
             Assert.Contains("/puzzle/preGame/getGameRecord", run.Output);
             Assert.Contains("ReadChar  text \"<size=100><b>5</b></size> 个\"", finished);
             Assert.Contains("Level  text \"<size=100><b>1</b></size> 个\"", finished);
+            // The used time counts from the race's start to the finish.
+            int used = int.Parse(Regex.Match(finished, "Timer  text \"<size=100><b>(\\d+)</b></size> 秒\"").Groups[1].Value);
+            Assert.InRange(used, 10, 60);
             Assert.Contains("GameEnd  text \"闯关结束\"", run.Screen(2));
             Assert.Contains("/puzzle/preGame/getRankList", run.Output);
             var results = run.Screen(3);
             Assert.Contains("RaceResultAward(Clone)", results);
             Assert.Matches("result_item_other\\n\\s+PetImage  image pet_4_1\\n\\s+RankImage  image rank_1\\n(.*\\n)\\s+Content  text \"小刚\"\\n\\s+Time  text \"01:35\"", results);
-            Assert.Matches("result_item_mine\\n(.*\\n){2}.*\\n\\s+Content  text \"小明\"", results);
+            Assert.Matches("result_item_mine\\n(.*\\n){2}.*\\n\\s+Content  text \"小明\"\\n\\s+Time  text \"00:" + used.ToString("00") + "\"", results);
+            // The podium holds every boat, the player's own among them.
+            string podium = results.Substring(results.IndexOf("RaceResultAward(Clone)\n    Pos\n", StringComparison.Ordinal));
+            podium = podium.Substring(0, podium.IndexOf("\nRaceThrough3D", StringComparison.Ordinal));
+            foreach (var boat in new[] { "player", "player1", "player2", "player3", "robot4", "robot5" }) Assert.Contains("\n      " + boat + "\n", podium);
             Assert.Contains("Unfinished  text \"未完成\"", results);
             Assert.Contains("<- app.bus.leaveChatSubRoom", run.Output);
             Assert.Contains("MainPetPanel", run.Screen(4));
