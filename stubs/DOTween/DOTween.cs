@@ -40,8 +40,7 @@ namespace DG.Tweening
             foreach (var t in tweens.ToArray())
             {
                 if (!t.isActive || !t.isPlaying || t.inSequence) continue;
-                float dt = t.independentUpdate ? Player.frameTime : Time.deltaTime;
-                t.GoTo(t.position + dt * t.timeScale * timeScale);
+                t.GoTo(t.position + Time.deltaTime * t.timeScale * timeScale);
             }
         }
 
@@ -58,17 +57,8 @@ namespace DG.Tweening
             Add(t);
             return t;
         }
-
-        public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-            => Make<float, FloatOptions>(getter, setter, endValue, duration);
         public static TweenerCore<int, int, NoOptions> To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
             => Make<int, NoOptions>(getter, setter, endValue, duration);
-        public static TweenerCore<Vector2, Vector2, VectorOptions> To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-            => Make<Vector2, VectorOptions>(getter, setter, endValue, duration);
-        public static TweenerCore<Vector3, Vector3, VectorOptions> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
-            => Make<Vector3, VectorOptions>(getter, setter, endValue, duration);
-        public static TweenerCore<Color, Color, ColorOptions> To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration)
-            => Make<Color, ColorOptions>(getter, setter, endValue, duration);
 
         /// <summary>A virtual tween: calls setter with values from startValue to endValue.</summary>
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
@@ -99,44 +89,15 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetLoops<T>(this T t, int loops) where T : Tween { if (t != null && !t.started) t.loops = loops == 0 ? 1 : loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
-        {
-            if (t != null && !t.started) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; }
-            return t;
-        }
         public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.independentUpdate = isIndependentUpdate; return t; }
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween { if (t != null) t.independentUpdate = isIndependentUpdate; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null && !t.started && t.isActive) t.delay = delay; return t; }
         public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween { if (t != null && !t.started) t.speedBased = isSpeedBased; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-
-        public static Sequence Append(this Sequence s, Tween t)
-        {
-            if (s == null || s.Locked || t == null) return s;
-            s.lastAppendAt = s.duration;
-            s.Add(s.duration, t, null);
-            return s;
-        }
-        public static Sequence Join(this Sequence s, Tween t)
-        {
-            if (s == null || s.Locked || t == null) return s;
-            s.Add(s.lastAppendAt, t, null);
-            return s;
-        }
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-        {
-            if (s == null || s.Locked || t == null) return s;
-            s.Add(atPosition, t, null);
-            return s;
-        }
         public static Sequence AppendInterval(this Sequence s, float interval)
         {
             if (s == null || s.Locked) return s;
             s.duration += interval;
-            s.lastAppendAt = s.duration;
             return s;
         }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
@@ -155,32 +116,6 @@ namespace DG.Tweening
             if (complete) t.DoComplete();
             t.DoKill();
         }
-        public static void Complete(this Tween t)
-        {
-            if (t != null) t.DoComplete();
-        }
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            if (t != null && t.isActive && t.isPlaying) { t.isPlaying = false; DOTween.Call(t.onPause); }
-            return t;
-        }
-        public static T Play<T>(this T t) where T : Tween
-        {
-            if (t != null && t.isActive && !t.isPlaying && !t.isComplete) { t.isPlaying = true; DOTween.Call(t.onPlay); }
-            return t;
-        }
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.isActive) return;
-            t.ResetTime();
-            if (!includeDelay) t.position = t.delay;
-            t.isPlaying = true;
-        }
-        public static bool IsActive(this Tween t) => t != null && t.isActive;
-        public static bool IsPlaying(this Tween t) => t != null && t.isActive && t.isPlaying;
-        public static bool IsComplete(this Tween t) => t != null && t.isActive && t.isComplete;
-        public static float Duration(this Tween t, bool includeLoops = true) => t == null ? 0f : (includeLoops ? (t.loops < 0 ? float.PositiveInfinity : t.duration * t.loops) : t.duration);
-        public static float Elapsed(this Tween t, bool includeLoops = true) => t == null ? 0f : Math.Max(0f, t.position - t.delay);
     }
 
     /// <summary>The Transform shortcuts (DOMove, DOLocalMoveX/Y, DOScale) and DOKill.</summary>

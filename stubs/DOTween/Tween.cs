@@ -7,7 +7,6 @@ using DG.Tweening.Core;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate void TweenCallback<in T>(T value);
 
     public enum Ease
     {
@@ -19,12 +18,10 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    public enum UpdateType { Normal, Late, Fixed, Manual }
-
     /// <summary>A tween: delay, then loops of Duration each. Time is set with GoTo (total time, delay included).</summary>
     public abstract class Tween
     {
-        public TweenCallback onPlay, onPause, onRewind, onUpdate, onStepComplete, onComplete, onKill, onStart;
+        public TweenCallback onUpdate, onStepComplete, onComplete, onKill, onStart;
         public float timeScale = 1f;
         public object id;
         public object target;
@@ -34,7 +31,6 @@ namespace DG.Tweening
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
         internal bool autoKill = true;
-        internal bool independentUpdate;
         internal bool speedBased;
         internal bool isActive = true;
         internal bool isPlaying = true;
@@ -147,10 +143,7 @@ namespace DG.Tweening
         }
     }
 
-    public abstract class Tweener : Tween
-    {
-        internal bool isFrom;
-    }
+    public abstract class Tweener : Tween { }
 
     /// <summary>A list of tweens, intervals and callbacks placed on a time line.</summary>
     public sealed class Sequence : Tween
@@ -164,7 +157,6 @@ namespace DG.Tweening
         }
 
         internal readonly List<Item> items = new List<Item>();
-        internal float lastAppendAt;
 
         internal bool Locked => !isActive || started;
 
@@ -237,12 +229,7 @@ namespace DG.Tweening.Core
             if (!hasStart)
             {
                 T2 current = (T2)(object)getter();
-                if (isFrom)
-                {
-                    startValue = endValue;
-                    endValue = current;
-                }
-                else startValue = current;
+                startValue = current;
                 hasStart = true;
             }
             if (speedBased)
@@ -351,7 +338,6 @@ namespace DG.Tweening.Core
 namespace DG.Tweening.Plugins.Options
 {
     public struct NoOptions { }
-    public struct FloatOptions { public bool snapping; }
-    public struct VectorOptions { public bool snapping; }
-    public struct ColorOptions { public bool alphaOnly; }
+    public struct FloatOptions { }
+    public struct VectorOptions { }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Spine runtime (namespace Spine): skeleton data made on demand by name (no real skeleton
 // files exist), AnimationState whose TrackEntry callbacks fire on the simulated clock after a fixed stand-in
-// duration per animation, Skeleton with bones, slots, skins and attachments as plain named objects.
+// duration per animation, Skeleton with slots, skins and attachments as plain named objects.
 using System;
 using System.Collections.Generic;
 
@@ -26,7 +26,6 @@ namespace Spine
         public int Int { get; set; }
         public float Float { get; set; }
         public string String { get; set; }
-        public float Volume { get; set; } = 1f;
         public override string ToString() => Name;
     }
 
@@ -47,12 +46,6 @@ namespace Spine
         public float Float { get; set; }
         public string String { get; set; }
         public override string ToString() => Data.Name;
-    }
-
-    public class BoneData
-    {
-        public BoneData(string name) { Name = name; }
-        public string Name { get; }
     }
 
     public class SlotData
@@ -125,24 +118,6 @@ namespace Spine
         }
     }
 
-    public class Bone
-    {
-        public Bone(BoneData data, Skeleton skeleton)
-        {
-            Data = data;
-            Skeleton = skeleton;
-        }
-
-        public BoneData Data { get; }
-        public Skeleton Skeleton { get; }
-        public float X { get; set; }
-        public float Y { get; set; }
-        public float Rotation { get; set; }
-        public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
-        public override string ToString() => Data.Name;
-    }
-
     public class Slot
     {
         public Slot(SlotData data, Skeleton skeleton)
@@ -154,17 +129,11 @@ namespace Spine
         public SlotData Data { get; }
         public Skeleton Skeleton { get; }
         public Attachment Attachment { get; set; }
-        public float R { get; set; } = 1f;
-        public float G { get; set; } = 1f;
-        public float B { get; set; } = 1f;
-        public float A { get; set; } = 1f;
-        public void SetToSetupPose() { Attachment = null; }
         public override string ToString() => Data.Name;
     }
 
     public class Skeleton
     {
-        readonly Dictionary<string, Bone> bones = new Dictionary<string, Bone>();
         readonly Dictionary<string, Slot> slots = new Dictionary<string, Slot>();
         readonly Dictionary<string, Attachment> attachments = new Dictionary<string, Attachment>();
 
@@ -176,27 +145,8 @@ namespace Spine
 
         public SkeletonData Data { get; }
         public Skin Skin { get; set; }
-        public float ScaleX { get; set; } = 1f;
-        public float ScaleY { get; set; } = 1f;
-        public float X { get; set; }
-        public float Y { get; set; }
-        public float R { get; set; } = 1f;
-        public float G { get; set; } = 1f;
-        public float B { get; set; } = 1f;
-        public float A { get; set; } = 1f;
 
         public void SetSkin(string skinName) { Skin = Data.FindSkin(skinName); }
-        public void SetSkin(Skin newSkin) { Skin = newSkin; }
-        public void SetToSetupPose() { SetBonesToSetupPose(); SetSlotsToSetupPose(); }
-        public void SetBonesToSetupPose() { }
-        public void SetSlotsToSetupPose() { foreach (var s in slots.Values) s.SetToSetupPose(); }
-
-        public Bone FindBone(string boneName)
-        {
-            if (string.IsNullOrEmpty(boneName)) return null;
-            if (!bones.TryGetValue(boneName, out var b)) bones[boneName] = b = new Bone(new BoneData(boneName), this);
-            return b;
-        }
 
         public Slot FindSlot(string slotName)
         {
@@ -218,8 +168,6 @@ namespace Spine
     {
         public AnimationStateData(SkeletonData skeletonData) { SkeletonData = skeletonData; }
         public SkeletonData SkeletonData { get; }
-        public void SetMix(string fromName, string toName, float duration) { }
-        public void SetMix(Animation from, Animation to, float duration) { }
     }
 
     public class TrackEntry
@@ -227,7 +175,6 @@ namespace Spine
         internal AnimationState state;
         internal bool started, ended, completedOnce;
         internal TrackEntry next;
-        internal float nextEventAt;     // loop-relative time of the next stand-in event check
 
         public Animation Animation { get; internal set; }
         public int TrackIndex { get; internal set; }
@@ -235,12 +182,9 @@ namespace Spine
         public float Delay { get; set; }
         public float TrackTime { get; set; }
         public float TimeScale { get; set; } = 1f;
-        public float Alpha { get; set; } = 1f;
         public float AnimationStart { get; set; }
         public float AnimationEnd { get; set; }
-        public TrackEntry Next => next;
         public bool IsComplete => TrackTime >= AnimationEnd - AnimationStart;
-        public float AnimationTime => Loop && AnimationEnd > 0f ? TrackTime % AnimationEnd : Math.Min(TrackTime, AnimationEnd);
 
         public event AnimationState.TrackEntryDelegate Start, Interrupt, End, Dispose, Complete;
         public event AnimationState.TrackEntryEventDelegate Event;
@@ -299,13 +243,6 @@ namespace Spine
             return entry;
         }
 
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var a = Data.SkeletonData.FindAnimation(animationName);
-            if (a == null) throw new ArgumentException("Animation not found: " + animationName, nameof(animationName));
-            return AddAnimation(trackIndex, a, loop, delay);
-        }
-
         public TrackEntry AddAnimation(int trackIndex, Animation animation, bool loop, float delay)
         {
             if (animation == null) throw new ArgumentNullException(nameof(animation));
@@ -323,21 +260,6 @@ namespace Spine
             entry.Delay = delay;
             last.next = entry;
             return entry;
-        }
-
-        public void ClearTrack(int trackIndex)
-        {
-            var current = GetCurrent(trackIndex);
-            if (current == null) return;
-            DisposeQueue(current);
-            FireEnd(current);
-            tracks[trackIndex] = null;
-        }
-
-        public void ClearTracks()
-        {
-            for (int i = 0; i < tracks.Count; i++) ClearTrack(i);
-            tracks.Clear();
         }
 
         /// <summary>Advances every track by delta seconds (scaled by TimeScale and each entry's TimeScale).</summary>

@@ -1,6 +1,6 @@
 // Stand-in for spine-unity (namespace Spine.Unity): SkeletonDataAsset and AnimationReferenceAsset as
 // placeholder assets made by name, SkeletonAnimation (world) and SkeletonGraphic (UI) whose AnimationState is
-// advanced each frame by their Update, BoneFollower, and the inspector attributes. Nothing is drawn.
+// advanced each frame by their Update, BoneFollower, and the SpineEvent inspector attribute. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,19 +9,15 @@ namespace Spine.Unity
 {
     public interface ISkeletonComponent
     {
-        SkeletonDataAsset SkeletonDataAsset { get; }
-        Skeleton Skeleton { get; }
     }
 
     public interface IAnimationStateComponent
     {
-        Spine.AnimationState AnimationState { get; }
     }
 
     /// <summary>A skeleton asset with no file: its SkeletonData makes animations on demand (see Spine.SkeletonData).</summary>
     public class SkeletonDataAsset : ScriptableObject
     {
-        public float scale = 0.01f;
         SkeletonData data;
 
         public SkeletonData GetSkeletonData(bool quiet)
@@ -29,8 +25,6 @@ namespace Spine.Unity
             if (data == null) data = new SkeletonData { Name = name };
             return data;
         }
-
-        public void Clear() { data = null; }
     }
 
     /// <summary>A named animation of a skeleton; with no animationName set, the asset's own name is used.</summary>
@@ -39,8 +33,6 @@ namespace Spine.Unity
         public SkeletonDataAsset skeletonDataAsset;
         public string animationName;
         Spine.Animation animation;
-
-        public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
 
         public Spine.Animation Animation
         {
@@ -56,8 +48,6 @@ namespace Spine.Unity
             string n = string.IsNullOrEmpty(animationName) ? name : animationName;
             animation = skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(true).FindAnimation(n) : new Spine.Animation(n, SkeletonData.defaultDuration);
         }
-
-        public static implicit operator Spine.Animation(AnimationReferenceAsset asset) => asset == null ? null : asset.Animation;
     }
 
     /// <summary>Shared set-up of SkeletonAnimation and SkeletonGraphic.</summary>
@@ -82,14 +72,11 @@ namespace Spine.Unity
     {
         public SkeletonDataAsset skeletonDataAsset;
         public string initialSkinName;
-        public bool initialFlipX, initialFlipY;
         /// <summary>Stand-in only: "animation:event" pairs, the event firing at half of each play.</summary>
         public string[] standInEvents;
 
         // Runtime state, rebuilt on first use (the engine's Instantiate does not copy these classes).
         Skeleton _skeleton;
-
-        public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
         public bool valid => _skeleton != null;
         public Skeleton skeleton { get { if (!valid) Initialize(false); return _skeleton; } set { _skeleton = value; } }
         public Skeleton Skeleton => skeleton;
@@ -104,11 +91,6 @@ namespace Spine.Unity
         }
 
         internal virtual void AfterInitialize(SkeletonData data) { }
-
-        public virtual void ClearState()
-        {
-            _skeleton?.SetToSetupPose();
-        }
     }
 
     public class SkeletonAnimation : SkeletonRenderer, IAnimationStateComponent
@@ -122,31 +104,10 @@ namespace Spine.Unity
         public Spine.AnimationState state { get { if (!valid || _state == null) Initialize(true); return _state; } }
         public Spine.AnimationState AnimationState => state;
 
-        public string AnimationName
-        {
-            get
-            {
-                var e = state.GetCurrent(0);
-                return e == null ? null : e.Animation.Name;
-            }
-            set
-            {
-                _animationName = value;
-                if (string.IsNullOrEmpty(value)) state.ClearTrack(0);
-                else state.SetAnimation(0, value, loop);
-            }
-        }
-
         internal override void AfterInitialize(SkeletonData data)
         {
             _state = new Spine.AnimationState(new AnimationStateData(data));
             if (!string.IsNullOrEmpty(_animationName)) _state.SetAnimation(0, _animationName, loop);
-        }
-
-        public override void ClearState()
-        {
-            base.ClearState();
-            _state?.ClearTracks();
         }
 
         public virtual void Update()
@@ -159,7 +120,6 @@ namespace Spine.Unity
     {
         public SkeletonDataAsset skeletonDataAsset;
         public string initialSkinName;
-        public bool initialFlipX, initialFlipY;
         public string startingAnimation;
         public bool startingLoop;
         public float timeScale = 1f;
@@ -171,11 +131,8 @@ namespace Spine.Unity
         // Runtime state, rebuilt on first use (the engine's Instantiate does not copy these classes).
         Skeleton _skeleton;
         Spine.AnimationState _state;
-
-        public SkeletonDataAsset SkeletonDataAsset => skeletonDataAsset;
         public bool IsValid => _skeleton != null && _state != null;
         public Skeleton Skeleton { get { if (!IsValid) Initialize(true); return _skeleton; } set { _skeleton = value; } }
-        public SkeletonData SkeletonData => Skeleton.Data;
         public Spine.AnimationState AnimationState { get { if (!IsValid) Initialize(true); return _state; } }
 
         public void Initialize(bool overwrite)
@@ -188,12 +145,6 @@ namespace Spine.Unity
             if (!string.IsNullOrEmpty(startingAnimation)) _state.SetAnimation(0, startingAnimation, startingLoop);
         }
 
-        public void Clear()
-        {
-            _skeleton = null;
-            _state = null;
-        }
-
         public virtual void Update()
         {
             if (freeze) return;
@@ -204,19 +155,6 @@ namespace Spine.Unity
     /// <summary>Follows a bone: with no skeleton positions, it stays where it is.</summary>
     public class BoneFollower : MonoBehaviour
     {
-        public SkeletonRenderer skeletonRenderer;
-        public string boneName;
-
-        public Bone bone
-        {
-            get
-            {
-                if (skeletonRenderer == null || string.IsNullOrEmpty(boneName)) return null;
-                return skeletonRenderer.Skeleton.FindBone(boneName);
-            }
-        }
-
-        public SkeletonRenderer SkeletonRenderer => skeletonRenderer;
     }
 
     public abstract class SpineAttributeBase : PropertyAttribute
@@ -227,44 +165,12 @@ namespace Spine.Unity
         public bool fallbackToTextField;
     }
 
-    public class SpineAnimation : SpineAttributeBase
-    {
-        public SpineAnimation(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false)
-        {
-            this.startsWith = startsWith; this.dataField = dataField; this.includeNone = includeNone; this.fallbackToTextField = fallbackToTextField;
-        }
-    }
-
     public class SpineEvent : SpineAttributeBase
     {
         public bool audioOnly;
         public SpineEvent(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false, bool audioOnly = false)
         {
             this.startsWith = startsWith; this.dataField = dataField; this.includeNone = includeNone; this.fallbackToTextField = fallbackToTextField; this.audioOnly = audioOnly;
-        }
-    }
-
-    public class SpineBone : SpineAttributeBase
-    {
-        public SpineBone(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false)
-        {
-            this.startsWith = startsWith; this.dataField = dataField; this.includeNone = includeNone; this.fallbackToTextField = fallbackToTextField;
-        }
-    }
-
-    public class SpineSkin : SpineAttributeBase
-    {
-        public SpineSkin(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false)
-        {
-            this.startsWith = startsWith; this.dataField = dataField; this.includeNone = includeNone; this.fallbackToTextField = fallbackToTextField;
-        }
-    }
-
-    public class SpineSlot : SpineAttributeBase
-    {
-        public SpineSlot(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false)
-        {
-            this.startsWith = startsWith; this.dataField = dataField; this.includeNone = includeNone; this.fallbackToTextField = fallbackToTextField;
         }
     }
 }

@@ -66,16 +66,6 @@ namespace UniFramework.Singleton
             Debug.Log($"{nameof(UniSingleton)} initalize !");
         }
 
-        public static void Destroy()
-        {
-            if (!_isInitialize) return;
-            DestroyAll();
-            _isInitialize = false;
-            if (_driver != null) UnityEngine.Object.Destroy(_driver);
-            _driver = null;
-            _behaviour = null;
-        }
-
         internal static void Update()
         {
             foreach (var w in _wrappers.ToArray())
@@ -110,15 +100,5 @@ namespace UniFramework.Singleton
         }
 
         public static Coroutine StartCoroutine(IEnumerator coroutine) => _behaviour.StartCoroutine(coroutine);
-        public static Coroutine StartCoroutine(string methodName) => _behaviour.StartCoroutine(methodName);
-        public static void StopCoroutine(Coroutine coroutine) => _behaviour.StopCoroutine(coroutine);
-        public static void StopCoroutine(IEnumerator coroutine) => _behaviour.StopCoroutine(coroutine);
-        public static void StopAllCoroutines() => _behaviour.StopAllCoroutines();
-
-        static void DestroyAll()
-        {
-            foreach (var w in _wrappers) w.singleton.OnDestroy();
-            _wrappers.Clear();
-        }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI graphics: Graphic, MaskableGraphic, Text, Image, RawImage and the
-// Shadow/Outline effects. Plain data: nothing is drawn; `screen` prints them through the describers.
+// Stand-in for Unity's UnityEngine.UI graphics: Graphic, MaskableGraphic, Text, Image and the Shadow effect.
+// Plain data: nothing is drawn; `screen` prints them through the describers.
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -22,8 +22,6 @@ namespace UnityEngine.UI
         }
 
         public RectTransform rectTransform => transform as RectTransform;
-
-        public virtual void SetNativeSize() { }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -76,26 +74,11 @@ namespace UnityEngine.UI
             get => m_FillAmount;
             set => m_FillAmount = Math.Clamp(value, 0f, 1f);
         }
-
-        public override void SetNativeSize()
-        {
-            if (sprite != null && rectTransform != null)
-                rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
-        }
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
     }
 
     public abstract class BaseMeshEffect : UIBehaviour { }
 
     public class Shadow : BaseMeshEffect
     {
-        public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance = new Vector2(1f, -1f);
     }
-
-    public class Outline : Shadow { }
 }

@@ -1,6 +1,6 @@
-// Stand-in for Unity's UnityEngine.UI layout components: ContentSizeFitter,
-// LayoutElement, LayoutRebuilder. Plain data: there is no layout engine; ContentSizeFitter sets the size of
-// its object to the preferred size of a text on it when asked.
+// Stand-in for Unity's UnityEngine.UI layout components: ContentSizeFitter and LayoutElement. Plain data: there
+// is no layout engine; ContentSizeFitter sets the size of its object to the preferred size of a text on it when
+// asked.
 using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -36,9 +36,5 @@ namespace UnityEngine.UI
             w = h = 0;
             return false;
         }
-    }
-
-    public static class LayoutRebuilder
-    {
     }
 }

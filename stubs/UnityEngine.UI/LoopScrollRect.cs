@@ -31,10 +31,7 @@ namespace UnityEngine.UI
         [NonSerialized] public LoopScrollDataSource dataSource;
         public int totalCount;
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
-        public bool vertical;
-        public Vector2 velocity;
 
         private readonly List<Transform> m_Cells = new List<Transform>();
         private int m_First;
@@ -59,7 +56,6 @@ namespace UnityEngine.UI
         {
             ReturnAll();
             for (int i = 0; i < totalCount; i++) AddCell(i);
-            velocity = Vector2.zero;
             MoveTo(startItem);
         }
 
@@ -69,7 +65,6 @@ namespace UnityEngine.UI
         {
             ReturnAll();
             for (int i = 0; i < totalCount; i++) AddCell(i);
-            velocity = Vector2.zero;
             int first = totalCount - 1 - endItem;
             float room = ((RectTransform)transform).rect.height - CellHeight(first);
             while (first > 0 && (room -= CellHeight(first - 1)) >= 0) first--;
@@ -97,7 +92,8 @@ namespace UnityEngine.UI
         /// <summary>The mouse wheel: a line a cell, up toward the first.</summary>
         public void OnScroll(PointerEventData data) => MoveTo(m_First - (int)data.scrollDelta.y);
 
-        public void StopMovement() { velocity = Vector2.zero; }
+        /// <summary>No inertia in this stand-in: nothing moves on its own to stop.</summary>
+        public void StopMovement() { }
 
         /// <summary>Index of the first shown cell (offset 0); -1 when there are no cells.</summary>
         public int GetFirstItem(out float offset)
@@ -140,7 +136,6 @@ namespace UnityEngine.UI
         private void ScrollTo(int index)
         {
             if (index < 0 || index >= totalCount) return;
-            velocity = Vector2.zero;
             MoveTo(index);
         }
 
@@ -174,11 +169,11 @@ namespace UnityEngine.UI
 
     public class LoopHorizontalScrollRect : LoopScrollRect
     {
-        public LoopHorizontalScrollRect() { horizontal = true; vertical = false; }
+        public LoopHorizontalScrollRect() { horizontal = true; }
     }
 
     public class LoopVerticalScrollRect : LoopScrollRect
     {
-        public LoopVerticalScrollRect() { horizontal = false; vertical = true; }
+        public LoopVerticalScrollRect() { horizontal = false; }
     }
 }

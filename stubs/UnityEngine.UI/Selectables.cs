@@ -50,7 +50,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerUp(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
         public virtual void OnDeselect(BaseEventData eventData) { }
-        public virtual void Select() { EventSystem.current.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -75,8 +74,6 @@ namespace UnityEngine.UI
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-
-        public Graphic graphic;
         [SerializeField] private ToggleGroup m_Group;
         [SerializeField] private bool m_IsOn;
 
@@ -85,21 +82,6 @@ namespace UnityEngine.UI
         {
             get => m_OnValueChanged ??= new ToggleEvent();
             set => m_OnValueChanged = value;
-        }
-
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (m_Group != null) m_Group.UnregisterToggle(this);
-                m_Group = value;
-                if (m_Group != null && IsActive())
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
-            }
         }
 
         public bool isOn
@@ -170,11 +152,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
-
-        public RectTransform handleRect;
-        public Direction direction = Direction.LeftToRight;
         public float minValue = 0f;
         public float maxValue = 1f;
         public bool wholeNumbers;
@@ -193,12 +171,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public float normalizedValue
-        {
-            get => Math.Abs(maxValue - minValue) < 1e-6f ? 0f : (value - minValue) / (maxValue - minValue);
-            set => this.value = minValue + (maxValue - minValue) * value;
-        }
-
         private void Set(float input, bool sendCallback)
         {
             float v = float.IsNaN(input) ? minValue : Math.Clamp(input, Math.Min(minValue, maxValue), Math.Max(minValue, maxValue));
@@ -212,9 +184,6 @@ namespace UnityEngine.UI
     public class Scrollbar : Selectable
     {
         [Serializable] public class ScrollEvent : UnityEvent<float> { }
-
-        public RectTransform handleRect;
-        public float size = 0.2f;
         [SerializeField] private float m_Value;
 
         private ScrollEvent m_OnValueChanged;
@@ -239,13 +208,11 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         public Text textComponent;
         public Graphic placeholder;
-        public ContentType contentType = ContentType.Standard;
         public int characterLimit;
         [SerializeField] private string m_Text = "";
 
@@ -255,8 +222,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged { get => m_OnValueChanged ??= new OnChangeEvent(); set => m_OnValueChanged = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit ??= new SubmitEvent(); set => m_OnEndEdit = value; }
         public SubmitEvent onSubmit { get => m_OnSubmit ??= new SubmitEvent(); set => m_OnSubmit = value; }
-
-        public bool isFocused => EventSystem.current.currentSelectedGameObject == gameObject;
 
         public string text
         {
@@ -278,43 +243,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         public RectTransform content;
-        public RectTransform viewport;
-        public bool horizontal = true;
-        public bool vertical = true;
-        public bool inertia = true;
-        public Vector2 velocity;
-        [SerializeField] private Vector2 m_NormalizedPosition;
-
-        private ScrollRectEvent m_OnValueChanged;
-        public ScrollRectEvent onValueChanged { get => m_OnValueChanged ??= new ScrollRectEvent(); set => m_OnValueChanged = value; }
-
-        public Vector2 normalizedPosition
-        {
-            get => m_NormalizedPosition;
-            set
-            {
-                var v = new Vector2(Math.Clamp(value.x, 0f, 1f), Math.Clamp(value.y, 0f, 1f));
-                if (v.x == m_NormalizedPosition.x && v.y == m_NormalizedPosition.y) return;
-                m_NormalizedPosition = v;
-                onValueChanged.Invoke(v);
-            }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get => normalizedPosition.x;
-            set => normalizedPosition = new Vector2(value, normalizedPosition.y);
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get => normalizedPosition.y;
-            set => normalizedPosition = new Vector2(normalizedPosition.x, value);
-        }
-
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 }

@@ -26,15 +26,12 @@ namespace TMPro
     {
         public static readonly int ID_FaceDilate = Shader.PropertyToID("_FaceDilate");
         public static readonly int ID_OutlineWidth = Shader.PropertyToID("_OutlineWidth");
-        public static readonly int ID_OutlineColor = Shader.PropertyToID("_OutlineColor");
-        public static readonly int ID_FaceColor = Shader.PropertyToID("_FaceColor");
     }
 
     public abstract class TMP_Text : MaskableGraphic
     {
         public string text = "";
         public float fontSize = 36f;
-        public bool richText = true;
         [SerializeField] private TMP_FontAsset m_fontAsset;
         private Material m_FontMaterial;
 
@@ -51,12 +48,6 @@ namespace TMPro
             set => m_FontMaterial = value;
         }
 
-        public Material fontSharedMaterial
-        {
-            get => font.material;
-            set => font.material = value;
-        }
-
         /// <summary>A plain estimate: every character is fontSize wide.</summary>
         public float preferredWidth
         {
@@ -69,8 +60,6 @@ namespace TMPro
         }
 
         public float preferredHeight => (text ?? "").Split('\n').Length * fontSize;
-
-        public void SetText(string sourceText) { text = sourceText; }
     }
 
     public class TextMeshProUGUI : TMP_Text { }

@@ -1,5 +1,5 @@
-// Stands in for Unity's coroutine scheduler and yield instructions (WaitForSeconds(Realtime), WaitUntil/While,
-// WaitForEndOfFrame, nested IEnumerators, AsyncOperation, Coroutine) and MonoBehaviour.Invoke.
+// Stands in for Unity's coroutine scheduler and yield instructions (WaitForSeconds(Realtime), WaitForEndOfFrame,
+// nested IEnumerators, AsyncOperation, Coroutine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,16 +33,11 @@ namespace UnityEngine
         }
         public override void Reset() { until = -1; }
     }
-    public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting => !p(); }
 
     public class AsyncOperation : YieldInstruction
     {
         bool done;
-        Action<AsyncOperation> completedHandlers;
-        public bool isDone { get => done; internal set { if (done || !value) return; done = true; completedHandlers?.Invoke(this); } }
-        public virtual float progress => done ? 1f : 0f;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed { add { if (done) value(this); else completedHandlers += value; } remove { completedHandlers -= value; } }
+        public bool isDone { get => done; internal set { if (done || !value) return; done = true; } }
         public AsyncOperation() { }
         internal AsyncOperation(bool done) { this.done = done; }
         public void MarkDone() => isDone = true;   // stub API: for other stand-ins that complete an operation
@@ -63,8 +58,6 @@ namespace UnityEngine
     internal static class Coroutines
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
-        class Inv { public MonoBehaviour mb; public string m; public double at; public float rate; }
-        static readonly List<Inv> invokes = new List<Inv>();
 
         public static Coroutine Start(MonoBehaviour mb, IEnumerator e, string method)
         {
@@ -122,14 +115,6 @@ namespace UnityEngine
                 if (!co.owner.go.isRunning || co.owner.destroyed) { co.done = true; running.Remove(co); continue; }
                 if (Ready(co, endOfFrame)) Advance(co);
             }
-            if (endOfFrame) return;
-            foreach (var iv in invokes.ToArray())
-            {
-                if (iv.mb.destroyed) { invokes.Remove(iv); continue; }
-                if (Player.scaledTime + 1e-6 < iv.at) continue;
-                if (iv.rate < 0) invokes.Remove(iv); else iv.at += Math.Max(iv.rate, 1e-4f);
-                if (iv.mb.go.isRunning) Player.Call(iv.mb, iv.m);
-            }
         }
 
         internal static void Stop(MonoBehaviour mb, Coroutine c, IEnumerator e, string method)
@@ -142,8 +127,5 @@ namespace UnityEngine
         {
             foreach (var co in running.ToArray()) if (ReferenceEquals(co.owner, mb)) { co.done = true; running.Remove(co); }
         }
-        internal static void AddInvoke(MonoBehaviour mb, string m, float t, float rate) => invokes.Add(new Inv { mb = mb, m = m, at = Player.scaledTime + t, rate = rate });
-        internal static void CancelInvoke(MonoBehaviour mb, string m) => invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (m == null || i.m == m));
-        internal static bool IsInvoking(MonoBehaviour mb, string m) => invokes.Exists(i => ReferenceEquals(i.mb, mb) && (m == null || i.m == m));
     }
 }

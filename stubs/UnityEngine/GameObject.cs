@@ -36,7 +36,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy { get { for (var t = tr; t != null; t = t.parentT) if (!t.go.activeSelfValue) return false; return true; } }
-        public SceneManagement.Scene scene => new SceneManagement.Scene(isLive ? Player.sceneName : null);
         internal bool isLive { get { if (destroyed) return false; var t = tr; while (t.parentT != null) t = t.parentT; return !t.go.isAsset; } }
         internal bool isRunning => isLive && activeInHierarchy;   // lifecycle runs on it
 
@@ -89,11 +88,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (var c in comps) if (!c.destroyed && c is T t) return t; return default; }
         public Component GetComponent(Type type) { foreach (var c in comps) if (!c.destroyed && type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (var c in comps) if (!c.destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in comps) if (!c.destroyed && c is T t) l.Add(t); return l.ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
-        public Component[] GetComponents(Type type) { var l = new List<Component>(); foreach (var c in comps) if (!c.destroyed && type.IsInstanceOfType(c)) l.Add(c); return l.ToArray(); }
 
         internal void Walk(bool includeInactive, Action<GameObject> f)
         {
@@ -108,13 +103,6 @@ namespace UnityEngine
             var a = GetComponentsInChildren<T>(includeInactive);
             return a.Length > 0 ? a[0] : default;
         }
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy) return null;
-            Component found = null;
-            Walk(includeInactive, g => { if (found == null) found = g.GetComponent(type); });
-            return found;
-        }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -123,8 +111,6 @@ namespace UnityEngine
             Walk(includeInactive, g => l.AddRange(g.GetComponents<T>()));
             return l.ToArray();
         }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public void GetComponentsInChildren<T>(List<T> result) => GetComponentsInChildren(false, result);
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive)
         {
@@ -135,15 +121,8 @@ namespace UnityEngine
             }
             return default;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var t = tr; t != null; t = t.parentT) if (includeInactive || t.go.activeInHierarchy) l.AddRange(t.go.GetComponents<T>());
-            return l.ToArray();
-        }
 
         // ---- messages
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -153,10 +132,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.destroyed && Player.Call(mb, methodName, value, true)) got = true;
             if (!got && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (var t = tr; t != null; t = t.parentT) t.go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
         }
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.Input: keys come from the player's `key <KeyCode> [down|up]` command (no argument:
-// pressed for one frame); down/up are true for one frame; mouse buttons are keys Mouse0..2; no touch.
+// pressed for one frame); a key is down in the frame it is pressed; mouse buttons are keys Mouse0..2; no touch.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), releaseNext = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), releaseNext = new HashSet<KeyCode>();
         static readonly object gate = new object();
 
         internal static void Command(string rest)
@@ -18,7 +18,7 @@ namespace UnityEngine
             string mode = parts.Length > 1 ? parts[1].ToLowerInvariant() : "press";
             lock (gate)
             {
-                if (mode == "up") { if (held.Remove(k)) up.Add(k); }
+                if (mode == "up") held.Remove(k);
                 else
                 {
                     if (held.Add(k)) down.Add(k);
@@ -32,21 +32,12 @@ namespace UnityEngine
         {
             lock (gate)
             {
-                down.Clear(); up.Clear();
-                foreach (var k in releaseNext) if (held.Remove(k)) up.Add(k);
+                down.Clear();
+                foreach (var k in releaseNext) held.Remove(k);
                 releaseNext.Clear();
             }
         }
-
-        public static bool GetKey(KeyCode key) { lock (gate) return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { lock (gate) return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { lock (gate) return up.Contains(key); }
-        public static bool GetKey(string name) => GetKey(Parse(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(Parse(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(Parse(name));
-        static KeyCode Parse(string n) => Enum.TryParse(n.Replace(" ", ""), true, out KeyCode k) ? k : KeyCode.None;
-        public static bool anyKey { get { lock (gate) return held.Count > 0; } }
-        public static bool anyKeyDown { get { lock (gate) return down.Count > 0; } }
         // Mouse buttons are the keys Mouse0..2 (the UI stand-in's tap presses Mouse0).
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         // Where the last tap or hold was (the UI stand-in sets it: a world object's screen point).

@@ -13,7 +13,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE", kHttpVerbHEAD = "HEAD";
+        public const string kHttpVerbGET = "GET";
         static readonly HttpClient client = new HttpClient();
 
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -30,34 +30,13 @@ namespace UnityEngine.Networking
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
         public long responseCode { get; private set; }
-        public ulong downloadedBytes => (ulong)(downloadHandler?.data?.Length ?? 0);
 
         public UnityWebRequest() { }
-        public UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         { this.url = url; this.method = method; this.downloadHandler = downloadHandler; this.uploadHandler = uploadHandler; }
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")));
-            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, WWWForm form)
-        {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(form.data));
-            r.uploadHandler.contentType = "application/x-www-form-urlencoded";
-            return r;
-        }
-        public static UnityWebRequest Put(string uri, string bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(bodyData ?? "")));
-        public static UnityWebRequest Put(string uri, byte[] bodyData) => new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-
         public void SetRequestHeader(string name, string value) => headers[name] = value;
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -124,7 +103,6 @@ namespace UnityEngine.Networking
         }
 
         public void Dispose() { }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
     }
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -146,13 +124,11 @@ namespace UnityEngine.Networking
     }
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) => www.downloadHandler?.text;
     }
     public sealed class DownloadHandlerTexture : DownloadHandler
     {
         public Texture2D texture { get; private set; }
         public DownloadHandlerTexture() { }
-        public DownloadHandlerTexture(bool readable) { }
         protected override void OnReceived(byte[] b)
         {
             var t = new Texture2D(2, 2);
@@ -169,12 +145,6 @@ namespace UnityEngine.Networking
         internal string url;
         public static AudioClip GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerAudioClip)?.audioClip;
     }
-    public sealed class DownloadHandlerFile : DownloadHandler
-    {
-        readonly string path;
-        public DownloadHandlerFile(string path) { this.path = path; }
-        protected override void OnReceived(byte[] b) { Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path))); File.WriteAllBytes(path, b); }
-    }
 
     public abstract class UploadHandler : IDisposable
     {
@@ -187,7 +157,6 @@ namespace UnityEngine.Networking
     public static class UnityWebRequestTexture
     {
         public static UnityWebRequest GetTexture(string uri) => new UnityWebRequest(uri, UnityWebRequest.kHttpVerbGET, new DownloadHandlerTexture(), null);
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable) => GetTexture(uri);
     }
     public static class UnityWebRequestMultimedia
     {
@@ -198,15 +167,6 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine
 {
-    public class WWWForm
-    {
-        readonly StringBuilder sb = new StringBuilder();
-        public void AddField(string name, string value) { if (sb.Length > 0) sb.Append('&'); sb.Append(Uri.EscapeDataString(name)).Append('=').Append(Uri.EscapeDataString(value ?? "")); }
-        public void AddField(string name, int value) => AddField(name, value.ToString());
-        public byte[] data => Encoding.UTF8.GetBytes(sb.ToString());
-        public Dictionary<string, string> headers => new Dictionary<string, string> { ["Content-Type"] = "application/x-www-form-urlencoded" };
-    }
-
     // WWW: the older API, kept on top of UnityWebRequest. Yielding it waits for completion.
     public class WWW : CustomYieldInstruction, IDisposable
     {
@@ -216,26 +176,10 @@ namespace UnityEngine
             req = new Networking.UnityWebRequest(url, "GET", new Networking.DownloadHandlerBuffer(), null);
             req.SendWebRequest();
         }
-        public WWW(string url, WWWForm form)
-        {
-            req = Networking.UnityWebRequest.Post(url, form);
-            req.SendWebRequest();
-        }
-        public WWW(string url, byte[] postData)
-        {
-            req = new Networking.UnityWebRequest(url, "POST", new Networking.DownloadHandlerBuffer(), new Networking.UploadHandlerRaw(postData));
-            req.SendWebRequest();
-        }
         public override bool keepWaiting => !req.isDone;
-        public bool isDone => req.isDone;
-        public string url => req.url;
         public string error => !req.isDone ? null : req.error;
-        public string text => req.isDone ? req.downloadHandler.text ?? "" : "";
         public byte[] bytes => req.isDone ? req.downloadHandler.data ?? new byte[0] : new byte[0];
-        public float progress => req.isDone ? 1 : 0;
         public Texture2D texture { get { var t = new Texture2D(2, 2); if (req.isDone) t.LoadImage(bytes); return t; } }
-        public Dictionary<string, string> responseHeaders => req.GetResponseHeaders();
         public void Dispose() { }
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
     }
 }

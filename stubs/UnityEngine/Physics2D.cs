@@ -1,6 +1,7 @@
 // Stands in for Unity's 2D physics, plainest form: bodies move by their velocity each FixedUpdate; colliders are
 // axis-aligned bounds; when two colliders start to overlap and one has a Rigidbody2D, OnCollisionEnter2D or
-// OnTriggerEnter2D (and the Exit messages) go to both objects. No collision response. Also Physics (3D) raycasts: no hit.
+// OnTriggerEnter2D (and the Exit messages) go to both objects. No collision response. Also Physics (3D) raycasts
+// against the colliders' boxes.
 using System;
 using System.Collections.Generic;
 
@@ -10,8 +11,6 @@ namespace UnityEngine
     public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
     [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
-    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CapsuleDirection2D { Vertical = 0, Horizontal = 1 }
 
     public sealed class Rigidbody2D : Component
     {
@@ -28,10 +27,6 @@ namespace UnityEngine
             set => constraints = value ? constraints | RigidbodyConstraints2D.FreezeRotation : constraints & ~RigidbodyConstraints2D.FreezeRotation;
         }
         public CollisionDetectionMode2D collisionDetectionMode { get; set; }
-        public RigidbodyInterpolation2D interpolation { get; set; }
-        public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
-        public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0, 0, value); }
-        public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (bodyType != RigidbodyType2D.Dynamic) return;
@@ -44,7 +39,6 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public PhysicsMaterial2D sharedMaterial { get; set; }
         public Rigidbody2D attachedRigidbody => go == null ? null : go.GetComponentInParent<Rigidbody2D>(true);
         internal virtual Vector2 LocalSize => Vector2.zero;
         public Bounds bounds
@@ -57,7 +51,6 @@ namespace UnityEngine
                 return new Bounds(c, new Vector3(Math.Abs(sz.x * s.x), Math.Abs(sz.y * s.y), 0));
             }
         }
-        public bool OverlapPoint(Vector2 point) { var b = bounds; return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y; }
     }
     public sealed class BoxCollider2D : Collider2D
     {
@@ -72,13 +65,11 @@ namespace UnityEngine
     public sealed class CapsuleCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = new Vector2(0.5f, 1f);
-        public CapsuleDirection2D direction { get; set; }
         internal override Vector2 LocalSize => size;
     }
     public sealed class PolygonCollider2D : Collider2D
     {
         Vector2[] pts = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-        public Vector2[] points { get => pts; set => pts = value ?? new Vector2[0]; }
         internal override Vector2 LocalSize
         {
             get
@@ -90,7 +81,6 @@ namespace UnityEngine
             }
         }
     }
-    public sealed class PhysicsMaterial2D : Object { public float friction { get; set; } = 0.4f; public float bounciness { get; set; } }
 
     public struct ContactPoint2D
     {
@@ -109,15 +99,12 @@ namespace UnityEngine
         public Rigidbody2D rigidbody { get; internal set; }
         public Rigidbody2D otherRigidbody { get; internal set; }
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
         public Vector2 relativeVelocity { get; internal set; }
-        public bool enabled => true;
         public ContactPoint2D[] contacts { get; internal set; }
     }
 
     public static class Physics2D
     {
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
         internal static bool Overlaps(Collider2D a, Collider2D b)
@@ -195,26 +182,6 @@ namespace UnityEngine
                 foreach (var c in g.comps.ToArray())
                     if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Player.Call(mb, m, arg);
         }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            foreach (var c in Player.AllComponents(false)) if (c is Collider2D col && col.enabledValue && col.OverlapPoint(point)) return col;
-            return null;
-        }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => default;
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) => default;
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => default;
-    }
-
-    public struct RaycastHit2D
-    {
-        public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
-        public Vector2 normal { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
-        public static implicit operator bool(RaycastHit2D h) => h.collider != null;
     }
 
     // 3D physics: only the raycast call.
@@ -222,17 +189,14 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
-        public Transform transform => collider?.transform;
         public float distance { get; internal set; }
     }
-    public class Collider : Component { public bool enabled { get; set; } = true; public bool isTrigger { get; set; } }
-    public class BoxCollider : Collider { public Vector3 size { get; set; } = Vector3.one; public Vector3 center { get; set; } }
-    public class SphereCollider : Collider { public float radius { get; set; } = 0.5f; public Vector3 center { get; set; } }
-    public class CapsuleCollider : Collider { public float radius { get; set; } = 0.5f; public float height { get; set; } = 2; public Vector3 center { get; set; } }
+    public class Collider : Component { public bool enabled { get; set; } = true; }
+    public class BoxCollider : Collider { public Vector3 size { get; set; } = Vector3.one; }
+    public class SphereCollider : Collider { public float radius { get; set; } = 0.5f; }
+    public class CapsuleCollider : Collider { public float radius { get; set; } = 0.5f; public float height { get; set; } = 2; }
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, -1);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, -1);
         // The ray goes along +z (the stand-in camera's view): it hits the nearest enabled, active collider whose
         // box (size or radius, scaled, around its position) holds the ray's x and y, on a layer of the mask.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)

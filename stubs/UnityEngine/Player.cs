@@ -1,5 +1,5 @@
 // Stands in for the Unity player: the frame loop in simulated time, the MonoBehaviour lifecycle (methods found
-// by reflection), end-of-frame destroys, the input commands and the text "screen" (see CONTRACT.md).
+// by reflection), end-of-frame destroys, the input commands and the text "screen" (see README.md).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -93,7 +93,6 @@ namespace UnityEngine
             }
             return methodCache[(type, name)] = l.ToArray();
         }
-        internal static MethodInfo FindMethod(Type type, string name) { var ms = Methods(type, name); return ms.Length > 0 ? ms[0] : null; }
 
         // Calls a method by name (lifecycle, message, Invoke); false when the behaviour has no such method.
         internal static bool Call(MonoBehaviour mb, string name, object arg = null, bool message = false)
@@ -188,7 +187,6 @@ namespace UnityEngine
             if (running && mb.awoken && mb.enabledValue) Call(mb, "OnDisable");
             if (mb.awoken) Call(mb, "OnDestroy");
             Coroutines.StopAll(mb);
-            Coroutines.CancelInvoke(mb, null);
         }
         static void DestroyTree(GameObject g)
         {
@@ -210,11 +208,6 @@ namespace UnityEngine
 
         // ---------------- scene API for the other stand-ins
         public static GameObject NewAsset(string name) => new GameObject(name, false, true);
-        public static void Activate(GameObject assetRoot)
-        {
-            if (assetRoot.tr.parentT == null && assetRoot.isAsset) { assetRoot.isAsset = false; roots.Add(assetRoot); }
-            if (assetRoot.isRunning) ActivateTree(assetRoot);
-        }
         // Several roots of one scene: all join the scene first, then Awake/OnEnable run (so Awake can Find the others).
         public static void ActivateAll(IEnumerable<GameObject> assetRoots)
         {

@@ -1,10 +1,6 @@
-// Stands in for UnityEngine.Profiling.Profiler: samples do nothing.
+// Stands in for UnityEngine.Profiling, which src/RaceIRCManager.cs names in a using line and calls nothing of:
+// a namespace lives in an assembly only through a type, so it keeps the Profiler class, empty.
 namespace UnityEngine.Profiling
 {
-    public static class Profiler
-    {
-        public static bool enabled { get; set; }
-        public static void BeginSample(string name) { }
-        public static void BeginSample(string name, Object targetObject) { }
-    }
+    public static class Profiler { }
 }

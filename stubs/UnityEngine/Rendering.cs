@@ -5,26 +5,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC2_RGBA8 = 47, ASTC_6x6 = 50 }
     public enum SpriteMeshType { FullRect = 0, Tight = 1 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
     {
         byte[] raw;
-        public TextureFormat format { get; private set; } = TextureFormat.RGBA32;
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { this.format = format; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height) { this.format = format; }
-        public static Texture2D whiteTexture => new Texture2D(4, 4) { name = "white" };
-        public static Texture2D blackTexture => new Texture2D(4, 4) { name = "black" };
 
         // Reads the size from a PNG or JPEG header; the pixels are not decoded.
         public bool LoadImage(byte[] data) => LoadImage(data, false);
@@ -59,17 +51,6 @@ namespace UnityEngine
         }
         static int BE(byte[] d, int o) => (d[o] << 24) | (d[o + 1] << 16) | (d[o + 2] << 8) | d[o + 3];
         public byte[] EncodeToPNG() => raw ?? new byte[0];
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-    }
-
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-        public static RenderTexture active { get; set; }
-        public bool Create() => true;
-        public void Release() { }
     }
 
     public sealed class Sprite : Object
@@ -79,11 +60,8 @@ namespace UnityEngine
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100;
         public Vector4 border { get; private set; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude) => Create(texture, rect, pivot, pixelsPerUnit, extrude, SpriteMeshType.Tight, Vector4.zero);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
         {
             if (texture == null) throw new ArgumentNullException(nameof(texture));
@@ -112,41 +90,17 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; name = shader?.name; }
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var kv in source.props) props[kv.Key] = kv.Value; renderQueue = source.renderQueue; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public int renderQueue { get; set; } = 2000;
         T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
-        public void SetFloat(string n, float v) => props[n] = v;
-        public float GetFloat(string n) => Get(n, 0f);
-        public void SetInt(string n, int v) => props[n] = v;
-        public int GetInt(string n) => Get(n, 0);
         public void SetColor(string n, Color v) => props[n] = v;
         public Color GetColor(string n) => Get(n, Color.white);
-        public void SetTexture(string n, Texture v) => props[n] = v;
-        public Texture GetTexture(string n) => Get<Texture>(n, null);
         static string K(int id) => "#" + id;
         public void SetFloat(int id, float v) => props[K(id)] = v;
-        public float GetFloat(int id) => Get(K(id), 0f);
-        public void SetInt(int id, int v) => props[K(id)] = v;
-        public int GetInt(int id) => Get(K(id), 0);
-        public void SetColor(int id, Color v) => props[K(id)] = v;
-        public Color GetColor(int id) => Get(K(id), Color.white);
-        public void SetTexture(int id, Texture v) => props[K(id)] = v;
-        public Texture GetTexture(int id) => Get<Texture>(K(id), null);
-        public bool HasProperty(string n) => true;
-        public bool HasProperty(int id) => true;
     }
 
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        Material mat;
-        public Material material { get => mat ?? (mat = new Material(Shader.Find("Sprites/Default"))); set => mat = value; }
-        public Material sharedMaterial { get => material; set => mat = value; }
-        public Material[] materials { get => new[] { material }; set => mat = value != null && value.Length > 0 ? value[0] : null; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public sealed class SpriteRenderer : Renderer
@@ -154,15 +108,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public Vector2 size { get; set; } = Vector2.one;
-        public override Bounds bounds
-        {
-            get
-            {
-                var s = transform.lossyScale;
-                var b = sprite != null ? sprite.bounds.size : Vector3.zero;
-                return new Bounds(transform.position, new Vector3(Math.Abs(b.x * s.x), Math.Abs(b.y * s.y), 0));
-            }
-        }
     }
 
     public sealed class Camera : Behaviour
@@ -179,7 +124,6 @@ namespace UnityEngine
         }
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5;
-        public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public float aspect => (float)Screen.width / Screen.height;
         // Orthographic projection, plain math: the camera looks down +z, no rotation.
@@ -196,26 +140,18 @@ namespace UnityEngine
                                (s.y - Screen.height / 2f) / (Screen.height / 2f) * orthographicSize + c.y, s.z + c.z);
         }
         public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(s), Vector3.forward);
-        public void Render() { }
     }
 
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public float scaleFactor { get; set; } = 1;
         public bool isRootCanvas { get { for (var t = transform.parent; t != null; t = t.parent) if (t.GetComponent<Canvas>() != null) return false; return true; } }
-        public Canvas rootCanvas { get { Canvas r = this; for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) r = c; } return r; } }
-        public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
         // A root canvas covers the screen.
         internal override void OnAdded() { if (transform.parent == null || isRootCanvas) ((RectTransform)transform).sizeDelta = new Vector2(Screen.width, Screen.height); }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
         public bool ignoreParentGroups { get; set; }
     }

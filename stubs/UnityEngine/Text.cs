@@ -7,23 +7,17 @@ namespace UnityEngine
     public class Font : Object
     {
         public Font() { }
-        public Font(string name) { this.name = name; }
-        public Material material { get; set; } = new Material((Shader)null) { name = "Font Material" };
-        public int fontSize { get; set; } = 14;
     }
 
     public struct TextGenerationSettings
     {
         public Font font;
-        public Color color;
         public int fontSize;
         public float lineSpacing;
         public bool richText;
-        public float scaleFactor;
         public VerticalWrapMode verticalOverflow;
         public HorizontalWrapMode horizontalOverflow;
         public Vector2 generationExtents;
-        public Vector2 pivot;
     }
 
     // Every character is fontSize wide and each line fontSize * lineSpacing high.

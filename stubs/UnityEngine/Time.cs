@@ -8,10 +8,7 @@ namespace UnityEngine
         public static float deltaTime => Player.frameTime * scale;
         public static float fixedDeltaTime { get; set; } = Player.frameTime;
         public static float time => (float)Player.scaledTime;
-        public static float fixedTime => (float)Player.scaledTime;
-        public static float unscaledTime => (float)Player.unscaledTime;
         public static float realtimeSinceStartup => (float)Player.unscaledTime;
-        public static float timeSinceLevelLoad => (float)Player.scaledTime;
         public static int frameCount => Player.frame;
     }
 }

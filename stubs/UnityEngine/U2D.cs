@@ -7,8 +7,6 @@ namespace UnityEngine.U2D
     {
         readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
         public SpriteAtlas() { }
-        public SpriteAtlas(string name) { this.name = name; }   // stand-in API
-        public string tag => name;
         public Sprite GetSprite(string name)
         {
             if (name == null) return null;

@@ -53,8 +53,6 @@ namespace YooAsset
         public static string PrefabPath(string location) => Path.Combine(Root, "prefabs", location + ".json");
         public static string ScenePath(string location) => Path.Combine(Root, "scenes", location + ".json");
 
-        public static bool Exists(string location) => File.Exists(PrefabPath(location)) || File.Exists(ScenePath(location)) || RawPath(location) != null;
-
         /// <summary>The asset of a type and name (null with err set when a prefab has no view).</summary>
         public static UnityEngine.Object Load(Type type, string location, out string err)
         {

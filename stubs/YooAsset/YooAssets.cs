@@ -14,10 +14,6 @@ namespace YooAsset
 
     public interface ILogger
     {
-        void Log(string message);
-        void Warning(string message);
-        void Error(string message);
-        void Exception(Exception exception);
     }
 
     public abstract class InitializeParameters { }
@@ -57,10 +53,7 @@ namespace YooAsset
     {
         internal EOperationStatus status = EOperationStatus.Processing;
         internal string error = string.Empty;
-
-        public EOperationStatus Status => status;
         public bool IsDone => status == EOperationStatus.Succeed || status == EOperationStatus.Failed;
-        public float Progress => IsDone ? 1f : 0f;
 
         bool IEnumerator.MoveNext() => !IsDone;
         void IEnumerator.Reset() { }
@@ -110,10 +103,7 @@ namespace YooAsset
             completed = null;
             c?.Invoke(this);
         }
-
-        public GameObject InstantiateSync() => Instantiate(null, false);
         public GameObject InstantiateSync(Transform parent) => Instantiate(parent, false);
-        public GameObject InstantiateSync(Transform parent, bool worldPositionStays) => Instantiate(parent, worldPositionStays);
 
         GameObject Instantiate(Transform parent, bool worldPositionStays)
         {
@@ -203,13 +193,6 @@ namespace YooAsset
             return h;
         }
 
-        public RawFileOperationHandle LoadRawFileAsync(string location)
-        {
-            var h = new RawFileOperationHandle { location = location };
-            NextFrame.Add(() => LoadRawInto(h));
-            return h;
-        }
-
         static void LoadRawInto(RawFileOperationHandle h)
         {
             h.path = AssetStore.RawPath(h.location);
@@ -246,13 +229,6 @@ namespace YooAsset
                 return;
             }
             Initialized = true;
-        }
-
-        public static void Destroy()
-        {
-            packages.Clear();
-            defaultPackage = null;
-            Initialized = false;
         }
 
         public static ResourcePackage CreatePackage(string packageName)
@@ -292,13 +268,8 @@ namespace YooAsset
         }
 
         public static AssetOperationHandle LoadAssetSync<TObject>(string location) where TObject : UnityEngine.Object => Default.LoadAssetSync<TObject>(location);
-        public static AssetOperationHandle LoadAssetSync(string location, Type type) => Default.LoadAssetSync(location, type);
         public static AssetOperationHandle LoadAssetAsync<TObject>(string location, uint priority = 0) where TObject : UnityEngine.Object => Default.LoadAssetAsync<TObject>(location, priority);
-        public static AssetOperationHandle LoadAssetAsync(string location, Type type, uint priority = 0) => Default.LoadAssetAsync(location, type, priority);
-        public static RawFileOperationHandle LoadRawFileSync(string location) => Default.LoadRawFileSync(location);
-        public static RawFileOperationHandle LoadRawFileAsync(string location) => Default.LoadRawFileAsync(location);
         public static SceneOperationHandle LoadSceneAsync(string location, LoadSceneMode sceneMode = LoadSceneMode.Single, bool suspendLoad = false, int priority = 100)
             => Default.LoadSceneAsync(location, sceneMode, suspendLoad, priority);
-        public static void UnloadUnusedAssets() => Default.UnloadUnusedAssets();
     }
 }

@@ -70,7 +70,8 @@ namespace Program.Tests
         {
             var run = Race("wait 22\nscreen\ntap Canvas/CanvasMask/AlertPanel(Clone)/ForceSure\npush app.sys.permission {\"permissionType\":202,\"authorStatus\":3,\"actionType\":2}\nwait 4\nscreen\n",
                 "{\"micPermission\": false}");
-            Assert.Contains("闯关过程中需要使用麦克风", run.Output);
+            Assert.Contains("AlertPanel(Clone)\n      Description  text \"闯关过程中需要使用麦克风，请打开麦克风权限\"", run.Screen(0));
+            Assert.DoesNotContain("AlertPanel", run.Screen(1));
             Assert.Contains("<- app.bus.voiceRecoginze {\"content\":\"春眠不觉晓\"", run.Output);
         }
 
