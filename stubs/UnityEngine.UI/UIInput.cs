@@ -1,6 +1,6 @@
 // Stand-in for Unity's input module (StandaloneInputModule): turns the player's input lines `tap <path>`,
-// `hold <path> <seconds>`, `scroll <path> <lines>` and `type <path> <text>` into UI events, and adds the `screen` describers of the
-// UI components. Registered from a module initializer, so it is in place before the engine reads input.
+// `hold <path> <seconds>`, `scroll <path> <lines>` and `type <path> <text>` into UI events, and adds the
+// `screen` describers of the UI components. Registered from a module initializer, so it is in place before the engine reads input.
 using System;
 using System.Globalization;
 using System.Runtime.CompilerServices;
@@ -30,11 +30,7 @@ namespace UnityEngine.EventSystems
             if (go == null) return;
             // A world object (no RectTransform) is tapped at its screen point, for Physics.Raycast; UI taps are off screen.
             Input.mousePosition = !(go.transform is RectTransform) && Camera.main != null ? Camera.main.WorldToScreenPoint(go.transform.position) : new Vector3(-1, -1, 0);
-            Mouse(" down");
-            var press = PointerDown(go, out var clickTarget);
-            Player.Step();
-            Mouse(" up");
-            PointerUp(press, clickTarget, true);
+            Press(go, 1, true);
         }
 
         /// <summary>`hold <path> <seconds>`: pointer down, frames for that game time, pointer up; no click.</summary>
@@ -42,12 +38,17 @@ namespace UnityEngine.EventSystems
         {
             var go = PathAndNumber(rest, "hold", "seconds", out float seconds);
             if (go == null) return;
+            Press(go, (int)Math.Round(seconds / Player.frameTime), false);
+        }
+
+        /// <summary>Mouse button 0 and the pointer down on the object, that many frames, then up (and the click, if asked).</summary>
+        private static void Press(GameObject go, int frames, bool click)
+        {
             Mouse(" down");
             var press = PointerDown(go, out var clickTarget);
-            int frames = (int)Math.Round(seconds / Player.frameTime);
             for (int i = 0; i < frames && !Player.quit; i++) Player.Step();
             Mouse(" up");
-            PointerUp(press, clickTarget, false);
+            PointerUp(press, clickTarget, click);
         }
 
         /// <summary>`scroll <path> <lines>`: the mouse wheel over the object, that many lines up (negative: down).</summary>

@@ -48,7 +48,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal IEnumerator routine;
-        internal string methodName;
         internal object wait;
         internal int waitFrame;
         internal double waitUntil;
@@ -59,7 +58,7 @@ namespace UnityEngine
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
 
-        public static Coroutine Start(MonoBehaviour mb, IEnumerator e, string method)
+        public static Coroutine Start(MonoBehaviour mb, IEnumerator e)
         {
             if (e == null) return null;
             if (mb == null || !mb.go.isRunning)
@@ -67,7 +66,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + mb?.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = mb, routine = e, methodName = method };
+            var co = new Coroutine { owner = mb, routine = e };
             co.stack.Push(e);
             running.Add(co);
             Advance(co);
@@ -117,10 +116,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void Stop(MonoBehaviour mb, Coroutine c, IEnumerator e, string method)
+        internal static void Stop(MonoBehaviour mb, Coroutine c, IEnumerator e)
         {
             foreach (var co in running.ToArray())
-                if (co.owner == (object)mb && (co == (object)c && c != null || e != null && co.routine == e || method != null && co.methodName == method))
+                if (co.owner == (object)mb && (co == (object)c && c != null || e != null && co.routine == e))
                 { co.done = true; running.Remove(co); }
         }
         internal static void StopAll(MonoBehaviour mb)

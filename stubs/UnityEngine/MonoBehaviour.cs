@@ -8,8 +8,8 @@ namespace UnityEngine
     {
         internal bool awoken, started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine, null, null);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, null, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
+        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, routine, null);
+        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, null, routine);
     }
 }

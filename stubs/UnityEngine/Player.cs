@@ -94,7 +94,7 @@ namespace UnityEngine
             return methodCache[(type, name)] = l.ToArray();
         }
 
-        // Calls a method by name (lifecycle, message, Invoke); false when the behaviour has no such method.
+        // Calls a method by name (lifecycle, message); false when the behaviour has no such method.
         internal static bool Call(MonoBehaviour mb, string name, object arg = null, bool message = false)
         {
             var ms = Methods(mb.GetType(), name);
@@ -119,7 +119,7 @@ namespace UnityEngine
                 ret = pick.Invoke(mb, a);
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-            if (ret is IEnumerator en && !mb.destroyed && mb.go.isRunning) Coroutines.Start(mb, en, null);
+            if (ret is IEnumerator en && !mb.destroyed && mb.go.isRunning) Coroutines.Start(mb, en);
             return true;
         }
 
