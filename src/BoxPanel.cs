@@ -100,8 +100,9 @@ public class BoxPanel : MonoBehaviour
             }
             else
             {
-                // When the request fails, the box is hidden but the panel is not closed here.
+                // When the request fails, the box is hidden and the panel is closed at once.
                 boxObj.gameObject.SetActive(false);
+                EventManager.instance.SendEvent(GameEvent.RefreshBeforeClassPanel, new List<object> { UIManager.PanelType.PetBoxPanel, false });
                 exp = "N";
             }
             SendBoxLogData("submit", "100.3", 1, exp, extraData_Cn);

@@ -165,7 +165,10 @@ public class ChatController : MonoBehaviour
         // 刷新聊天区域
         RemindNumBg.GetComponent<Button>().onClick.AddListener(() =>
         {
-            // Jumps to the full history and resets the unread badge.
+            // Jumps to the full history and resets the unread badge. The history stays the shown
+            // list, as on pointer down, so the next message refreshes or appends against it.
+            isAllChatData = true;
+            chatList = chatDataList;
             scroll.RefreshList(chatDataList, 0);
             RemindNumBg.SetActive(false);
             contentNum = 0;

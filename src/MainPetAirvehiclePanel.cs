@@ -98,7 +98,7 @@ public class MainPetAirvehiclePanel : MonoBehaviour
 
         // Snapshot the player's race state so RefreshGameRaceStatus can tell a fresh start (0 ->
         // 1) from a game already running.
-        if ((PlayerData_BeforeClassGame.Instance.SupportRaceGame()))
+        if ((PlayerData_BeforeClassGame.Instance.SupportRaceGame()) && PlayerData_BeforeClassGame.Instance.stuInfo != null)
         {
             defualtStuGameState = PlayerData_BeforeClassGame.Instance.stuInfo.gameStatus;
         }

@@ -53,7 +53,8 @@ public class MainPetItem : MonoBehaviour
     
     /// <summary>
     /// Shared by the badge delay in RefreshPet and the light-plate hide in CreateEquip, so both
-    /// callbacks queue on one sequence and both die when OnDisable kills it.
+    /// callbacks queue on one sequence and both die when OnDisable kills it. Once it has completed
+    /// (and so is killed), the next caller starts a new one.
     /// </summary>
     private Sequence sequence;
     void Start()
@@ -137,7 +138,7 @@ public class MainPetItem : MonoBehaviour
             float delay = lightImg.gameObject.activeSelf ? 8.5f : 0;
             if (lightImg.gameObject.activeSelf)
             {
-                if (sequence == null)
+                if (sequence == null || !sequence.IsActive())
                 {
                     sequence = DOTween.Sequence();
                 }
@@ -164,13 +165,15 @@ public class MainPetItem : MonoBehaviour
     }
     
     /// <summary>
-    /// Empties the slot. curStuInfo is reset so the next RefreshPet counts as a new student and
-    /// plays the entry effect.
+    /// Empties the slot and hides its playing badge. curStuInfo is reset so the next RefreshPet
+    /// counts as a new student and plays the entry effect.
     /// </summary>
     public void RefreshNullPet()
     {
         stuName.text = null;
         curStuInfo = null;
+        curGameStatus = 0;
+        gameStatusImg.gameObject.SetActive(false);
         if (stage != null)
         {
             stage.gameObject.SetActive(false);
@@ -349,7 +352,7 @@ public class MainPetItem : MonoBehaviour
             }
         }
         
-        if (sequence == null)
+        if (sequence == null || !sequence.IsActive())
         {
             sequence = DOTween.Sequence();
         }
@@ -507,6 +510,12 @@ public class MainPetItem : MonoBehaviour
         if (curStuInfo.petInfo.resourceId != newInfo.petInfo.resourceId)
         {
             return true;
+        }
+
+        // A missing equipment list counts as a change only when the other list is there.
+        if (curStuInfo.petInfo.eqInfos == null || newInfo.petInfo.eqInfos == null)
+        {
+            return curStuInfo.petInfo.eqInfos != newInfo.petInfo.eqInfos;
         }
 
         if (curStuInfo.petInfo.eqInfos.Count != newInfo.petInfo.eqInfos.Count)

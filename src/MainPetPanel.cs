@@ -82,6 +82,9 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
         {
             StopCoroutine(downLoadAllImg);
         }
+        // Added by RefreshMainPetPanel for an unopened box; removed here so a class switch after
+        // this panel is gone does not reach it.
+        EventManager.instance.RemoveEventFunc(GameEvent.IrcClassSwitchNativeToUnity, OnReceiveSwitchModel);
     }
     public void OnDownloadResSuccess()
     {

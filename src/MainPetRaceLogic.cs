@@ -43,8 +43,8 @@ public class MainPetRaceLogic : MonoBehaviour
             return;
         }
         StartCoroutine(LoadPetIcon(stuInfo));
-        // Adds another click listener on every call, so repeated refreshes stack several jump
-        // handlers.
+        // The listener of an earlier refresh is dropped first, so one press jumps once.
+        jumpToGame.onClick.RemoveAllListeners();
         jumpToGame.onClick.AddListener(() => { 
             JumpToRaceGame();
         });

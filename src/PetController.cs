@@ -44,11 +44,14 @@ public class PetController : MonoBehaviour
     private Transform petPosTransform;
     // 集成类, 方便外部调用
     private InteractionController curPet;
+    // polyGo's place in the scene, the base of its drop when there is no light plate
+    private Vector3 polyGoPos;
 
     private void Start()
     {
         // 添加点击事件
         petPosTransform = this.petPos.GetComponent<RectTransform>();
+        polyGoPos = polyGo.transform.localPosition;
         // petPosTransform is set in Start, so RefreshPet must not run before Start, or the effect
         // gets a null parent.
         PetClickBtn.onClick.AddListener(PetClickAction);
@@ -175,6 +178,11 @@ public class PetController : MonoBehaviour
             objPool[resPath] = go;
             callback?.Invoke(go);
         }
+        // A different pet shown before (another resource) is hidden, so one pet stays on the stage.
+        if (curPet != null && curPet.gameObject != go)
+        {
+            curPet.gameObject.SetActive(false);
+        }
         curPet = go.GetComponent<InteractionController>();
         curPet.PlayeAnim(InteractionController.AnimType.idle);
         go.transform.localScale = new Vector3(0.35f, 0.35f, 0.35f);
@@ -215,12 +223,12 @@ public class PetController : MonoBehaviour
             }
         }
 
-        // With no light plate, polyGo is lowered by 60 units. Each call without one lowers it
-        // again by another 60.
+        // With no light plate, polyGo is lowered by 60 units from its place in the scene, however
+        // often this runs.
         if (!isLoadLight)
         {
             var petPosTransform = polyGo.gameObject.transform;
-            var locaPos =  petPosTransform.localPosition;
+            var locaPos =  polyGoPos;
             var curPos = new Vector3(locaPos.x, locaPos.y - 60, locaPos.z);
             petPosTransform.localPosition = curPos;
         }

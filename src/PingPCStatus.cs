@@ -14,23 +14,31 @@ public class PingPCStatus : MonoBehaviour
     private int ping_ack_num = 0;
     
     private Coroutine coroutine;
+    // Set when OnDisable stopped a running heartbeat, so OnEnable starts it again.
+    private bool pingStopped;
     
     private void Start()
     {
         StopPingCoroutine();
-        // The coroutine started here is stored, but each later round starts a new untracked
-        // coroutine, so StopPingCoroutine only stops the first round.
+        // Each round stores the coroutine of the next one, so StopPingCoroutine stops the round
+        // that is running.
         coroutine = StartCoroutine(BeginPingIPCTask());
     }
 
     private void OnEnable()
     {
         EventManager.instance.AddEvent(GameEvent.PingIPCStatus,OnReceiveIPCStatus);
+        if (pingStopped)
+        {
+            pingStopped = false;
+            coroutine = StartCoroutine(BeginPingIPCTask());
+        }
     }
 
     private void OnDisable()
     {
         EventManager.instance.RemoveEventFunc(GameEvent.PingIPCStatus, OnReceiveIPCStatus);  
+        pingStopped = coroutine != null;
         StopPingCoroutine();
     }
 
@@ -47,7 +55,7 @@ public class PingPCStatus : MonoBehaviour
         if (receiveIPCStatus && ping_syn_num == ping_ack_num)
         {
             ping_syn_num++;
-            StartCoroutine(BeginPingIPCTask());
+            coroutine = StartCoroutine(BeginPingIPCTask());
         }
         else
         {

@@ -135,7 +135,7 @@ public class PlayerData_BeforeClassGame
 			return null;
 		}
 
-		// A non-empty cached list is returned as is, even if teamIds changed since it was built.
+		// A non-empty cached list is returned as is; a rebuild of teamIds clears it.
 		if (teamStuInfoList != null && teamStuInfoList.Count != 0)
 		{
 			return teamStuInfoList;
@@ -412,6 +412,7 @@ public class PlayerData_BeforeClassGame
 				}
 
 				teamIds.Clear();
+				teamStuInfoList = new List<StuInfo>();
 				foreach (var game in ircmessage_Sc_Game.stuList)
 				{
 					teamIds.Add(game.stuId);

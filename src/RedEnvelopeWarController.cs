@@ -145,6 +145,10 @@ public class RedEnvelopeWarController : MonoBehaviour
     //再次执行倒计时
     private Coroutine countdownCoroutine;
 
+    // The running step of the rain and of its envelope spawning; each step stores the next one.
+    private Coroutine showRedRainCoroutine;
+    private Coroutine addRedPacketCoroutine;
+
     //连击效果
     public GameObject comboUI;
 
@@ -419,8 +423,8 @@ public class RedEnvelopeWarController : MonoBehaviour
                 {
                     countDown.SetActive(false);
                     RedRainRoot.SetActive(true);
-                    StartCoroutine(ShowRedRain());
-                    StartCoroutine(AddRedPacketItem());
+                    showRedRainCoroutine = StartCoroutine(ShowRedRain());
+                    addRedPacketCoroutine = StartCoroutine(AddRedPacketItem());
                 });
             });
         }
@@ -566,7 +570,7 @@ public class RedEnvelopeWarController : MonoBehaviour
         isContinueRedRain = true;
         yield return new WaitForSecondsRealtime(1);
         rainContinueTimeIndex--;
-        StartCoroutine(ShowRedRain());
+        showRedRainCoroutine = StartCoroutine(ShowRedRain());
     }
 
     /// <summary>
@@ -594,7 +598,7 @@ public class RedEnvelopeWarController : MonoBehaviour
             // Time.timeScale alters the spawn rate but not the rain length.
             yield return new WaitForSeconds(0.55f);
 
-            StartCoroutine(AddRedPacketItem());
+            addRedPacketCoroutine = StartCoroutine(AddRedPacketItem());
         }
     }
 
@@ -694,8 +698,14 @@ public class RedEnvelopeWarController : MonoBehaviour
                         EventManager.instance.SendEvent(GameEvent.RemoveRedIcon);
                         isContinueRedRain = false;
                         warRoot.SetActive(false);
-                        StopCoroutine(ShowRedRain());
-                        StopCoroutine(AddRedPacketItem());
+                        if (showRedRainCoroutine != null)
+                        {
+                            StopCoroutine(showRedRainCoroutine);
+                        }
+                        if (addRedPacketCoroutine != null)
+                        {
+                            StopCoroutine(addRedPacketCoroutine);
+                        }
                         comboCount = 0;
                         rewardResult.SetActive(true);
                         GameObject.Instantiate(handle.AssetObject as GameObject, rewardResult.transform)

@@ -219,11 +219,12 @@ public class RedWarItem : MonoBehaviour
         int trackCount = _currentRedConfig.trackNum;
         // Lane width in canvas units. For example, a 1080-pixel-wide screen at canvas scale 1 with
         // 5 lanes gives 216 units per lane. Lane indices then run from -2 to 2, so posX is between
-        // -432 and 432 around the centre.
+        // -432 and 432 around the centre. An even count such as 4 gives indices -2 to 1, whose
+        // lanes sit half a lane to the right, at -1.5 to 1.5 lane widths.
         float singSpace = Screen.width / canvasScale.x / trackCount;
         int harfTrack = trackCount / 2;
         int startNum = -harfTrack;
-        int endNum = harfTrack + 1;
+        int endNum = trackCount - harfTrack;
         int index = UnityEngine.Random.Range(startNum, endNum);
         // Once every lane has been used, the lane history is cleared so all lanes become available
         // again.
@@ -254,7 +255,7 @@ public class RedWarItem : MonoBehaviour
             RedEnvelopeWarController.trackIntervalTime[index] = DateTime.Now;
         }
 
-        var posX = singSpace * index;
+        var posX = singSpace * (index + harfTrack - (trackCount - 1) / 2f);
         RectTransform rectTransform = (RectTransform)transform.GetComponent<RectTransform>();
         rectTransform.anchoredPosition = new Vector2(posX, rectTransform.anchoredPosition.y);
         // The target lies more than a screen height plus two item heights below, so the item

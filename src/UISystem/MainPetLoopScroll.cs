@@ -164,6 +164,9 @@ namespace UISystem
                 ls.GetHorizonalOffsetAndSize(out _, out contentOffSet);
             }
 
+            // With fewer pages than before, the current page is kept within the new last page.
+            curPageIndex = Math.Min(curPageIndex, dataCount - 1);
+
 
             if (dataCount > curPageIndex + 1)
             {

@@ -116,6 +116,7 @@ namespace DG.Tweening
             if (complete) t.DoComplete();
             t.DoKill();
         }
+        public static bool IsActive(this Tween t) => t != null && t.isActive;
     }
 
     /// <summary>The Transform shortcuts (DOMove, DOLocalMoveX/Y, DOScale) and DOKill.</summary>

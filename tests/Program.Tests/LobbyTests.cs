@@ -21,6 +21,10 @@ namespace Program.Tests
         static GameRun.Result Run(string input, string changes = null) =>
             GameRun.Run(GameRun.Settings("BeforeClassGame", changes), input + "quit\n");
 
+        /// <summary>A chat message (key 130) from a sender.</summary>
+        static string Chat(string sender, string id, string name, string msg) =>
+            "push app.app.api.ircMessage {\"key\":\"130\",\"sender\":\"" + sender + "\",\"messageInfo\":{\"chatType\":0,\"msg\":\"" + msg + "\",\"stuId\":\"" + id + "\",\"name\":\"" + name + "\"}}\n";
+
         /// <summary>The race message of a group: its six students with a game status.</summary>
         static string Race(string key, int group, int firstId, int status) =>
             GameRun.Irc(key, "{\"type\":" + key + ",\"planId\":5001,\"groupId\":" + group + ",\"roomId\":\"room-801-g" + group + "\",\"stuList\":[" +
@@ -103,6 +107,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AClassmatesNewLightPlateShowsAndHidesAgainAfterTheFirstOneHid()
+        {
+            const string Light = "Light  image [^\\n]*\\n\\s+PetPos\\n(.*\\n){0,2}\\s+ItemBtn\\n\\s+StuName  text \"小红\"";
+            var run = Run(Continue + "wait 9.5\nscreen\n" +
+                          GameRun.Irc("10212", "{\"type\":10212,\"stuInfos\":[{\"stuId\":10002,\"name\":\"小红\",\"petInfo\":{\"petId\":100002,\"resourceId\":2000021,\"level\":12,\"eqInfos\":[{\"resourceId\":4000006,\"type\":2},{\"resourceId\":4000101,\"type\":2}]}}],\"currentTop\":[]}") +
+                          "wait 1.5\nscreen\nwait 9\nscreen\n");
+            Assert.DoesNotMatch(Light, run.Screen(0));
+            Assert.Matches(Light, run.Screen(1));
+            Assert.DoesNotMatch(Light, run.Screen(2));
+        }
+
+        [Fact]
         public void TheBoxOpensOnATapAndAClassSwitchGivesTheCompensationThenQuits()
         {
             var run = Run(Continue + "wait 2\nscreen\ntap PetBoxPanel/Box\nwait 0.5\nscreen\nwait 3\nscreen\n" +
@@ -118,6 +134,19 @@ namespace Program.Tests
             Assert.Contains("Num  text \"能量+20\"", run.Screen(3));
             Assert.Contains("<- app.api.lifeCycle.close {\"type\":2,\"onlineTime\":0,\"closeType\":3,\"sceneTag\":\"BeforeClassGame\"}", run.Output);
             Assert.True(run.Ended);
+        }
+
+        [Fact]
+        public void AClassSwitchAfterAReloadOpensTheBoxOnceAndAFailedOpenClosesTheBox()
+        {
+            var run = Run(Continue + "push app.app.api.reloadScene {}\nwait 1\n" + GameRun.Irc("102", "{}") +
+                          "wait 2\nscreen\ntap PetBoxPanel/Box\nwait 0.3\nscreen\n");
+            // Only the lobby shown opens the box on the switch, not the one the reload replaced; the box's own open then fails.
+            Assert.Equal(2, Regex.Matches(run.Output, "/honour/signbox \\{").Count);
+            Assert.Single(Regex.Matches(run.Output, "/honour/signbox \\{.*\\} -> \\{\"stat\":1"));
+            Assert.Contains("PetBoxPanel\n    Box  spine", run.Screen(0));
+            // The failed open closes the empty box panel.
+            Assert.DoesNotContain("PetBoxPanel", run.Screen(1));
         }
 
         [Fact]
@@ -173,8 +202,6 @@ namespace Program.Tests
         [Fact]
         public void IncomingChatShowsHidesAndTheWholeHistoryOnHover()
         {
-            string Chat(string sender, string id, string name, string msg) =>
-                "push app.app.api.ircMessage {\"key\":\"130\",\"sender\":\"" + sender + "\",\"messageInfo\":{\"chatType\":0,\"msg\":\"" + msg + "\",\"stuId\":\"" + id + "\",\"name\":\"" + name + "\"}}\n";
             var run = Run(Continue + Chat("t_801", "0", "王老师", "同学们好") + Chat("10002", "10002", "小红", "老师好") + "wait 0.2\nscreen\nwait 5.5\nscreen\n" +
                           Chat("10003", "10003", "小刚", "我来了") + "wait 0.2\nscreen\nhold ChatWindow/Scroll 0.2\nscreen\n" +
                           Chat("10004", "10004", "小雪", "1") + Chat("10005", "10005", "小燕", "2") + "scroll ChatWindow/Scroll 2\n" + Chat("10006", "10006", "小军", "3") +
@@ -195,6 +222,25 @@ namespace Program.Tests
             var next = run.Screen(6);
             Assert.DoesNotContain("条新消息", next);
             Assert.Equal("小丽:4", Regex.Matches(next, "Content  text \"(.+)\"").Last().Groups[1].Value);
+        }
+
+        [Fact]
+        public void TheUnreadBadgeShowsTheWholeHistoryAndTheNextMessageKeepsIt()
+        {
+            var run = Run(Continue + Chat("t_801", "0", "王老师", "同学们好") + Chat("10002", "10002", "小红", "老师好") + "wait 5.5\n" +
+                          Chat("10003", "10003", "小刚", "1") + Chat("10004", "10004", "小雪", "2") + Chat("10005", "10005", "小燕", "3") +
+                          Chat("10006", "10006", "小军", "4") + Chat("10007", "10007", "小丽", "5") + "scroll ChatWindow/Scroll 2\n" +
+                          Chat("10008", "10008", "小燕", "6") + "wait 0.2\nscreen\ntap ChatWindow/RemindNumBg\nscreen\n" +
+                          Chat("10009", "10009", "小杰", "7") + "wait 0.2\nscreen\n");
+            // Messages since the chat last hid, scrolled up: the badge counts the new one.
+            Assert.DoesNotContain("小红:老师好", run.Screen(0));
+            Assert.Contains("RemindNum  text \"1条新消息\"", run.Screen(0));
+            // A tap on it shows the whole history, and the next message is added to that history.
+            Assert.Contains("小红:老师好", run.Screen(1));
+            var next = run.Screen(2);
+            Assert.Contains("王老师:同学们好", next);
+            Assert.Contains("小红:老师好", next);
+            Assert.Equal("小杰:7", Regex.Matches(next, "Content  text \"(.+)\"").Last().Groups[1].Value);
         }
 
         [Fact]
@@ -266,6 +312,17 @@ namespace Program.Tests
             Assert.Contains("Text  text \"奖励发放完毕，下次早点来哦\"", run.Screen(5));
             // The PC ping was answered every 5 s all along.
             Assert.Contains("<- app.api.pc.ping {\"ackNum\":8}", run.Output);
+        }
+
+        [Fact]
+        public void AClassSwitchDuringARainStopsItBeforeItsSettlement()
+        {
+            // The switch comes with two or three of the rain's eight seconds left; its compensation page closes 3 s later and quits.
+            var run = Run(Continue + "wait 31.5\nscreen\n" + GameRun.Irc("102", "{}") + "wait 4\n");
+            Assert.Matches("CountDownTimeRoot\\n\\s+time  text \"[23]\"", run.Screen(0));
+            Assert.Contains("/honour/honourCompensate", run.Output);
+            Assert.Contains("<- app.api.lifeCycle.close {\"type\":2,\"onlineTime\":0,\"closeType\":3,", run.Output);
+            Assert.DoesNotContain("/honour/petChange", run.Output);
         }
 
         [Fact]
