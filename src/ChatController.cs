@@ -259,6 +259,15 @@ public class ChatController : MonoBehaviour
         scroll.ls.OnMessageSent += OnMessageReceived;
     }
 
+    void OnDestroy()
+    {
+        // A pending hide would otherwise call showChatWindow on destroyed objects.
+        if (scrollHide != null)
+        {
+            scrollHide.Kill(false);
+        }
+    }
+
     void OnDisable()
     {
         //表情选择

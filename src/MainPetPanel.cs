@@ -50,6 +50,7 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
     public GameObject fullLoadingImg;//加载一个本地的背景
 
     private Sequence guidShowSequence;
+    private Sequence continueBtnShowSequence;
     /// <summary>
     /// Kept so OnDestroy can stop the download coroutine; if it were not stopped,
     /// OnDownloadResSuccess could run on a destroyed panel.
@@ -85,6 +86,9 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
         // Added by RefreshMainPetPanel for an unopened box; removed here so a class switch after
         // this panel is gone does not reach it.
         EventManager.instance.RemoveEventFunc(GameEvent.IrcClassSwitchNativeToUnity, OnReceiveSwitchModel);
+        // The guide's timers would otherwise run on the destroyed panel.
+        continueBtnShowSequence?.Kill();
+        guidShowSequence?.Kill();
     }
     public void OnDownloadResSuccess()
     {
@@ -235,9 +239,9 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
         MonoSinglton<AudioManager>.Instance.PlayCommonAudio("before_class_opening_remarks", 0f);
         float time = 11.0f;
         float continueBtnShowDelay = 1.5f;
-        // The continue button appears after 1.5 s. The sequence is not stored, so it cannot be
-        // killed.
-        DOTween.Sequence()
+        // The continue button appears after 1.5 s. The sequence is stored so OnDestroy can kill
+        // it.
+        continueBtnShowSequence = DOTween.Sequence()
             .SetDelay(continueBtnShowDelay)
             .AppendCallback(() =>
             {
@@ -470,9 +474,11 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
         mainPetLoopScroll.RefreshList(mainPetLoopScrollDatas);
     }
 
+    // One generator for every page: instances made in the same tick would share a time seed.
+    static System.Random rand = new System.Random();
+
     int[] RandomArrayGenerator(int min, int max)
     {
-        System.Random rand = new System.Random();
         // Enumerable.Range takes a count, so this produces max values starting at min, not the
         // values up to max.
         return Enumerable.Range(min, max).OrderBy(x => rand.Next()).ToArray();

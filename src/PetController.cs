@@ -46,6 +46,8 @@ public class PetController : MonoBehaviour
     private InteractionController curPet;
     // polyGo's place in the scene, the base of its drop when there is no light plate
     private Vector3 polyGoPos;
+    // the pending hide of the hot word
+    private Sequence hotWordHide;
 
     private void Start()
     {
@@ -92,9 +94,10 @@ public class PetController : MonoBehaviour
                 hotWord.gameObject.SetActive(true);
             }
         }
-        // The word is hidden 1.5 seconds after each call, even when no sprite was found. An
-        // earlier call's timer can hide a later word early.
-        DOTween.Sequence().SetDelay(1.5f).AppendCallback(() =>
+        // The word is hidden 1.5 seconds after the last call, even when no sprite was found. An
+        // earlier call's timer is killed, so it cannot hide a later word early.
+        hotWordHide?.Kill();
+        hotWordHide = DOTween.Sequence().SetDelay(1.5f).AppendCallback(() =>
         {
             hotWord.gameObject.SetActive(false);
         });

@@ -642,7 +642,7 @@ public class RedEnvelopeWarController : MonoBehaviour
         }
         else
         {
-            LogLiveSnoEvent("102,1", "end");
+            LogLiveSnoEvent("102.1", "end");
             rewardResult.SetActive(false);
             // After the last rain's result closes, the icon switches to the finished state.
             if (redNumCount <= 0)

@@ -39,12 +39,9 @@ namespace Protocol
     {
         public int resourceId;
         public int type;  //1=背包，2=饰品
-        /// <summary>
-        /// Returns EqInfo, not PetEqInfo, so the result is a different type from this class.
-        /// </summary>
-        public static EqInfo CreateFromJSON(string jsonString)
+        public static PetEqInfo CreateFromJSON(string jsonString)
         {
-            return JsonUtility.FromJson<EqInfo>(jsonString);
+            return JsonUtility.FromJson<PetEqInfo>(jsonString);
         }
 
         public string SaveToString()

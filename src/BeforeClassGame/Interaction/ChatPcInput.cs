@@ -284,6 +284,11 @@ namespace BeforeClassGame.Interaction
             VoiceIng.SetActive(true);
             NativeManager.OpenPcSttMessage("", (sc) =>
             {
+                // Results that arrive after the popup was closed are dropped.
+                if (this == null)
+                {
+                    return;
+                }
                 pcSttResp = PcSttResp.CreateFromJSON(sc);
                 if (string.IsNullOrEmpty(pcSttResp.error))
                 {
