@@ -93,6 +93,7 @@ public class CharacterManager : MonoSinglton<CharacterManager>
     /// </summary>
     private int cache_pet_id = -1;
     private int cache_Resource_id = -1;
+    private Coroutine createPetCoroutine;
     /// <summary>
     /// Reuses a pooled instance, or loads and instantiates one. A destroyed pooled object compares
     /// equal to null and is reloaded. The callback runs before curPet and curPetMouth are updated.
@@ -204,9 +205,13 @@ public class CharacterManager : MonoSinglton<CharacterManager>
 
         curPetConf = StaticConfig.ResourcesConfCfg.GetData(resource_id);
         // The old pet is parked before loading starts, so petPos stays empty until the new model
-        // arrives.
+        // arrives. A load still running for an earlier pet is stopped, so only this one arrives.
         DestroyGameObject(petPos);
-        StartCoroutine(CreateGameObject(curPetConf.Unity_pet_prefabPath, petPos, createCharacterCallback, true));
+        if (createPetCoroutine != null)
+        {
+            StopCoroutine(createPetCoroutine);
+        }
+        createPetCoroutine = StartCoroutine(CreateGameObject(curPetConf.Unity_pet_prefabPath, petPos, createCharacterCallback, true));
 
         if (eq_info != null && eq_info.Count > 0)
         {

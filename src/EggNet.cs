@@ -69,11 +69,18 @@ public static class EggNet
         UnityEngine.Debug.Log("宠物蛋加速孵化 cs " + requestStringData);
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/balls/accelerated", requestStringData, (sc) =>
         {
-            // This reply skips ProcessSC, so the cache, energy and backpack are updated even when
-            // stat or code reports a failure.
+            // The cache and energy change only on success; on failure the server's message is
+            // shown. The backpack refresh runs either way, so the energy preview is redrawn.
             ballsaccelerated_sc ballsaccelerated_Sc = ballsaccelerated_sc.CreateFromJSON(sc);
-            PlayerData.Instance.UpdateEggState(ballsaccelerated_Sc);//更新本地缓存
-            PlayerData.Instance.RefreshResCountByType(StaticConfig.Unity_ResourcesType.Energy,ballsaccelerated_Sc.data.remain_energy);//刷新能量值
+            MonoSinglton<NetManager>.Instance.ProcessSC(ballsaccelerated_Sc, ballsaccelerated_Sc.stat, ballsaccelerated_Sc.code, ballsaccelerated_Sc.msg,
+                (a) =>
+                {
+                    PlayerData.Instance.UpdateEggState(ballsaccelerated_Sc);//更新本地缓存
+                    PlayerData.Instance.RefreshResCountByType(StaticConfig.Unity_ResourcesType.Energy,ballsaccelerated_Sc.data.remain_energy);//刷新能量值
+                }, (failMes) =>
+                {
+                    TipsPanel.Instance.ShowTips(ballsaccelerated_Sc.msg, 1);
+                });
             EventManager.instance.SendEvent(GameEvent.Refresh_Backpack);//刷新背包
         }, -1);
     }

@@ -41,8 +41,8 @@ public static class GuideDataManager
         {
             return "点击这里合成学伴精灵蛋~";
         }
-        else if ((guidetype == Guide.EggIncubate && localStep != GuideLocalStep.Local_SecondStep) ||
-            (guidetype == Guide.EggIncubate && localStep != GuideLocalStep.Local_ThirdStep))
+        else if ((guidetype == Guide.EggIncubate && localStep == GuideLocalStep.Local_SecondStep) ||
+            (guidetype == Guide.EggIncubate && localStep == GuideLocalStep.Local_ThirdStep))
         {
             return "点击这里开始孵化吧~";
         }

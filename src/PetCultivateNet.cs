@@ -200,12 +200,10 @@ public static class PetCultivateNet
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/pet/show", requestStringData, (sc) =>
         {
             petshow_sc shutdown_Sc = petshow_sc.CreateFromJSON(sc);
-            // The success tip is shown before ProcessSC checks the reply, so it also appears when
-            // the request fails.
-            TipsPanel.Instance.ShowTips("展示成功", 1);
-
+            // The success tip is shown only once ProcessSC has accepted the reply.
             MonoSinglton<NetManager>.Instance.ProcessSC(shutdown_Sc, shutdown_Sc.stat, shutdown_Sc.code, shutdown_Sc.msg, (a) =>
             {
+                TipsPanel.Instance.ShowTips("展示成功", 1);
                 Backpack_cs(null);
             });
         }, -1);

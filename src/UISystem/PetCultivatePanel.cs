@@ -736,10 +736,10 @@ namespace UISystem
             var curInUsePet = PlayerData.Instance.GetInUsePet();
             bool darkShow = false;
             // The in-use pet belonging to this stage list switches the in-show and not-in-show
-            // object sets and disables the show button.
+            // object sets and disables the show button. With no pet in use, nothing is in show.
             foreach (var id in curStageListConfig.Unity_stageIDList)
             {
-                if (curInUsePet.resource_id == id)
+                if (curInUsePet != null && curInUsePet.resource_id == id)
                 {
                     darkShow = true;
                     break;
@@ -1014,8 +1014,9 @@ namespace UISystem
 
             if (notifyUpdate)
             {
-                // The forced refresh passes true so currently playing audio is not stopped.
-                OnClickStage(true, curStageItemIndex, true);
+                // The forced refresh passes true so currently playing audio is not stopped. An
+                // unowned list (-1) refreshes stage 3, the toggle set on above.
+                OnClickStage(true, curStageItemIndex == -1 ? 2 : curStageItemIndex, true);
             }
         }
 

@@ -139,6 +139,10 @@ namespace UISystem
 
             //没在使用，就用展示的
             var resConf = ResourcesConfCfg.GetData(curPetShowStageResId);
+            if (resConf == null)
+            {
+                return;
+            }
             RefreshSelected(resConf.Id);
 
             // On the light tab the stage model is put back on the pet, so leftover previews do not

@@ -197,6 +197,29 @@ namespace Program.Tests
             Assert.Contains("Text  text \"碎片数量不足\"", fewer);
             Assert.Single(Regex.Matches(run.Output, "\\[server\\] /pet/v1/user/egg/compound "));
         }
+
+        [Fact]
+        public void ASpeedUpTheServerRefusesKeepsTheEnergyAndTellsWhy()
+        {
+            // 301 hatches by the server's clock at 20 s; the egg screen, open since 3 s, still shows it incubating.
+            var run = Run("tap " + Bar + "Egg\nwait 19\ntap " + Egg + "Left/AccelerateBtn\nwait 0.5\nscreen\nquit\n");
+            Assert.Contains("/pet/v1/balls/accelerated {\"ball_id\":301,\"stu_id\":10001,\"resource_id\":1000002,\"action_num\":1} -> {\"stat\":0", run.Output);
+            var refused = run.Screen(0);
+            Assert.Matches("Energy\\n\\s+Text  text \"240\"", refused);
+            Assert.Contains("Text  text \"这个蛋不在孵化中\"", refused);
+        }
+
+        [Fact]
+        public void TheIncubateGuidesFirstStepOnTheEggButtonHasItsOwnTip()
+        {
+            const string egg = "tap CharacterManager/EggPos/Egg\nwait 10\ntap UIManager/Canvas/PetTips/CloseButton\nwait 1\n";
+            var run = Run("tap " + Panel + "Right/FeedBtn\nwait 3\ntap " + Bar + "DressUp\nwait 1\ntap " + Bar + "Quit\nwait 16\ntap " + Bar + "Egg\nwait 1\n" +
+                          egg + egg + "tap " + Egg + "Right/CombinedBtn\nwait 1\ntap " + Egg + "EggCompoundPanel(Clone)/Close\nwait 1\nscreen\n" +
+                          "tap " + Bar + "Quit\nscreen\nquit\n");
+            // Feed, dress-up and compound done, eggs broken and a new one compounded: only incubating is left.
+            Assert.Contains("Icon  image guid_egg\n      Text  text \"点击这里开始孵化吧~\"", run.Screen(0));
+            Assert.Contains("Icon  image guid_topegg_icon\n      Text  text \"有新的学伴精灵蛋可以孵化啦~\"", run.Screen(1));
+        }
     }
 }
 
