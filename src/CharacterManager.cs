@@ -46,6 +46,8 @@ public class CharacterManager : MonoSinglton<CharacterManager>
 
     private bool activeEffectbg = true;
 
+    private Sequence effectBgSequence;
+
     private int updateNumber = 0;
 
     [Header("Default error")]
@@ -248,9 +250,11 @@ public class CharacterManager : MonoSinglton<CharacterManager>
     /// </summary>
     public void PlayEffectBgAnimation(bool active)
     {
-        // Resets the step counter so each fade starts from beginColor.
+        // Resets the step counter so each fade starts from beginColor. A fade still pending is
+        // killed, so its callback cannot end this one.
         updateNumber = 0;
         activeEffectbg = active;
+        effectBgSequence?.Kill();
         if (active == true)
         {
             var spriteR = effectBlackBgObj.GetComponent<SpriteRenderer>();
@@ -258,7 +262,7 @@ public class CharacterManager : MonoSinglton<CharacterManager>
             spriteR.color = beginColor;
             effectBackAnimation = true;
             effectBlackBgObj.SetActive(active);
-            DOTween.Sequence().
+            effectBgSequence = DOTween.Sequence().
             SetDelay(effectbackBgDuration).
             AppendCallback(() =>
             {
@@ -275,7 +279,7 @@ public class CharacterManager : MonoSinglton<CharacterManager>
 
             // When hiding, the overlay is deactivated only after the fade delay, so the fade-out
             // stays visible.
-            DOTween.Sequence().
+            effectBgSequence = DOTween.Sequence().
             SetDelay(effectbackBgDuration).
             AppendCallback(() =>
             {

@@ -842,6 +842,9 @@ namespace UISystem
             EventManager.instance.RemoveEventFunc(GameEvent.BackModeAction, OnBackEggMode);
             EventManager.instance.RemoveEventFunc(GameEvent.CLoseEggCompound, CLoseEggCompoundValue);
             EventManager.instance.RemoveEventFunc(GameEvent.ClearAllResourceNotice, ClearAllResourceNoticeValue);
+            // The hatchable egg's TapEgg handler goes too; the selection on the next enable adds it
+            // back.
+            EventManager.instance.RemoveEventDirectly(GameEvent.TapEgg);
             base.OnDisable();
         }
 

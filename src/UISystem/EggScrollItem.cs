@@ -186,5 +186,10 @@ namespace UISystem
             EventManager.instance.AddEvent(GameEvent.OnSelectEggScrollItem, OnSelectedChanged);
             btn.onClick.AddListener(OnClick);
         }
+
+        private void OnDestroy()
+        {
+            EventManager.instance.RemoveEventFunc(GameEvent.OnSelectEggScrollItem, OnSelectedChanged);
+        }
     }
 }

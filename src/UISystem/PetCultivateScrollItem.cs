@@ -145,13 +145,12 @@ namespace UISystem
             this.data = data;
             btn.interactable = !data.isEmpty;
             icon.gameObject.SetActive(!data.isEmpty);
-            // Empty slots skip the selection refresh, which keeps their scale and badges as they
-            // were.
+            // Empty slots refresh too, so a recycled cell drops its scale and badges.
             if (!data.isEmpty)
             {
                 icon.sprite = data.sprite;
-                RefreshSelected();
             }
+            RefreshSelected();
         }
 
         void OnSelectedChanged(List<System.Object> parameters)

@@ -79,7 +79,7 @@ namespace UISystem
             int firstItem = ls.GetFirstItem(out float distance) - itemCount;
             // The target is kept between 0 and the last index, so paging past either end stops at
             // the edge.
-            firstItem = Math.Clamp(firstItem, 0, dataList.Count - 1);
+            firstItem = Math.Clamp(firstItem, 0, Math.Max(dataList.Count - 1, 0));
             ls.ScrollToCell(firstItem, scrollToCellSpeed);
         }
 
@@ -88,7 +88,7 @@ namespace UISystem
             // Scrolling to the item just after the last visible one brings the next page into
             // view.
             int lastItem = ls.GetLastItem(out float distance) + 1;
-            lastItem = Math.Clamp(lastItem, 0, dataList.Count - 1);
+            lastItem = Math.Clamp(lastItem, 0, Math.Max(dataList.Count - 1, 0));
             ls.ScrollToCell(lastItem, scrollToCellSpeed);
         }
 

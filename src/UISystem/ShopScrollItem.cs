@@ -132,5 +132,10 @@ namespace UISystem
             EventManager.instance.AddEvent(GameEvent.OnSelectShopItem, OnSelectedChanged);
             GetComponent<Button>().onClick.AddListener(OnClick);
         }
+
+        void OnDestroy()
+        {
+            EventManager.instance.RemoveEventFunc(GameEvent.OnSelectShopItem, OnSelectedChanged);
+        }
     }
 }
