@@ -46,6 +46,8 @@ public class CharacterManager : MonoSinglton<CharacterManager>
 
     private bool activeEffectbg = true;
 
+    private Sequence effectBgSequence;
+
     private int updateNumber = 0;
 
     [Header("Default error")]
@@ -93,6 +95,7 @@ public class CharacterManager : MonoSinglton<CharacterManager>
     /// </summary>
     private int cache_pet_id = -1;
     private int cache_Resource_id = -1;
+    private Coroutine createPetCoroutine;
     /// <summary>
     /// Reuses a pooled instance, or loads and instantiates one. A destroyed pooled object compares
     /// equal to null and is reloaded. The callback runs before curPet and curPetMouth are updated.
@@ -204,9 +207,13 @@ public class CharacterManager : MonoSinglton<CharacterManager>
 
         curPetConf = StaticConfig.ResourcesConfCfg.GetData(resource_id);
         // The old pet is parked before loading starts, so petPos stays empty until the new model
-        // arrives.
+        // arrives. A load still running for an earlier pet is stopped, so only this one arrives.
         DestroyGameObject(petPos);
-        StartCoroutine(CreateGameObject(curPetConf.Unity_pet_prefabPath, petPos, createCharacterCallback, true));
+        if (createPetCoroutine != null)
+        {
+            StopCoroutine(createPetCoroutine);
+        }
+        createPetCoroutine = StartCoroutine(CreateGameObject(curPetConf.Unity_pet_prefabPath, petPos, createCharacterCallback, true));
 
         if (eq_info != null && eq_info.Count > 0)
         {
@@ -243,9 +250,11 @@ public class CharacterManager : MonoSinglton<CharacterManager>
     /// </summary>
     public void PlayEffectBgAnimation(bool active)
     {
-        // Resets the step counter so each fade starts from beginColor.
+        // Resets the step counter so each fade starts from beginColor. A fade still pending is
+        // killed, so its callback cannot end this one.
         updateNumber = 0;
         activeEffectbg = active;
+        effectBgSequence?.Kill();
         if (active == true)
         {
             var spriteR = effectBlackBgObj.GetComponent<SpriteRenderer>();
@@ -253,7 +262,7 @@ public class CharacterManager : MonoSinglton<CharacterManager>
             spriteR.color = beginColor;
             effectBackAnimation = true;
             effectBlackBgObj.SetActive(active);
-            DOTween.Sequence().
+            effectBgSequence = DOTween.Sequence().
             SetDelay(effectbackBgDuration).
             AppendCallback(() =>
             {
@@ -270,7 +279,7 @@ public class CharacterManager : MonoSinglton<CharacterManager>
 
             // When hiding, the overlay is deactivated only after the fade delay, so the fade-out
             // stays visible.
-            DOTween.Sequence().
+            effectBgSequence = DOTween.Sequence().
             SetDelay(effectbackBgDuration).
             AppendCallback(() =>
             {
