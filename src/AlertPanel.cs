@@ -12,8 +12,8 @@ public class AlertPanel : MonoBehaviour
     public Button forceSureButton;
 
     /// <summary>
-    /// Listeners are added on every call and never removed. Refreshing the same panel again makes
-    /// one tap invoke the callbacks multiple times.
+    /// Each call replaces the buttons' earlier listeners, so refreshing the same panel again leaves
+    /// only the latest callbacks.
     /// </summary>
     public void RefreshPermissionPanel(PermissionBean permissionBean, Action<bool> sureCallBack, Action cancleCallBack)
     {
@@ -34,6 +34,7 @@ public class AlertPanel : MonoBehaviour
             sureButton.gameObject.SetActive(false);
             cancelButton.gameObject.SetActive(false);
             forceSureButton.gameObject.SetActive(true);
+            forceSureButton.onClick.RemoveAllListeners();
             forceSureButton.onClick.AddListener(() =>
             {
                 sureCallBack?.Invoke(true);
@@ -44,10 +45,12 @@ public class AlertPanel : MonoBehaviour
         sureButton.gameObject.SetActive(true);
         cancelButton.gameObject.SetActive(true);
         forceSureButton.gameObject.SetActive(false);
+        sureButton.onClick.RemoveAllListeners();
         sureButton.onClick.AddListener(() =>
         {
             sureCallBack?.Invoke(true);
         });
+        cancelButton.onClick.RemoveAllListeners();
         cancelButton.onClick.AddListener(() =>
         {
             cancleCallBack?.Invoke();

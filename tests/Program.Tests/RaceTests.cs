@@ -76,6 +76,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AMicrophoneAlertRefreshedByARepeatedAnswerStartsTheRecogniserOnceOnItsTap()
+        {
+            // The app answers the check twice, the settings grant the microphone, then the pupil taps the alert once.
+            var run = Race("wait 22\npush app.sys.permission {\"permissionType\":202,\"authorStatus\":2,\"actionType\":1}\n" +
+                           "push app.sys.permission {\"permissionType\":202,\"authorStatus\":3,\"actionType\":2}\ntap Canvas/CanvasMask/AlertPanel(Clone)/ForceSure\nwait 4\n",
+                "{\"micPermission\": false}");
+            Assert.Single(Regex.Matches(run.Output, "<- app.bus.voiceRecoginze \\{\"content\":\"春眠不觉晓\".*\"type\":1,"));
+        }
+
+        [Fact]
         public void TheFirstRaceTeachesTheKeysTheReturnButtonLeavesAndTheNextRaceOpensThePreviewWhoseMicrophoneAlertCanBeCancelled()
         {
             var run = Race("wait 3\nscreen\ntap Canvas/CanvasMask/RaceGuide(Clone)/ContinueBtn\nwait 0.5\nscreen\nkey LeftArrow\nwait 2\nkey RightArrow\n" +
