@@ -37,11 +37,11 @@ public class CommonButton : MonoBehaviour,IPointerDownHandler,IPointerUpHandler
     }
     // 抬起的事件
     public void OnPointerUp(PointerEventData eventData) {
-        // Release always clears the press. When no onPointerUp handler is set, a click fires
-        // however long the hold lasted.
+        // Release always clears the press. A disabled button fires no click; when no onPointerUp
+        // handler is set, a click fires however long the hold lasted.
         isClick = false;
         onPointerUp?.Invoke();
-        if (Time.realtimeSinceStartup <= clickTime || (onPointerUp == null && onClick!=null))
+        if (button.interactable && (Time.realtimeSinceStartup <= clickTime || (onPointerUp == null && onClick!=null)))
         {
             //点击
             onClick?.Invoke();
