@@ -110,6 +110,11 @@ public class SceneLoad : MonoBehaviour
                     CommonData.WriteIntoTxt("更新加载场景资源加载成功 -Race00==! 场景基础Canvas 实例化失败", true);
                 }                
             }
+            else if (downloadProgressUpdate.LoadStatus == LoadStatus.LoadFail)
+            {
+                // OK on the failure box leaves for the lobby, from which the race is entered again.
+                MonoSinglton<SceneManager>.Instance.LoadScene("BeforeClassGame");
+            }
         });
     }
 
@@ -153,8 +158,8 @@ public class SceneLoad : MonoBehaviour
         else if (resDownLoadProgressBean.LoadStatus == LoadStatus.LoadFail)
         {
             tips.text = "加载失败，请检查网络！！！";
-            // The failure callback is handed the same string as success. UpdateLoadSceneWindow
-            // acts only on LoadSuccess, so after OK the screen stays.
+            // The failure callback is handed the same string as success. After OK,
+            // UpdateLoadSceneWindow leaves the scene for the lobby.
             ShowMessageBox("加载失败 : " + resDownLoadProgressBean.msg, () =>
             {
                 callback?.Invoke("Download complete, entering the game !");
