@@ -38,8 +38,10 @@ namespace HotUpdate.Utils
                     if (www.result == UnityWebRequest.Result.Success)
                     {
                         // Re-encoding to PNG makes the file match the .png name whatever format
-                        // was served.
-                        byte[] buf = DownloadHandlerTexture.GetContent(www).EncodeToPNG();
+                        // was served; the decoded texture is then destroyed.
+                        Texture2D tex = DownloadHandlerTexture.GetContent(www);
+                        byte[] buf = tex.EncodeToPNG();
+                        Object.Destroy(tex);
                         File.WriteAllBytes(saveImgLoc, buf);
                     }
                 }
@@ -72,7 +74,9 @@ namespace HotUpdate.Utils
                 yield return www.SendWebRequest();
                 if (www.result == UnityWebRequest.Result.Success)
                 {
-                    byte[] buf = DownloadHandlerTexture.GetContent(www).EncodeToPNG();
+                    Texture2D tex = DownloadHandlerTexture.GetContent(www);
+                    byte[] buf = tex.EncodeToPNG();
+                    Object.Destroy(tex);
                     File.WriteAllBytes(saveImgResourceId, buf);
                     
                     // If the request fails, nothing is written and the target keeps its current
