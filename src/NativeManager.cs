@@ -19,8 +19,8 @@ public class NativeManager : MonoSinglton<NativeManager>
     private static Timer timer;
 
     /// <summary>
-    /// Entries are added per request and never removed here, so the map grows by one for each
-    /// request made with a callback.
+    /// Entries are added per request. The start and http handlers remove their entry on the first
+    /// reply; a speech-to-text entry stays for the several replies of its request.
     /// </summary>
     static Dictionary<string, Action<string>> funcDic = new Dictionary<string, Action<string>>();//native 线程
 
@@ -72,6 +72,7 @@ public class NativeManager : MonoSinglton<NativeManager>
         var hashKey = i.ToString();
         NativeManager.funcDic[hashKey] = (str) =>
         {
+            NativeManager.funcDic.Remove(hashKey);
             var respData = Protocol.Result.CreateFromJSON(str);
             // Every launch field is overwritten from the host reply, and online_time is reset to 0
             // before the callback runs.
@@ -96,9 +97,10 @@ public class NativeManager : MonoSinglton<NativeManager>
         // Any earlier watchdog is disposed first, so only one six-second countdown is ever
         // pending.
         DestroyTimer();
-        // This fires once, 6000 ms from now. If no start reply has arrived by then,
-        // CheckStandAloneData quits the application.
-        timer = new Timer(CheckStandAloneData, null, 6 * 1000, Timeout.Infinite); //设置计时器
+        // This fires once, 6000 ms from now, and hands the check to the main thread. If no start
+        // reply has arrived by then, CheckStandAloneData quits the application.
+        var mainContext = SynchronizationContext.Current;
+        timer = new Timer(state => mainContext.Post(CheckStandAloneData, state), null, 6 * 1000, Timeout.Infinite); //设置计时器
         // The flag is cleared only after the new timer exists. A reply that lands in between still
         // sets it back to true.
         standAloneDataSc = false;  //是否打开启动返回了消息
@@ -119,9 +121,11 @@ public class NativeManager : MonoSinglton<NativeManager>
     public static void SendNativeHttp(string url, string data, Action<string> cb)
     {
         var hashKey = i.ToString();
-        // The wrapper allows cb to be null; the reply is then consumed and dropped.
+        // The wrapper allows cb to be null; the reply is then consumed and dropped. The entry goes
+        // with the first reply.
         NativeManager.funcDic[hashKey] = (str) =>
         {
+            NativeManager.funcDic.Remove(hashKey);
             cb?.Invoke(str);
         };
 
@@ -376,8 +380,8 @@ public class NativeManager : MonoSinglton<NativeManager>
         else //request后的Native回调
         {
             Action<string> func;
-            // Replies whose index is unknown or already consumed are dropped without error. The
-            // handler stays in the map, so a repeated reply runs it again.
+            // Replies whose index is unknown or already consumed are dropped without error. A
+            // start or http handler has left the map, so a repeated reply does not run it again.
             if (NativeManager.funcDic.TryGetValue(nativeToUnity.Index, out func) && func != null)
             {
                 func(nativeToUnity.Result);

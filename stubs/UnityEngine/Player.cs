@@ -1,5 +1,6 @@
 // Stands in for the Unity player: the frame loop in simulated time, the MonoBehaviour lifecycle (methods found
-// by reflection), end-of-frame destroys, the input commands and the text "screen" (see README.md).
+// by reflection), end-of-frame destroys, work posted to the main thread, the input commands and the text "screen"
+// (see README.md).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,12 +37,14 @@ namespace UnityEngine
         static readonly List<KeyValuePair<double, Object>> delayedDestroy = new List<KeyValuePair<double, Object>>();
         internal static int frame;
         internal static double scaledTime, unscaledTime;
+        static readonly MainThreadContext mainContext = new MainThreadContext();
 
         // ---------------- frame loop
         internal static int mainThread = -1;
         public static void Step()
         {
             mainThread = Environment.CurrentManagedThreadId;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(mainContext);
             frame++;
             scaledTime += frameTime * Time.timeScale;
             unscaledTime += frameTime;
@@ -62,6 +65,7 @@ namespace UnityEngine
                 try { done = p(); } catch (Exception e) { Debug.LogException(e); done = true; }
                 if (done) pollers.Remove(p);
             }
+            mainContext.Run();
             Coroutines.Run(false);
             if (onFrame != null)
                 foreach (Action h in onFrame.GetInvocationList())
@@ -71,6 +75,18 @@ namespace UnityEngine
             foreach (var o in pendingDestroy.ToArray()) { pendingDestroy.Remove(o); DestroyNow(o); }
             behaviours.RemoveAll(b => b.destroyed);
             Input.EndFrame();
+        }
+
+        // Unity's main-thread SynchronizationContext: work posted from another thread (a timer) runs in the next frame.
+        sealed class MainThreadContext : System.Threading.SynchronizationContext
+        {
+            readonly System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)> posted = new System.Collections.Concurrent.ConcurrentQueue<(System.Threading.SendOrPostCallback, object)>();
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => posted.Enqueue((d, state));
+            internal void Run()
+            {
+                while (posted.TryDequeue(out var p))
+                    try { p.Item1(p.Item2); } catch (Exception e) { Debug.LogException(e); }
+            }
         }
 
         static void Each(string method)
