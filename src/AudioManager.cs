@@ -96,7 +96,7 @@ public class AudioManager : MonoSinglton<AudioManager>
             yield return www.SendWebRequest();
 
             // 检查是否错误
-            if (www.result == UnityWebRequest.Result.ConnectionError)
+            if (www.result != UnityWebRequest.Result.Success)
             {
                 Debug.Log(www.error);
             }

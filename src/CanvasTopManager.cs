@@ -13,6 +13,7 @@ public class CanvasTopManager : MonoBehaviour
 {
     public static CanvasTopManager Instance;
 
+    private AssetOperationHandle returnHandle;
 
     private void Awake()
     {
@@ -23,8 +24,10 @@ public class CanvasTopManager : MonoBehaviour
     void Start()
     {
         // The asset loads asynchronously, so the Return button appears some frames after Start.
+        // Its handle is kept until this canvas is destroyed.
         GameConfig.package.LoadAssetAsync<GameObject>("Return").Completed += (handle) =>
         {
+            returnHandle = handle;
             Instantiate((GameObject)handle.AssetObject,transform);
         };
     }
@@ -33,5 +36,6 @@ public class CanvasTopManager : MonoBehaviour
     public void OnDestroy()
     {
         Instance = null;
+        returnHandle?.Release();
     }
 }

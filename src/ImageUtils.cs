@@ -38,6 +38,7 @@ public class ImageUtils
                     image.sprite = defaultImg;
                 }
             }
+            www.Dispose();
         }
         else
         {

@@ -78,8 +78,8 @@ public class OnLineTimeManager : MonoSinglton<OnLineTimeManager>
 
         GameConfig.online_time = totalOnlineTime;
 
-        // A second call starts another coroutine while the first keeps running, so time would be
-        // counted twice.
+        // A second call stops the earlier coroutine first, so time is counted once.
+        DestroyCoroutine();
         onTimeTotalCoroutine = StartCoroutine(RepeatOnlineTimeCoroutine());
 
     }

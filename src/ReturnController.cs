@@ -21,8 +21,10 @@ public class ReturnController : MonoSinglton<ReturnController>
         leftReturn.GetComponent<Button>().onClick.AddListener(() =>
         {
 
-            // Instantiated under the top canvas so it sits above the race UI.
-            permissionPanel = GameConfig.package.LoadAssetSync<GameObject>("AlertPanel").InstantiateSync(CanvasTopManager.Instance.transform);
+            // Instantiated under the top canvas so it sits above the race UI. Its handle is released
+            // with the panel.
+            AssetOperationHandle handle = GameConfig.package.LoadAssetSync<GameObject>("AlertPanel");
+            permissionPanel = handle.InstantiateSync(CanvasTopManager.Instance.transform);
             permissionPanel.GetComponent<AlertPanel>().RefreshPermissionPanel(new PermissionBean()
             {
                 description = "确定退出闯关",
@@ -36,6 +38,7 @@ public class ReturnController : MonoSinglton<ReturnController>
                 {
                     Destroy(permissionPanel);
                     permissionPanel = null;
+                    handle.Release();
                 }
 
                 // 发送消息通知原生退出游戏回答界面
@@ -50,6 +53,7 @@ public class ReturnController : MonoSinglton<ReturnController>
                 {
                     Destroy(permissionPanel);
                     permissionPanel = null;
+                    handle.Release();
                 }
             });
         });

@@ -30,6 +30,8 @@ public class TipsPanel : PanelBase
 
     private GameObject tipsObj;
 
+    private Sequence tipsSequence;
+
     private void Awake()
     {
         tipsObj = transform.GetChild(0).gameObject;
@@ -51,9 +53,11 @@ public class TipsPanel : PanelBase
             contentSizeFitter.horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
             infoText_1.rectTransform.sizeDelta = new Vector2(infoText_1.preferredWidth, infoText_1.preferredHeight);
         }
-        // Every call starts its own timer, so an earlier tip's timer can hide or destroy a newer
-        // tip before its interval ends.
-        DOTween.Sequence().AppendInterval(interval).onComplete = () =>
+        // Each call kills the earlier tip's timer, so only the newest tip's interval hides or
+        // destroys it.
+        tipsSequence?.Kill();
+        tipsSequence = DOTween.Sequence().AppendInterval(interval);
+        tipsSequence.onComplete = () =>
         {
             if (isDestroy)
             {
