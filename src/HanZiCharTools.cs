@@ -48,8 +48,9 @@ public class HanZiCharTools
             else if (textType == WordTextType.WordTextType_Punctuation)
             {
                 // string.Contains matches substrings, so a multi-character element counts as an
-                // opening mark when it appears anywhere in beforeWordCharactors.
-                if (beforeWordCharactors.Contains(word) == true)
+                // opening mark when it appears anywhere in beforeWordCharactors. A mark with no word
+                // before it to follow (one that starts the text) goes before the next word, too.
+                if (beforeWordCharactors.Contains(word) == true || wordlist.Count == 0)
                 {// "«", "‘", "“", "(", "（", "[", "【", "{", "|", "﹏", "⌒" 等开始词标记的情况
                     if (nextWord != null)
                     {

@@ -94,7 +94,13 @@ public class RaceObservationManager : MonoBehaviour
             }
             GetGamePlayer();
             // Picks a random still-racing rival. Random.Range with ints excludes the upper bound.
-            // If no rival is still racing, Count is 0 and the index throws.
+            // If no rival is still racing, the camera stays on the last one and the target is
+            // cleared, so Update stops re-targeting.
+            if (gamingPlayer.Count == 0)
+            {
+                target = null;
+                yield break;
+            }
             target = gamingPlayer[UnityEngine.Random.Range(0, gamingPlayer.Count)];
             RaceCameraManager.instance.targetTransform = target.go.transform;
             SetActiveObservatePanel(true);
@@ -128,9 +134,9 @@ public class RaceObservationManager : MonoBehaviour
         gamingPlayer.Clear();
         foreach (var playerInfo in RaceGameManager._instance.otherPlayersDic)
         {
-            // A player counts as still racing while below the finish line. GameOverPos is the same
-            // threshold used for finishing in the rival movement code.
-            if (playerInfo.Value.go.transform.localPosition.y < RaceConfigManager.GameOverPos)
+            // A player counts as still racing while below the finish line and not yet marked as
+            // reached (a classmate's boat is counted as finished half a unit before GameOverPos).
+            if (playerInfo.Value.go.transform.localPosition.y < RaceConfigManager.GameOverPos && !playerInfo.Value.isReached)
             {
                 gamingPlayer.Add(playerInfo.Value);
             }

@@ -285,6 +285,15 @@ public class RankingList : MonoBehaviour
         EventManager.instance.RemoveEventFunc(GameEvent.ClearAllResource, ClearAllResourceValue);
     }
 
+    /// <summary>
+    /// However the board goes (cleared, replaced by LoadResource, or with its parent or scene), its
+    /// endless timer goes with it.
+    /// </summary>
+    private void OnDestroy()
+    {
+        CancelTimer();
+    }
+
     private void ClearAllResourceValue(List<object> data)
     {
         if (this.transform != null)

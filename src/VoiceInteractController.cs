@@ -32,6 +32,9 @@ public class VoiceInteractController : MonoBehaviour
 
     [Header("文本组件")]
     VoiceInteractLoopScrooll contentScroll_;
+    // Each content refresh instantiates ContentLoopScroll under bgObj; its handles are held until
+    // the panel goes.
+    List<AssetOperationHandle> scrollHandles = new List<AssetOperationHandle>();
 
     public GameObject calculatorWidthWordItem;  //计算文字前的虚拟对象
     List<VoiceWordScrollData> dataList = new List<VoiceWordScrollData>();
@@ -67,20 +70,27 @@ public class VoiceInteractController : MonoBehaviour
         evalResult.gameObject.SetActive(false);
     }
 
-    void Start()
+    void OnEnable()
     {
         EventManager.instance.AddEvent(GameEvent.VoiceRecNativeMessage, VoiceRecNativeMessage);
     }
 
     /// <summary>
-    /// Because of the removal below, native voice messages stop reaching this panel once it is
-    /// disabled.
+    /// Native voice messages reach this panel while it is enabled; a panel enabled again for
+    /// another reading gets them again.
     /// </summary>
     void OnDisable()
     {
-        // This removes every handler for the event, not just this panel's, and Start registers
-        // only once. A panel that is disabled and then enabled again does not get native messages.
-        EventManager.instance.RemoveEventDirectly(GameEvent.VoiceRecNativeMessage);
+        // Only this panel's handler is removed; other listeners of the event stay.
+        EventManager.instance.RemoveEventFunc(GameEvent.VoiceRecNativeMessage, VoiceRecNativeMessage);
+    }
+
+    void OnDestroy()
+    {
+        foreach (AssetOperationHandle handle in scrollHandles)
+        {
+            handle?.Release();
+        }
     }
 
     public void LoadVoiceInteractUI(VoiceInteractEventData eventData)
@@ -225,8 +235,9 @@ public class VoiceInteractController : MonoBehaviour
             StopRead(false);
             return;
         }
-        else if (voiceRecStatus == VoiceRecNativeSatus.VoiceRecNativeSatus_WaitEnd)
+        else if (voiceRecStatus == VoiceRecNativeSatus.VoiceRecNativeSatus_WaitEnd || readCountDownObj.activeSelf)
         {
+            // While the ready countdown shows, a reading is already on its way: no second one.
             return;
         }
         else if (voiceRecStatus == VoiceRecNativeSatus.VoiceRecNativeSatus_End && VoiceInteractType.VoiceInteractType_Answer == currentInteractType)
@@ -243,6 +254,7 @@ public class VoiceInteractController : MonoBehaviour
                 Destroy(bgObj.transform.GetChild(i).gameObject);
             }
             AssetOperationHandle handle = GameConfig.package.LoadAssetSync<GameObject>(ResName.ContentLoopScroll.ToString());
+            scrollHandles.Add(handle);
             if (handle != null && handle.AssetObject != null)
             {
                 GameObject loopScrollObj = (GameObject)handle.InstantiateSync(bgObj.transform);
@@ -369,6 +381,7 @@ public class VoiceInteractController : MonoBehaviour
             Destroy(bgObj.transform.GetChild(i).gameObject);
         }
         AssetOperationHandle handle = GameConfig.package.LoadAssetSync<GameObject>(ResName.ContentLoopScroll.ToString());
+        scrollHandles.Add(handle);
         if (handle != null && handle.AssetObject != null)
         {
             GameObject loopScrollObj = (GameObject)handle.InstantiateSync(bgObj.transform);

@@ -148,6 +148,23 @@ namespace Program.Tests
             Assert.Contains("Unfinished  text \"未完成\"", results);
             Assert.Contains("<- app.bus.leaveChatSubRoom", run.Output);
             Assert.Contains("MainPetPanel", run.Screen(4));
+            // The live ranking's timer ended with the race's boards: nothing of it runs on in the lobby.
+            Assert.DoesNotContain("at RankingList.", run.Output);
+        }
+
+        [Fact]
+        public void TheSpectatorWatchesARobotAndStaysOnTheLastRivalToFinish()
+        {
+            // The classmates' frames put them at the finish line; the robots finish after their quiz stop (90-119 s).
+            var run = Race("wait 13\n" + Frame(10002, 30) + Frame(10003, 30) + Frame(10004, 30) + "wait 11\nsay 春眠不觉晓\nwait 14\n" +
+                           GameRun.Irc("220", "{}", "t") + "wait 7\nscreen\nwait 150\nscreen\n", timeout: 120);
+            const string watched = "UIObservatePanel\\n(.*\\n){3}\\s+icon  image head_default_\\d\\n\\s+name  text \"小[军芳]\"";
+            Assert.Matches(watched, run.Screen(0));
+            var end = run.Screen(1);
+            foreach (var robot in new[] { "小军", "小芳" }) Assert.Contains("Content  text \"" + robot + "\"\n          passBarrier", end);
+            // With no rival left racing, the camera stays on the last one.
+            Assert.Matches(watched, end);
+            Assert.DoesNotContain("at RaceObservationManager", run.Output);
         }
 
         [Fact]
@@ -246,6 +263,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ATapDuringTheReadyCountdownStartsNoSecondReading()
+        {
+            const string quiz = "Canvas/VoiceInteractManager/VoiceInteract(Clone)";
+            // The microphone allowed in the settings starts the 3 s countdown; the read button is tapped a second into it
+            // (a second check of the permission would raise the alert again, whose confirming tap follows).
+            var run = Race("wait 22\ntap Canvas/CanvasMask/AlertPanel(Clone)/ForceSure\npush app.sys.permission {\"permissionType\":202,\"authorStatus\":3,\"actionType\":2}\n" +
+                           "wait 1\ntap " + quiz + "/Volume\nwait 0.5\ntap Canvas/CanvasMask/AlertPanel(Clone)/ForceSure\nwait 4\nsay 春眠不觉晓\nwait 6\n", "{\"micPermission\": false}");
+            var starts = Regex.Matches(run.Output, "<- app.bus.voiceRecoginze \\{\"content\":\"春眠不觉晓\",\"isChinese\":true,\"timeOutLength\":120,\"type\":1");
+            Assert.Single(starts);
+            Assert.Matches("reportScore .*\"answerNum\":1\\b", run.Output);
+        }
+
+        [Fact]
         public void TheWordsAreLaidOutWithTheirPunctuationAndTheSavedResultGivesTheReviewItsScores()
         {
             var measure = new UnityEngine.GameObject("WidthWord").AddComponent<VoiceWordItem>();
@@ -262,6 +292,11 @@ namespace Program.Tests
             Assert.Equal(new[] { 5, 2 }, rows.Select(r => r.voiceWordslist.Count));
             Assert.Equal(150f, rows[1].voiceWordslist[0].location_x);
             Assert.True(words[1].location_x > words[0].location_x);
+            // A mark that starts the text with no word before it (a dash) goes before the first word.
+            var dashed = HanZiCharTools.ParseWords("chun mian", "“", new List<string> { "—", "春", "眠" }, VoiceInteractType.VoiceInteractType_Answer, false, 301, measure.gameObject)
+                .SelectMany(r => r.voiceWordslist).ToList();
+            Assert.Equal(new[] { "—春", "眠" }, dashed.Select(w => w.contentHanZi));
+            Assert.Equal(new[] { "chun", "mian" }, dashed.Select(w => w.contentPinYin));
 
             // A review reads the scores from the result file saved for the topic, by word.
             GameConfig.plan_id = 5001;
