@@ -32,26 +32,17 @@ public class CanvasMaskController : MonoBehaviour
     {
         // Both RaceReconnection and StudentsAreInPositionStart lead to the same clearing, so a
         // rejoining pupil gets the same clean screen as one present at the start.
-        EventManager.instance.AddEvent(GameEvent.RaceReconnection, (data) => {
-            GameStartClearMask(null);
-        });
+        EventManager.instance.AddEvent(GameEvent.RaceReconnection, GameStartClearMask);
 
-        EventManager.instance.AddEvent(GameEvent.StudentsAreInPositionStart, (data) => {
-            GameStartClearMask(null);
-        });
+        EventManager.instance.AddEvent(GameEvent.StudentsAreInPositionStart, GameStartClearMask);
     }
 
 
     private void OnDisable()
     {
-        // These lambdas are new delegate instances, so they do not match the ones added in
-        // OnEnable unless RemoveEventFunc compares by something other than reference.
-        EventManager.instance.RemoveEventFunc(GameEvent.RaceReconnection, (data) => {
-            GameStartClearMask(null);
-        });
-        EventManager.instance.RemoveEventFunc(GameEvent.StudentsAreInPositionStart, (data) => {
-            GameStartClearMask(null);
-        });
+        // The same method handlers as in OnEnable, so these removals match them.
+        EventManager.instance.RemoveEventFunc(GameEvent.RaceReconnection, GameStartClearMask);
+        EventManager.instance.RemoveEventFunc(GameEvent.StudentsAreInPositionStart, GameStartClearMask);
         Instance = null;
     }
     private void Awake()

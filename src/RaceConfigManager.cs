@@ -10,8 +10,7 @@ public class RaceConfigManager
     public static string petSpeedRule;
 
     /// <summary>
-    /// Null until something assigns it; OnDestory calls Clear on it and throws if that never
-    /// happened.
+    /// Null until something assigns it; OnDestory clears it only when it was assigned.
     /// </summary>
     public static Dictionary<int, int> LevelSpeed;
 
@@ -67,7 +66,7 @@ public class RaceConfigManager
     /// </summary>
     public static void OnDestory()
     {
-        LevelSpeed.Clear();
+        LevelSpeed?.Clear();
         readyToEvalPos = null;
         evalEndPos = null;
     }

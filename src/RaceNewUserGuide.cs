@@ -300,7 +300,9 @@ public class RaceNewUserGuide : MonoBehaviour
 
         MonoSinglton<AudioManager>.Instance.PlayCommonAudio("race_guide_pc_doubleclick");
 
-        ReSetGuideSubGuide(hand2Obj, guideMes, 0, 0);
+        // hand2's bubble was placed by the right-key step (guideMesText is its label); only the
+        // message changes, as ReSetGuideSubGuide's offsets are relative and would move it again.
+        guideMesText.text = guideMes;
 
         //单手的遮罩层不用
 

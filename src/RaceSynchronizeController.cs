@@ -38,12 +38,14 @@ public class RaceSynchronizeController : MonoBehaviour
 
     private void OnDisable()
     {
-        EventManager.instance.RemoveEventDirectly(GameEvent.StudentsAreInPositionEnd);
-        EventManager.instance.RemoveEventDirectly(GameEvent.ReachTheEndGameEnd);
-        EventManager.instance.RemoveEventDirectly(GameEvent.EndGameTimeEnd);
-        EventManager.instance.RemoveEventDirectly(GameEvent.RaceFrameSynchronize);
+        EventManager.instance.RemoveEventFunc(GameEvent.StudentsAreInPositionEnd, BeginSync);
+        EventManager.instance.RemoveEventFunc(GameEvent.ReachTheEndGameEnd, StopSync);
+        EventManager.instance.RemoveEventFunc(GameEvent.EndGameTimeEnd, StopSync);
+        EventManager.instance.RemoveEventFunc(GameEvent.RaceFrameSynchronize, RaceFrameSynchronize);
         EventManager.instance.RemoveEventFunc(GameEvent.RaceReconnection,BeginSync);
-        EventManager.instance.RemoveEventDirectly(GameEvent.FrameSyncCallBack);
+        EventManager.instance.RemoveEventFunc(GameEvent.FrameSyncCallBack, OnReceiveFrameSyncCallBack);
+        // Disabling ends the send loop, so the next BeginSync may start it again.
+        stopSync = true;
     }
 
     /// <summary>
@@ -53,12 +55,16 @@ public class RaceSynchronizeController : MonoBehaviour
     void BeginSync(List<object> data)
     {
         // Starting sync is guarded so that the in-position event and a reconnect cannot run two
-        // send loops.
+        // send loops; a loop stopped but still waiting out its interval is ended here, too.
         if (stopSync)
         {
             stopSync = false;
             CommonData.WriteIntoTxt("开始帧同步",true);
-            StartCoroutine(SendMessage());
+            if (sendMesCoroutine != null)
+            {
+                StopCoroutine(sendMesCoroutine);
+            }
+            sendMesCoroutine = StartCoroutine(SendMessage());
         }
     }
     

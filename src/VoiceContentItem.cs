@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using YooAsset;
@@ -7,6 +8,9 @@ public class VoiceContentItem : MonoBehaviour
     public LayoutElement element;
 
     private float preferredWidth = 1284f;
+
+    // The word items are copies of ContentItem, so its handles are held until the row goes.
+    private List<AssetOperationHandle> handles = new List<AssetOperationHandle>();
 
     private void RefreshWordScrollItem(VoiceWordScrollData voiceWordsContent)
     {
@@ -29,6 +33,7 @@ public class VoiceContentItem : MonoBehaviour
             // Loads and instantiates one prefab per word. Positions come entirely from the
             // location_x and preferredWidth computed in ParseWords.
             AssetOperationHandle handleA = GameConfig.package.LoadAssetSync<GameObject>($"ContentItem");
+            handles.Add(handleA);
             if (handleA != null && handleA.AssetObject != null)
             {
                 GameObject itemObj = handleA.InstantiateSync(transform);
@@ -45,5 +50,13 @@ public class VoiceContentItem : MonoBehaviour
             }
         }
 
+    }
+
+    private void OnDestroy()
+    {
+        foreach (AssetOperationHandle handle in handles)
+        {
+            handle?.Release();
+        }
     }
 }

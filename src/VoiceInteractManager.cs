@@ -88,6 +88,12 @@ public class VoiceInteractManager : MonoBehaviour
         else
         {
             CommonData.WriteIntoTxt("VoiceInteract prefab error", true);
+            // The mask raised above stays only over an exercise that is open; with none, the end
+            // handler below would never take it down.
+            if (rectMask != null && voiceInteractObj == null)
+            {
+                rectMask.SetActive(false);
+            }
         }
 
         // Reached only when the prefab failed to load or an exercise was already open.
