@@ -237,6 +237,7 @@ public class GameResultItem : MonoBehaviour
                     setHeadImageDefault();
                 }
             }
+            www2.Dispose();
         }
         else
         {

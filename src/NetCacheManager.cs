@@ -90,12 +90,13 @@ public class NetCacheManager : MonoSinglton<NetCacheManager>
     private void ReSubmitVoice()
     {
         string key = supportCacheKeyDic[CacheKeyType.CacheKeyType_VoiceSubmit];
-        RaceTrougNet.RaceTroughVoiceRecSubmit_cs(cacheDict[key], success =>
+        string payload = cacheDict[key];
+        RaceTrougNet.RaceTroughVoiceRecSubmit_cs(payload, success =>
         {
-            if (success)
+            // The entry is dropped only on success, and only while it is still the payload sent: a
+            // newer one added meanwhile stays for the next resend, as does a failed upload.
+            if (success && cacheDict.TryGetValue(key, out string cached) && cached == payload)
             {
-                // The entry is dropped only on success. A failed upload leaves it cached for the
-                // next resend.
                 RemoveCache(key);
             }
         });

@@ -13,6 +13,7 @@ public class RaceAudioManager : MonoBehaviour
     /// </summary>
     private Dictionary<string, AudioSource> audios = new Dictionary<string, AudioSource>();
     private Dictionary<string, IEnumerator> audioEnumerators = new Dictionary<string, IEnumerator>();
+    private Dictionary<string, AssetOperationHandle> clipHandles = new Dictionary<string, AssetOperationHandle>();
     private void Awake()
     {
         Instance = this;
@@ -47,6 +48,12 @@ public class RaceAudioManager : MonoBehaviour
         // Stays null when the load fails, and the source is then played with no clip.
         AudioClip clip = handle.AssetObject as AudioClip;
         audioSource.clip = clip;
+        // The source now holds this load's clip, so the name's earlier handle is released.
+        if (clipHandles.TryGetValue(audioName, out var oldHandle))
+        {
+            oldHandle.Release();
+        }
+        clipHandles[audioName] = handle;
         audioSource.loop = isLoop;
         audioSource.Play();
     }

@@ -162,10 +162,10 @@ public class RaceGameManager : MonoBehaviour
                 if (!gameStop && gameStart)
                 {
                     Vector3 endPos = new Vector3(player.localPosition.x, RaceConfigManager.GameOverPos + 8f, -20);
-                    // Lerp with a fixed fraction only approaches endPos, so this equality test may
-                    // take many frames, relying on Vector3 == tolerance.
+                    // Lerp with a fixed fraction only approaches endPos, and float rounding stalls it
+                    // short of it, so the glide ends within a hundredth of a unit.
                     player.localPosition = Vector3.Lerp(player.localPosition, endPos, Time.deltaTime * 0.5f);
-                    if (endPos == player.localPosition)
+                    if ((endPos - player.localPosition).magnitude < 0.01f)
                     {
                         isOverScreen = true;
                     }

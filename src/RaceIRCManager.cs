@@ -1237,6 +1237,7 @@ public class RaceIRCManager : MonoBehaviour
                     if (player != null)
                     {
                         player.go.GetComponent<CapsuleCollider2D>().enabled = true;
+                        player.go.GetComponent<RaceOtherPlayerCollider>().isOffline = false;
                         CommonData.HideAllChildren(player.go.transform, true);
                     }
                 }

@@ -5,6 +5,7 @@ public class RaceNewGuideController : MonoBehaviour
 {
     public GameObject rectMask;
     private GameObject raceGuide;
+    private AssetOperationHandle handler;
     private void Start()
     {
         
@@ -22,7 +23,7 @@ public class RaceNewGuideController : MonoBehaviour
     public void showNewGuide()
     {
         rectMask.SetActive(true);
-        AssetOperationHandle handler = GameConfig.package.LoadAssetSync<GameObject>("RaceGuide");
+        handler = GameConfig.package.LoadAssetSync<GameObject>("RaceGuide");
         if (handler != null && handler.AssetObject != null)
         {
             raceGuide = handler.InstantiateSync(transform);
@@ -44,6 +45,11 @@ public class RaceNewGuideController : MonoBehaviour
         if (raceGuide != null)
         {
             Destroy(raceGuide);
+        }
+        if (handler != null)
+        {
+            handler.Release();
+            handler = null;
         }
     }
     

@@ -199,13 +199,14 @@ public class RaceRobotManager : MonoBehaviour
     private void FixedUpdate()
     {
         // After the robot reaches the goal it keeps gliding to 8 units past GameOverPos. Lerp only
-        // comes close to that point, so the exact equality may take many frames to become true.
+        // comes close to that point (float rounding stalls it short of it), so the glide ends within
+        // a hundredth of a unit.
         if (!isOverScreen && isReached && RaceGameManager._instance.gameStart && !RaceGameManager._instance.gameStop)
         {
             Vector3 endPos = new Vector3(transform.localPosition.x,
                 RaceConfigManager.GameOverPos + 8f, -20f);
             transform.localPosition = Vector3.Lerp(transform.localPosition, endPos, Time.deltaTime * 0.5f);
-            if (endPos == transform.localPosition)
+            if ((endPos - transform.localPosition).magnitude < 0.01f)
             {
                 isOverScreen = true;
             }

@@ -8,8 +8,8 @@ namespace HotUpdate.UI.RaceThrough
         void Start()
         {
             float cameraHight = 5.4f;
-            // 1.6777778 is about 16:9; at this ratio or wider, height stays fixed at 5.4.
-            if ((float)Screen.width / Screen.height >= 1.6777778f)
+            // 1.7777778 is 16:9; at this ratio or wider, height stays fixed at 5.4.
+            if ((float)Screen.width / Screen.height >= 1.7777778f)
             {
                 Camera.main.orthographicSize = cameraHight;
             }

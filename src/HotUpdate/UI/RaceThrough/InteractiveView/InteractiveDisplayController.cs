@@ -185,8 +185,8 @@ namespace HotUpdate.UI.RaceThrough.InteractiveView
 
         // 加载资源
         public void LoadResource(GameEvent gameEvent) {
-            // Once EndGameTimeEnd has been built, later stage events and focus replays leave the
-            // final view in place.
+            // Once EndGameTimeEnd has started loading, later stage events and focus replays leave
+            // the final view in place.
             if (isGameOver){
                 return;
             }
@@ -213,6 +213,12 @@ namespace HotUpdate.UI.RaceThrough.InteractiveView
                     Destroy(item.gameObject);
                 }
             }
+            // 游戏结束标记
+            if (gameEvent == GameEvent.EndGameTimeEnd) {
+                // Set before the load, so a stage event arriving while it loads cannot rebuild the
+                // views over the final one.
+                isGameOver = true;
+            }
             // 预加载加载UI界面
             GameConfig.package.LoadAssetAsync<GameObject>("InteractiveDisplayView").Completed += handle =>
             {
@@ -223,12 +229,6 @@ namespace HotUpdate.UI.RaceThrough.InteractiveView
                 obj.name = "InteractiveDisplayView_" + (++index);
                 CommonData.WriteIntoTxt("init " + obj.name,true);
                 obj.SendMessage("getInteractiveDisplayStatus", gameEvent);
-                // 游戏结束标记
-                if (gameEvent == GameEvent.EndGameTimeEnd) {
-                    // The flag is set only when the load completes, so a stage event arriving
-                    // before then can still destroy and rebuild the views.
-                    isGameOver = true;
-                }
             };
         }
 
