@@ -156,6 +156,7 @@ public class BarrageItem : MonoBehaviour
                     setHeadImageDefault();
                 }
             }
+            www.Dispose();
         }
         else
         {

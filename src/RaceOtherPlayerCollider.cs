@@ -81,10 +81,11 @@ public class RaceOtherPlayerCollider : MonoBehaviour
         {
 
             // After finishing, the rival drifts to 8 units past the line and out of view. Lerp
-            // approaches only asymptotically, so exact equality may rarely hold.
+            // approaches only asymptotically (float rounding stalls it short of the point), so the
+            // drift ends within a hundredth of a unit.
             Vector3 basePos = new Vector3(transform.localPosition.x, RaceConfigManager.GameOverPos + 8, -20);
             transform.localPosition = Vector3.Lerp(transform.localPosition, basePos, Time.deltaTime * 0.5f);
-            if (basePos == transform.localPosition)
+            if ((basePos - transform.localPosition).magnitude < 0.01f)
             {
                 isOverScreen = true;
 
