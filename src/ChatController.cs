@@ -201,11 +201,12 @@ public class ChatController : MonoBehaviour
             }
             setEmojiWindow(false);
             // The input prefab loads asynchronously. It receives 1 for text mode and 2 for voice
-            // mode through SendMessage.
+            // mode through SendMessage; the handle is released once the popup is instantiated.
             GameConfig.package.LoadAssetAsync<GameObject>("ChatPcInput").Completed += (handle) =>
             {
                 GameObject.Instantiate((GameObject)handle.AssetObject, transform).SendMessage("getChatPcInputData",
                     1);
+                handle.Release();
             };
         }));
 
@@ -222,6 +223,7 @@ public class ChatController : MonoBehaviour
             {
                 GameObject.Instantiate((GameObject)handle.AssetObject, transform).SendMessage("getChatPcInputData",
                     2);
+                handle.Release();
             };
         }));
     }

@@ -545,7 +545,9 @@ public class MainPetItem : MonoBehaviour
     /// <returns></returns>
     private bool CheckNeedRefreshGameStatus(StuInfo newInfo)
     {
-        if (curStuInfo != null && curStuInfo.isRobert)
+        // A real student's first fill leaves the badge to RefreshPet, which waits out a showing
+        // light plate.
+        if (curStuInfo == null ? !newInfo.isRobert : curStuInfo.isRobert)
         {
             return false;
         }

@@ -330,9 +330,8 @@ public class RaceRobotManager : MonoBehaviour
     /// </summary>
     void GetMoveMode()
     {
-        // The random generator is reseeded from the clock on every call. This also resets Unity's
-        // global Random state for any other code that uses it.
-        Random.InitState((int)(Time.realtimeSinceStartup * 100000));
+        // Draws from Unity's global generator, so robots drawing in the same frame get their own
+        // moves.
         int temp = Random.Range(0, 10);
         if (temp >= 4) temp = 3;
         robotMoveMode = (RobotMoveMode)temp;

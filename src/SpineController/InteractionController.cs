@@ -316,7 +316,7 @@ namespace SpineController
 
         /// <summary>
         /// Waits for the YooAsset load. The as cast leaves clip null if the asset is missing or not
-        /// an AudioClip.
+        /// an AudioClip. The handle is released once the clip is handed to the audio manager.
         /// </summary>
         IEnumerator<object> playJinJIeAudio()
         {
@@ -324,6 +324,7 @@ namespace SpineController
             yield return  handle;
             AudioClip clip = handle.AssetObject as AudioClip;
             AudioManager.Instance.PlayAudio(clip);
+            handle.Release();
         }
 
     }

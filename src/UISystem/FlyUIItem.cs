@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.U2D;
 using UnityEngine.UI;
+using YooAsset;
 
 namespace UISystem
 {
@@ -74,13 +75,16 @@ namespace UISystem
 
             // The sprite is updated on the template and on every pooled copy, so icons reused
             // later match.
-            SpriteAtlas atlas = (SpriteAtlas)GameConfig.package.LoadAssetSync<SpriteAtlas>("StageDiamond").AssetObject;
+            // The atlas handle is released once the sprites are set.
+            AssetOperationHandle handle = GameConfig.package.LoadAssetSync<SpriteAtlas>("StageDiamond");
+            SpriteAtlas atlas = (SpriteAtlas)handle.AssetObject;
             flyItem.GetComponent<Image>().sprite = atlas.GetSprite(spritePath);
 
             foreach (var fiteItem in flyItems)
             {
                 fiteItem.GetComponent<Image>().sprite = atlas.GetSprite(spritePath);
             }
+            handle.Release();
         }
 
         /// <summary>

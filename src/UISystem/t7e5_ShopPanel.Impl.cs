@@ -295,7 +295,7 @@ namespace UISystem
                 {
                     eventtype = "pet_equipment_click_confirm_purchase",
                     action = 2,
-                    pet_id = selectedID,
+                    pet_id = PlayerData.Instance.GetInUsePet().pet_id,
                     resources_id = selectedID
                 };
                 LogManager.Instance.SendPetLog(LogManager.LogType.LogType_Click, conurse);

@@ -27,6 +27,8 @@ namespace HotUpdate.UI.Egg
         public Image eggShadow; // 布冯冯蛋的阴影
         public Image eggArabe;  // 布冯冯蛋的装饰
         private SpriteAtlas atlas; // Unity版图集
+        private AssetOperationHandle atlasHandle;
+        private Sequence sequen, sequen2;
 
 		public void RefreshEggCompound(global::BeforeClassGame.Interaction.bean.EggCompoundBean eggCompoundBean)
 		{
@@ -45,14 +47,14 @@ namespace HotUpdate.UI.Egg
                 StartCoroutine(PrepareEggImage("Egg", eggCompoundBean));
                 MonoSinglton<AudioManager>.Instance.PlayCommonAudio("egg_select", 0f);
                 //延时0.4s显示蛋
-                Sequence sequen = DOTween.Sequence().SetDelay(0.4f);
+                sequen = DOTween.Sequence().SetDelay(0.4f);
                 sequen.AppendCallback(() =>
                 {
                      Egg.SetActive(true);
                      Egg.transform.DOScale(1,  1f);
                 });
                 //延时1.3S关闭文字
-                  Sequence sequen2 = DOTween.Sequence().SetDelay(1.3f);
+                  sequen2 = DOTween.Sequence().SetDelay(1.3f);
                 sequen2.AppendCallback(() =>
                 {
                     JingLingText.SetActive(false);
@@ -63,9 +65,11 @@ namespace HotUpdate.UI.Egg
 		}
         // 准备Egg图片(同时刷新装饰眼睛、耳朵、背景色等)
         IEnumerator PrepareEggImage(string atlasName, global::BeforeClassGame.Interaction.bean.EggCompoundBean eggCompoundBean){
-            // The atlas is loaded once per panel and reused for later refreshes.
+            // The atlas is loaded once per panel and reused for later refreshes; its handle is
+            // released with the panel.
             if(atlas == null){
                 var handle = YooAssets.LoadAssetAsync<SpriteAtlas>(atlasName);
+                atlasHandle = handle;
                 yield return handle;
                 atlas = handle.AssetObject as SpriteAtlas;
             }
@@ -114,6 +118,14 @@ namespace HotUpdate.UI.Egg
            // still exists.
            EventManager.instance.SendEvent(GameEvent.CLoseEggCompound, new List<object>());
             Destroy(transform.gameObject);
+        }
+
+        private void OnDestroy()
+        {
+            // The delayed egg and text callbacks would otherwise run on the destroyed panel.
+            sequen?.Kill();
+            sequen2?.Kill();
+            atlasHandle?.Release();
         }
     }
 }
