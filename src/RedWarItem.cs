@@ -256,7 +256,7 @@ public class RedWarItem : MonoBehaviour
         }
 
         var posX = singSpace * (index + harfTrack - (trackCount - 1) / 2f);
-        RectTransform rectTransform = (RectTransform)transform.GetComponent<RectTransform>();
+        RectTransform rectTransform = transform.GetComponent<RectTransform>();
         rectTransform.anchoredPosition = new Vector2(posX, rectTransform.anchoredPosition.y);
         // The target lies more than a screen height plus two item heights below, so the item
         // leaves the view before it is destroyed.

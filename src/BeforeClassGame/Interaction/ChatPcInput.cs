@@ -239,7 +239,7 @@ namespace BeforeClassGame.Interaction
                 sc.messageInfo = scInfo;
                 EventManager.instance.SendEvent(GameEvent.IrcChatNativeToUnity, new List<object>
                 {
-                    (ircmessage_sc_chat)sc
+                    sc
                 });
             }
             Destroy(transform.gameObject);
