@@ -393,7 +393,7 @@ public class MainPetItem : MonoBehaviour
             toStudent = curStuInfo,
             message = mes,
             likeType = 1,
-            type = 10213
+            type = (int)IRCEventType.IRCEventType_Like
         };
 
         LogLiveExtraData_cn extraData = new LogLiveExtraData_cn();

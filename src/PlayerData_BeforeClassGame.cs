@@ -402,7 +402,7 @@ public class PlayerData_BeforeClassGame
 
 		// For this message type, the team IDs are rebuilt only when the group is the player's own,
 		// but timing is refreshed for any group.
-		if (ircmessage_Sc_Game.type == 10214)
+		if (ircmessage_Sc_Game.type == (int)StaticConfig.IRCEventType.IRCEventType_RaceGame_Message)
 		{
 			if (ircmessage_Sc_Game.groupId == stuInfo.groupId)
 			{
