@@ -364,8 +364,7 @@ public class MainPetAirvehiclePanel : MonoBehaviour
                 
                 obj.transform.localScale = new Vector3(0.4f + scalePadding, 0.4f + scalePadding, 0.4f + scalePadding);
                 obj.transform.localPosition = new Vector3(10, -70, 0);
-                var texts = spineObj.GetComponentsInChildren<Text>();
-                foreach (var text in texts)
+                foreach (var text in spineObj.GetComponentsInChildren<Text>())
                 {
                     if (text.name.Contains("NumName"))
                     {
@@ -832,8 +831,7 @@ public class MainPetAirvehiclePanel : MonoBehaviour
     private string GetPrefabPath(PetItemInfo pet)
     {
         var petCfg = ResourcesConfCfg.GetData(pet.resourceId);
-        var path = petCfg.Unity_pet_prefabPath + "_UI";
-        return path;
+        return petCfg.Unity_pet_prefabPath + "_UI";
     }
 
     private double getCurrentTime()

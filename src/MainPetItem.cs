@@ -272,10 +272,9 @@ public class MainPetItem : MonoBehaviour
             objPool[resPath] = obj;
             callback?.Invoke(obj);
         }
-        int count = parent.childCount;
         // Moves the pet to the last sibling so it draws above the stage and light images under the
         // same parent.
-        obj.transform.SetSiblingIndex(count - 1);
+        obj.transform.SetSiblingIndex(parent.childCount - 1);
         obj.GetComponent<InteractionController>().PlayeAnim(InteractionController.AnimType.idle, false, null);
         obj.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
         obj.transform.localPosition = new Vector3(0f, 32, 0);

@@ -358,9 +358,7 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
             List<StuInfo> stuInfosList = new List<StuInfo>();
             // Each page gets a shuffled permutation of 0 to 17, presumably used for slot
             // placement. It holds 18 values regardless of page size.
-            int[] randomArry = RandomArrayGenerator(0, 18);
-            MainPetLoopScrolData mainPetLoopScrollData = new MainPetLoopScrolData(stuInfosList, randomArry, false);
-            mainPetLoopScrollDatas.Add(mainPetLoopScrollData);
+            mainPetLoopScrollDatas.Add(new MainPetLoopScrolData(stuInfosList, RandomArrayGenerator(0, 18), false));
         }
         for (int i = 0; i < otherStuInfos.Count; i++)
         {
@@ -415,9 +413,7 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
                     {
                         List<StuInfo> newStuInfosList = new List<StuInfo>();
                         newStuInfosList.Add(stuInfo);
-                        int[] randomArry = RandomArrayGenerator(0, 18);
-                        MainPetLoopScrolData mainPetLoopScrollData = new MainPetLoopScrolData(newStuInfosList, randomArry, false);
-                        mainPetLoopScrollDatas.Add(mainPetLoopScrollData);
+                        mainPetLoopScrollDatas.Add(new MainPetLoopScrolData(newStuInfosList, RandomArrayGenerator(0, 18), false));
                     }
                     else
                     {

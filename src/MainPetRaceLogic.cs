@@ -200,9 +200,8 @@ public class MainPetRaceLogic : MonoBehaviour
         var handle = YooAssets.LoadAssetSync<UnityEngine.U2D.SpriteAtlas>("Icon");
         yield return handle;
         UnityEngine.U2D.SpriteAtlas spriteAtlas = handle.AssetObject as UnityEngine.U2D.SpriteAtlas;
-        Sprite avatarSprite = spriteAtlas.GetSprite(conf.Unity_pet_iconPath);
 
-        petIcon.sprite = avatarSprite;
+        petIcon.sprite = spriteAtlas.GetSprite(conf.Unity_pet_iconPath);
         petIcon.gameObject.SetActive(true);
     }
 

@@ -230,10 +230,8 @@ public class PetController : MonoBehaviour
         // often this runs.
         if (!isLoadLight)
         {
-            var petPosTransform = polyGo.gameObject.transform;
             var locaPos =  polyGoPos;
-            var curPos = new Vector3(locaPos.x, locaPos.y - 60, locaPos.z);
-            petPosTransform.localPosition = curPos;
+            polyGo.gameObject.transform.localPosition = new Vector3(locaPos.x, locaPos.y - 60, locaPos.z);
         }
         polyGo.gameObject.SetActive(true);
     }

@@ -220,8 +220,7 @@ public class RedEnvelopeWarController : MonoBehaviour
         DateTime dateTime2 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         // Converting to UTC before subtracting the UTC epoch makes the result independent of the
         // device's time zone.
-        TimeSpan ret = dateTime1.ToUniversalTime() - dateTime2;
-        return ret.TotalSeconds;
+        return (dateTime1.ToUniversalTime() - dateTime2).TotalSeconds;
     }
 
     /// <summary>
