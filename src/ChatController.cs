@@ -258,7 +258,7 @@ public class ChatController : MonoBehaviour
 
         // Pointer enter and leave on the scroll come through this callback. It is unsubscribed in
         // OnDisable to match.
-        scroll.ls.OnMessageSent += OnMessageReceived;
+        scroll.ls.OnPointerDownChanged += OnScrollPointerDownChanged;
     }
 
     void OnDestroy()
@@ -279,7 +279,7 @@ public class ChatController : MonoBehaviour
         EventManager.instance.RemoveEventFunc(GameEvent.IrcClose_Chat, IrcClose_ChatValue);
         EventManager.instance.RemoveEventFunc(GameEvent.ClearAllResource, ClearAllResourceValue);
 
-        scroll.ls.OnMessageSent -= OnMessageReceived;
+        scroll.ls.OnPointerDownChanged -= OnScrollPointerDownChanged;
     }
 
     private void ClearAllResourceValue(List<object> data)
@@ -291,7 +291,7 @@ public class ChatController : MonoBehaviour
     }
 
     //滚动区域进入事件监听
-    void OnMessageReceived(bool pointerDown)
+    void OnScrollPointerDownChanged(bool pointerDown)
     {
         //加载全部聊天数据
         this.pointerDown = pointerDown;

@@ -7,20 +7,20 @@ namespace UISystem
 {
     /// <summary>
     /// The chat list's scroll rect: a vertical LoopScrollRect that reports the pointer going down
-    /// (true) and up (false) on it through OnMessageSent.
+    /// (true) and up (false) on it through OnPointerDownChanged.
     /// </summary>
     public class ChatLoopScrollRect : LoopVerticalScrollRect, IPointerDownHandler, IPointerUpHandler
     {
-        public event Action<bool> OnMessageSent;
+        public event Action<bool> OnPointerDownChanged;
 
         public void OnPointerDown(PointerEventData eventData)
         {
-            OnMessageSent?.Invoke(true);
+            OnPointerDownChanged?.Invoke(true);
         }
 
         public void OnPointerUp(PointerEventData eventData)
         {
-            OnMessageSent?.Invoke(false);
+            OnPointerDownChanged?.Invoke(false);
         }
     }
 }
