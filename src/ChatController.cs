@@ -43,7 +43,7 @@ public class ChatController : MonoBehaviour
 
     private bool disable;
     private int countdownTime;
-    private Tween yTween;
+    private Tween countdownTween;
     private bool forbiddenClick;
 
     private bool isAllChatData;
@@ -180,7 +180,7 @@ public class ChatController : MonoBehaviour
         //打开表情输入
         bottomEmoji.GetComponent<Button>().onClick.AddListener(() =>
         {
-            // While the post-send cooldown from canClick runs, the input buttons only show the
+            // While the post-send cooldown from startClickCooldown runs, the input buttons only show the
             // remaining seconds.
             if (forbiddenClick)
             {
@@ -405,7 +405,7 @@ public class ChatController : MonoBehaviour
         // does not lock the buttons.
         if (GameConfig.stu_id.ToString().Equals(chat.messageInfo.stuId))
         {
-            canClick();
+            startClickCooldown();
         }
     }
 
@@ -527,18 +527,18 @@ public class ChatController : MonoBehaviour
     }
 
     //控制倒计时（表情输入与文本输入）
-    void canClick()
+    void startClickCooldown()
     {
         forbiddenClick = true;
         countdownTime = 3;
-        if (yTween != null)
+        if (countdownTween != null)
         {
-            yTween.Kill(false);
+            countdownTween.Kill(false);
         }
 
         // Tweens countdownTime from 3 down to 1 over 3 seconds so the tip text counts down.
         // forbiddenClick is released when the tween completes.
-        yTween = DOTween.To(() => countdownTime, x => countdownTime = x, 0 + 1, countdownTime).OnUpdate(delegate()
+        countdownTween = DOTween.To(() => countdownTime, x => countdownTime = x, 0 + 1, countdownTime).OnUpdate(delegate()
         {
         }).OnComplete((() => { forbiddenClick = false; }));
     }
