@@ -315,7 +315,7 @@ public class MainPetAirvehiclePanel : MonoBehaviour
         {
             RankListCreatePet(currentTop, p =>
             {
-                RandListShow(currentTop, q =>
+                RankListShow(currentTop, q =>
                 {
                     lastCurrentop.Clear();
                     lastCurrentop.AddRange(currentTop);
@@ -385,7 +385,7 @@ public class MainPetAirvehiclePanel : MonoBehaviour
         }
     }
 
-    private void RandListShow(List<StuInfo> currentTop, Action<bool> callBack)
+    private void RankListShow(List<StuInfo> currentTop, Action<bool> callBack)
     {
         int showRankListCount = 0;
         foreach (var top in currentTop.Select((value, index) => new { value, index }))

@@ -445,19 +445,19 @@ public class MainPetItem : MonoBehaviour
             SendIRCMessage("点赞");
         });
         
-        GameObject textObject = new GameObject("Image");
-        textObject.transform.SetParent(button.transform);
-        RectTransform imgRectTransform = textObject.AddComponent<RectTransform>();
+        GameObject imageObject = new GameObject("Image");
+        imageObject.transform.SetParent(button.transform);
+        RectTransform imgRectTransform = imageObject.AddComponent<RectTransform>();
         imgRectTransform.anchoredPosition = Vector2.zero;
         imgRectTransform.sizeDelta = new Vector2(216, 216);
         imgRectTransform.localScale = new Vector3(1, 1, 1);
         imgRectTransform.localPosition = new Vector3(0, 25, 0);
-        Image image1 = textObject.AddComponent<Image>();
+        Image likeImage = imageObject.AddComponent<Image>();
 
         AssetOperationHandle han =  GameConfig.package.LoadAssetSync<Sprite>("givealike");
         if (han != null && han.AssetObject != null)
         {
-            image1.sprite = han.AssetObject as Sprite;
+            likeImage.sprite = han.AssetObject as Sprite;
         }
         
         bubbleObj = buttonObject;

@@ -428,14 +428,14 @@ public class MainPetPanel : MonoBehaviour, DownloadCallBack
                     int dataClassIndx = index / BeforeCalssGameConfig.mainPetPagePetItemCount;
                     if (dataClassIndx < mainPetLoopScrollDatas.Count)
                     {
-                        MainPetLoopScrolData mainPetLoopScroll = mainPetLoopScrollDatas[dataClassIndx];
-                        for (int i = 0; i < mainPetLoopScroll.stuInfos.Count; i++)
+                        MainPetLoopScrolData pageData = mainPetLoopScrollDatas[dataClassIndx];
+                        for (int i = 0; i < pageData.stuInfos.Count; i++)
                         {
-                            if (mainPetLoopScroll.stuInfos[i].stuId == stuInfo.stuId)
+                            if (pageData.stuInfos[i].stuId == stuInfo.stuId)
                             {
                                 // Stores a JSON round-trip copy, so the page data does not share
                                 // the instance coming from the message.
-                                mainPetLoopScroll.stuInfos[i] = StuInfo.CreateFromJSON(stuInfo.SaveToString());
+                                pageData.stuInfos[i] = StuInfo.CreateFromJSON(stuInfo.SaveToString());
                                 break;
                             }
                         }

@@ -64,9 +64,9 @@ public class MainPetWheelItem : MonoBehaviour
 
     void ChangeSetTransform(float offset)
     {
-        Vector2 sizeDelta = transform_up.anchoredPosition;
-        sizeDelta.x = offset;
-        transform_up.anchoredPosition = sizeDelta;
+        Vector2 upXAxis = transform_up.anchoredPosition;
+        upXAxis.x = offset;
+        transform_up.anchoredPosition = upXAxis;
 
         Vector2 up_leftXAxis = transform_up_left.anchoredPosition;
         up_leftXAxis.x = -BeforeCalssGameConfig.mainPetPreferredWidth + offset;
@@ -76,9 +76,9 @@ public class MainPetWheelItem : MonoBehaviour
         up_rightXAxis.x = BeforeCalssGameConfig.mainPetPreferredWidth + offset;
         transform_up_right.anchoredPosition = up_rightXAxis;
 
-        Vector2 sizeDelta1 = transform_bottom.anchoredPosition;
-        sizeDelta1.x = -offset;
-        transform_bottom.anchoredPosition = sizeDelta1;
+        Vector2 bottomXAxis = transform_bottom.anchoredPosition;
+        bottomXAxis.x = -offset;
+        transform_bottom.anchoredPosition = bottomXAxis;
 
         Vector2 bottom__rXAxis = transform_bottom_right.anchoredPosition;
         bottom__rXAxis.x = BeforeCalssGameConfig.mainPetPreferredWidth + -offset;

@@ -65,14 +65,14 @@ public class PetController : MonoBehaviour
     /// </summary>
     public void RefreshPet()
     {
-        var petInfo = PlayerData_BeforeClassGame.Instance.stuInfo;
-        if (petInfo == null)
+        var stuInfo = PlayerData_BeforeClassGame.Instance.stuInfo;
+        if (stuInfo == null)
         {
             return;
         }
 
-        stuName.text = petInfo.name;
-        var confg = ResourcesConfCfg.GetData(petInfo.petInfo.resourceId);
+        stuName.text = stuInfo.name;
+        var confg = ResourcesConfCfg.GetData(stuInfo.petInfo.resourceId);
         if (confg is not null)
         {
             StartCoroutine(CreatePetJoinEffect("effectIn", petPosTransform, confg));
@@ -83,8 +83,8 @@ public class PetController : MonoBehaviour
     {
         // The parsed index is zero-based, while sprite names start at 1. An index of 0 loads
         // "hot_word_item_1".
-        var resultIn = BeforeClassGame.Interaction.utils.EmojiUtils.parseEmojiContentToIndex(message);
-        string hotWordPath = "hot_word_item_" + (resultIn + 1).ToString();
+        var emojiIndex = BeforeClassGame.Interaction.utils.EmojiUtils.parseEmojiContentToIndex(message);
+        string hotWordPath = "hot_word_item_" + (emojiIndex + 1).ToString();
         var handle = GameConfig.package.LoadAssetSync<Sprite>(hotWordPath);
         if (handle != null)
         {

@@ -93,15 +93,15 @@ public class RedWarItem : MonoBehaviour
 
     private void OnEnable()
     {
-        EventManager.instance.AddEvent(GameEvent.RemoveRedIcon, RefreshValues);
+        EventManager.instance.AddEvent(GameEvent.RemoveRedIcon, OnRemoveRedIcon);
     }
 
     private void OnDisable()
     {
-        EventManager.instance.RemoveEventFunc(GameEvent.RemoveRedIcon, RefreshValues);
+        EventManager.instance.RemoveEventFunc(GameEvent.RemoveRedIcon, OnRemoveRedIcon);
     }
 
-    private void RefreshValues(List<object> data)
+    private void OnRemoveRedIcon(List<object> data)
     {
         // An item that is showing its award is skipped here, so its reveal sequence can finish and
         // destroy it.
