@@ -50,8 +50,8 @@ public class BarrageItem : MonoBehaviour
     {
         // Screen pixels are divided by the canvas scale to get canvas units. For example, a 1080
         // px screen at scale 1.5 gives 720 units, so each row step is 120.
-        var temp = gameObject.GetComponentInParent<Canvas>().transform.localScale;
-        float posy = (Screen.height / temp.x) / 6.0f * BarrageController.barrageLine;
+        var canvasScale = gameObject.GetComponentInParent<Canvas>().transform.localScale;
+        float posy = (Screen.height / canvasScale.x) / 6.0f * BarrageController.barrageLine;
         // The shared row counter alternates 0, 1, 0, 1, so items take turns between their base
         // height and one sixth of the screen lower.
         BarrageController.barrageLine++;

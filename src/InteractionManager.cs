@@ -29,12 +29,12 @@ public class InteractionManager : MonoSinglton<InteractionManager>
             {
                 GameObject hitObject = hit.collider.gameObject;
                 //点击精灵的话
-                InteractionController tmp = hitObject.GetComponentInChildren<InteractionController>();
+                InteractionController controller = hitObject.GetComponentInChildren<InteractionController>();
                 // A pet controller takes priority; the Egg tag is checked only when the hit object
                 // has no controller in its children.
-                if (tmp != null)
+                if (controller != null)
                 {
-                    tmp.TapCharacter(false);
+                    controller.TapCharacter(false);
                     return;
                 }
                 else if (hitObject.CompareTag("Egg"))

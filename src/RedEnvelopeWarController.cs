@@ -216,11 +216,11 @@ public class RedEnvelopeWarController : MonoBehaviour
     /// <returns></returns>
     private double getCurrentTime()
     {
-        DateTime dateTime1 = DateTime.Now;
-        DateTime dateTime2 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        DateTime now = DateTime.Now;
+        DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         // Converting to UTC before subtracting the UTC epoch makes the result independent of the
         // device's time zone.
-        return (dateTime1.ToUniversalTime() - dateTime2).TotalSeconds;
+        return (now.ToUniversalTime() - epoch).TotalSeconds;
     }
 
     /// <summary>

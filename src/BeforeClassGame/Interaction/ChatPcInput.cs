@@ -232,9 +232,9 @@ namespace BeforeClassGame.Interaction
                 var scInfo = new ircmessage_sc_chat_bean();
                 scInfo.msg = msg;
                 scInfo.chatType = type;
-                var temp = "";
-                if (UnityEngine.Random.Range(0, 2) == 0) temp = "t";
-                sc.sender = temp + "——";
+                var senderPrefix = "";
+                if (UnityEngine.Random.Range(0, 2) == 0) senderPrefix = "t";
+                sc.sender = senderPrefix + "——";
                 scInfo.stuId = stuId.ToString() ?? "";
                 sc.messageInfo = scInfo;
                 EventManager.instance.SendEvent(GameEvent.IrcChatNativeToUnity, new List<object>
