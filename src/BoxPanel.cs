@@ -46,7 +46,7 @@ public class BoxPanel : MonoBehaviour
             skeleHandler.PlayAnimationForState("idle", 0, true);
         };
         skelten.AnimationState.Complete += completeDelegate;
-        delayBoxCoroutine = StartCoroutine(AutoCloseBoxPanel(3f));
+        delayBoxCoroutine = StartCoroutine(AutoOpenBox(3f));
         SendBoxLogData("show", "100.2", 2);
     }
 
@@ -114,7 +114,7 @@ public class BoxPanel : MonoBehaviour
         EventManager.instance.SendEvent(GameEvent.RefreshBeforeClassPanel, new List<object> { UIManager.PanelType.PetBoxPanel, false });
     }
 
-    private IEnumerator AutoCloseBoxPanel(float waitTime)
+    private IEnumerator AutoOpenBox(float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         // 超时点击开箱

@@ -172,9 +172,9 @@ public class MainPetAirvehiclePanel : MonoBehaviour
         RefreshRankList();
     }
 
-    public void PortalPanel(GameObject gameObject)
+    public void PortalPanel(GameObject panel)
     {
-        countDownPanel = gameObject;
+        countDownPanel = panel;
     }
 
     public void RefreshCountDownTimer()
