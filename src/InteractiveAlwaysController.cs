@@ -360,7 +360,7 @@ public class InteractiveAlwaysController : MonoSinglton<InteractiveAlwaysControl
         var clazzId = PlayerData_BeforeClassGame.Instance.stuInfo.groupId;
         var stuId = PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
         // online = false marks this message as a leave, not a join.
-        joinChatSubRoom_cs noticeFlag = new joinChatSubRoom_cs { roomId = roomId, groupId = clazzId, stuId = stuId, online = false, type = 100010218 };
+        joinChatSubRoom_cs noticeFlag = new joinChatSubRoom_cs { roomId = roomId, groupId = clazzId, stuId = stuId, online = false, type = (int)MessageTypes.MSG_itemRaceStuBase };
         CommonData.WriteIntoTxt(CommonData.GetTime() + " 离开聊天室消息：" + noticeFlag.SaveToString(), true);
         NativeManager.SendNativeCommonMessage(GameApiConfig.LeaveChatSubRoomAPI, noticeFlag.SaveToString());
     }

@@ -1609,11 +1609,11 @@ public class RaceIRCManager : MonoBehaviour
             roomId = PlayerData_BeforeClassGame.Instance.roomId,
             groupId = PlayerData_BeforeClassGame.Instance.stuInfo.groupId,
             stuId = PlayerData_BeforeClassGame.Instance.stuInfo.stuId,
-            recoverMsgKey = GameConfig.plan_id + "" + 100010215 +
+            recoverMsgKey = GameConfig.plan_id + "" + (int)StaticConfig.IRCEventType.IRCEventType_Frame_Synchronize +
                             PlayerData_BeforeClassGame.Instance.stuInfo.stuId,
             recoverMsgId = tempRecoverMsgId,
             online = true,
-            type = 100010218,
+            type = (int)MessageTypes.MSG_itemRaceStuBase,
         };
         CommonData.WriteIntoTxt(CommonData.GetTime() + " 发送加入聊天室消息：" + req.SaveToString(), true);
         NativeManager.SendNativeCommonMessage(GameApiConfig.JoinChatSubRoomAPI, req.SaveToString());

@@ -119,7 +119,7 @@ public class RaceSynchronizeController : MonoBehaviour
 
             messageFrame.groupId = PlayerData_BeforeClassGame.Instance.stuInfo.groupId;
             messageFrame.roomId = PlayerData_BeforeClassGame.Instance.roomId;
-            messageFrame.key = GameConfig.plan_id + 100010215.ToString() + PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
+            messageFrame.key = GameConfig.plan_id + ((int)StaticConfig.IRCEventType.IRCEventType_Frame_Synchronize).ToString() + PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
             messageFrame.msgId = frameIndex;
             MonoSinglton<IRCManager>.Instance.SendMessage(GameApiConfig.IRCFrameSyncMessageAPI, messageFrame.SaveToString());
             if (frameIndex % 15 == 0)

@@ -71,7 +71,7 @@ public class ReturnController : MonoSinglton<ReturnController>
             stuId = PlayerData_BeforeClassGame.Instance.stuInfo.stuId,
 
             online = false,
-            type = 100010218,
+            type = (int)MessageTypes.MSG_itemRaceStuBase,
         };
 
         CommonData.WriteIntoTxt(CommonData.GetTime() + " 离开聊天室消息：" + joinChatSubRoom_cs.SaveToString());

@@ -679,7 +679,7 @@ public class VoiceInteractController : MonoBehaviour
         message.evalIndex = currentPageNum;
         message.stuId = PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
         message.roomId = PlayerData_BeforeClassGame.Instance.roomId;
-        message.type = 1000107;
+        message.type = (int)StaticConfig.IRCEventType.IRCEventType_RaceGame_EvalSucceed;
         message.score = score;
         CommonData.WriteIntoTxt("答题通过:" + message.SaveToString());
 
