@@ -75,7 +75,7 @@ public class CanvasMaskController : MonoBehaviour
             permissionType = (int)PermissionType.Microphone,
             description = "闯关过程中需要使用麦克风，请打开麦克风权限",
             forcePermission = false,
-            actionType = 1
+            actionType = (int)PermissionActionType.Check
         };
         // Goes through the static Instance rather than this, so it depends on Awake having run and
         // OnDisable not yet having cleared it.

@@ -53,10 +53,10 @@ public class RaceThroughController : MonoBehaviour
 
             PermissionBean bean = new PermissionBean()
             {
-                permissionType = 202,
+                permissionType = (int)PermissionType.Microphone,
                 description = "闯关过程中需要使用麦克风，请打开麦克风权限",
                 forcePermission = false,
-                actionType = 1
+                actionType = (int)PermissionActionType.Check
             };
             CanvasMaskController.Instance.CheckPermission(bean, (result) =>
             {

@@ -776,10 +776,10 @@ public class VoiceInteractController : MonoBehaviour
         // The permission request is built once on first use and then reused for every check.
         permissionBean ??= new PermissionBean()
         {
-            permissionType = 202,
+            permissionType = (int)PermissionType.Microphone,
             description = "闯关过程中需要使用麦克风，请打开麦克风权限",
             forcePermission = true,
-            actionType = 1,
+            actionType = (int)PermissionActionType.Check,
         };
         return permissionBean;
     }
