@@ -219,7 +219,7 @@ public class CanvasMaskController : MonoBehaviour
 
         // Only answer panel type 0 skips voice evaluation and raises GameStart straight away;
         // other types leave GameStart to other code.
-        if (RaceConfigManager.currentAnswerPanelType == 0)
+        if (RaceConfigManager.currentAnswerPanelType == (int)VoiceInteractType.VoiceInteractType_Preview)
         {
             CommonData.WriteIntoTxt("不处理语音测评相关逻辑", true);
             ClearPermissionCacheData();

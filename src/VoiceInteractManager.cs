@@ -55,7 +55,7 @@ public class VoiceInteractManager : MonoBehaviour
         
         // Type 0 is only shown when the game has not reached status 2 and at least 3 seconds
         // remain before its start time.
-        if (eventData.interactType == 0 && !canShowPreViewInteract()) return;
+        if (eventData.interactType == VoiceInteractType.VoiceInteractType_Preview && !canShowPreViewInteract()) return;
         // 遮罩
         if (rectMask != null)
         {
