@@ -257,7 +257,7 @@ public class InteractiveAlwaysController : MonoSinglton<InteractiveAlwaysControl
                                 GameObject rewardResult = UnityEngine.Object.Instantiate((GameObject)handle.AssetObject, transform);
                                 // The tag "InteractiveAlways" must match the check in
                                 // RewardResultValue, or closing the popup will not leave the game.
-                                rewardResult.SendMessage("getRewardResultData", new RewardResultData("InteractiveAlways", 3, sc.data.boxList));//打开红包
+                                rewardResult.SendMessage("getRewardResultData", new RewardResultData("InteractiveAlways", (int)ResultModel.HONOUR, sc.data.boxList));//打开红包
                             };
                         }
                         else
@@ -301,7 +301,7 @@ public class InteractiveAlwaysController : MonoSinglton<InteractiveAlwaysControl
             ircmessage_sc_class_switch content = (ircmessage_sc_class_switch)data[0];
             // A switch whose key matches the beforeClassGame type gives 2, and any other key gives
             // 3. With no payload, the previous value (0 at first) is kept.
-            switchType = content.key == ((int)IrcClassSwitchNativeToUnityType.beforeClassGame).ToString() ? 2 : 3;
+            switchType = content.key == ((int)IrcClassSwitchNativeToUnityType.beforeClassGame).ToString() ? (int)ToKClose.CLOSE : (int)ToKClose.LESSON;
         }
         // This is set before the request, so a reward popup opened on this path also ends by
         // quitting to native.
@@ -329,7 +329,7 @@ public class InteractiveAlwaysController : MonoSinglton<InteractiveAlwaysControl
                     GameConfig.package.LoadAssetAsync<GameObject>("RewardResult").Completed += (handle) =>
                     {
                         GameObject rewardResult = UnityEngine.Object.Instantiate((GameObject)handle.AssetObject, transform);
-                        rewardResult.SendMessage("getRewardResultData", new RewardResultData("InteractiveAlways", 3, sc.data.boxList));//打开红包
+                        rewardResult.SendMessage("getRewardResultData", new RewardResultData("InteractiveAlways", (int)ResultModel.HONOUR, sc.data.boxList));//打开红包
                     };
                 }
                 else
@@ -351,7 +351,7 @@ public class InteractiveAlwaysController : MonoSinglton<InteractiveAlwaysControl
     void BeforeClassQuitGame(int closeType)
     {
         // The sceneTag is the current scene name with "_RaceTrough" appended.
-        var javaStr = new unityToNative_QuitGame { type = 2, closeType = closeType, sceneTag = GameConfig.scene_name + "_RaceTrough" }.SaveToString();
+        var javaStr = new unityToNative_QuitGame { type = (int)NativeToUnity.UNITY_QUIT_GAME, closeType = closeType, sceneTag = GameConfig.scene_name + "_RaceTrough" }.SaveToString();
         NativeManager.QuitGame(javaStr);
     }
     void SendLeaveChatSubRoom()

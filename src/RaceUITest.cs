@@ -42,7 +42,7 @@ public class RaceUITest : MonoBehaviour
         ircmessage_sc_class_switch ircmessage = new ircmessage_sc_class_switch();
         // The key value is passed through exactly as the class-switch handler expects to receive
         // it.
-        ircmessage.key = "221";
+        ircmessage.key = ((int)IrcClassSwitchNativeToUnityType.beforeClassGame).ToString();
         EventManager.instance.SendEvent(GameEvent.IrcClassSwitchNativeToUnity, new List<object> { ircmessage });
     }
     

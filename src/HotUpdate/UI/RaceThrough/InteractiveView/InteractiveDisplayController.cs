@@ -162,7 +162,7 @@ namespace HotUpdate.UI.RaceThrough.InteractiveView
                             // The key "InteractiveDisplayGameEnd" comes back through
                             // HideRewardResult and must match the check in RewardResultValue, or
                             // the final ranking never opens.
-                            rewardResult.SendMessage("getRewardResultData", new RewardResultData("InteractiveDisplayGameEnd", 0, rewordInfos));
+                            rewardResult.SendMessage("getRewardResultData", new RewardResultData("InteractiveDisplayGameEnd", (int)ResultModel.REWARD, rewordInfos));
                         };
                     }else{
                         CommonData.WriteIntoTxt("排行榜中没有本人", true);
