@@ -18,24 +18,24 @@ public class GameResultAwardItem : MonoBehaviour
     public void getResponseData(RankListResp.RewardItem rewardItem)
     {
         Sprite sprite = rewards[0];
-        if (1000001 == rewardItem.resourceId)
+        if (GameConfig.fruitID == rewardItem.resourceId)
         {
             sprite = rewards[0];
         }
-        else if (1000002 == rewardItem.resourceId)
+        else if (GameConfig.energyResourcesID == rewardItem.resourceId)
         {
             sprite = rewards[1];
         }
-        else if (1000003 == rewardItem.resourceId)
+        else if (GameConfig.studyCoinID == rewardItem.resourceId)
         {
             // Ids 1000003 and 1000004 map to indexes 3 and 2 in that crossed order.
             sprite = rewards[3];
         }
-        else if (1000004 == rewardItem.resourceId)
+        else if (GameConfig.fragmentsID == rewardItem.resourceId)
         {
             sprite = rewards[2];
         }
-        else if (1000012 == rewardItem.resourceId)
+        else if (GameConfig.blindBoxScrollID == rewardItem.resourceId)
         {
             sprite = rewards[4];
         }

@@ -173,7 +173,7 @@ public class RaceNetManager : MonoBehaviour
         CoinList getCoins = new CoinList();
         // The list always carries exactly one entry for this resource id; addCoin is sent as
         // given, with no check for zero or negative values.
-        getCoins.resourceId = 1000003;
+        getCoins.resourceId = GameConfig.studyCoinID;
         getCoins.num = addCoin;
         reportStudyCoins.list = new List<CoinList>() { getCoins };
         string jsonData = reportStudyCoins.SaveToString();
