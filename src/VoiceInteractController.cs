@@ -257,7 +257,7 @@ public class VoiceInteractController : MonoBehaviour
             scrollHandles.Add(handle);
             if (handle != null && handle.AssetObject != null)
             {
-                GameObject loopScrollObj = (GameObject)handle.InstantiateSync(bgObj.transform);
+                GameObject loopScrollObj = handle.InstantiateSync(bgObj.transform);
                 VoiceInteractLoopScrooll scroll = loopScrollObj?.GetComponent<VoiceInteractLoopScrooll>();
                 if (scroll != null)
                 {
@@ -384,7 +384,7 @@ public class VoiceInteractController : MonoBehaviour
         scrollHandles.Add(handle);
         if (handle != null && handle.AssetObject != null)
         {
-            GameObject loopScrollObj = (GameObject)handle.InstantiateSync(bgObj.transform);
+            GameObject loopScrollObj = handle.InstantiateSync(bgObj.transform);
             VoiceInteractLoopScrooll scroll = loopScrollObj?.GetComponent<VoiceInteractLoopScrooll>();
             if (scroll != null)
             {
