@@ -233,7 +233,7 @@ public class CanvasMaskController : MonoBehaviour
         AssetOperationHandle handle = GameConfig.package.LoadAssetSync<GameObject>("TestModePanel");
         if (handle != null && handle.AssetObject != null)
         {
-            var testModePanel = handle.InstantiateSync(transform);
+            handle.InstantiateSync(transform);
         }
         else
         {

@@ -292,8 +292,7 @@ public class InteractiveDisplayView : MonoBehaviour
             PreparePanel.SetActive(false);
             Protocol.irc_online_status ircOnlineStatus = new Protocol.irc_online_status();
             ircOnlineStatus.online = true;
-            List<int> stuIds = new List<int> { RaceGameManager._instance.stuInfo.stuId };
-            ircOnlineStatus.stuIds = stuIds;
+            ircOnlineStatus.stuIds = new List<int> { RaceGameManager._instance.stuInfo.stuId };
             EventManager.instance.SendEvent(GameEvent.RaceReconnection, new List<System.Object> { ircOnlineStatus });
             // 干掉自身
             OnDestory();

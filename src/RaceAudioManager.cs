@@ -46,8 +46,7 @@ public class RaceAudioManager : MonoBehaviour
         AssetOperationHandle handle = GameConfig.package.LoadAssetAsync<AudioClip>(audioName);
         yield return handle;
         // Stays null when the load fails, and the source is then played with no clip.
-        AudioClip clip = handle.AssetObject as AudioClip;
-        audioSource.clip = clip;
+        audioSource.clip = handle.AssetObject as AudioClip;
         // The source now holds this load's clip, so the name's earlier handle is released.
         if (clipHandles.TryGetValue(audioName, out var oldHandle))
         {

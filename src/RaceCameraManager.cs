@@ -21,8 +21,7 @@ public class RaceCameraManager : MonoBehaviour
         cam = Camera.main;
         // The camera starts at the follow threshold, with z = -100 keeping it in front of the 2D
         // scene.
-        float posY =  RaceConfigManager.CameraFollowStartPos;
-        cam.transform.position = new Vector3(0, posY, -100);
+        cam.transform.position = new Vector3(0, RaceConfigManager.CameraFollowStartPos, -100);
         if (RaceGameManager._instance.player)
         {
             targetTransform = RaceGameManager._instance.player.transform;

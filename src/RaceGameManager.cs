@@ -588,21 +588,21 @@ public class RaceGameManager : MonoBehaviour
     {
         GameObject CameraManager = new GameObject("CameraManager");
         CameraManager.transform.localPosition = Vector3.zero;
-        RaceCameraManager am = CameraManager.AddComponent<RaceCameraManager>();
+        CameraManager.AddComponent<RaceCameraManager>();
     }
     void InitManagers()
     {
         GameObject observeManager = new GameObject("ObservateManager");
         observeManager.transform.localPosition = Vector3.zero;
-        RaceObservationManager observationManager = observeManager.AddComponent<RaceObservationManager>();
+        observeManager.AddComponent<RaceObservationManager>();
 
         GameObject ircManager = new GameObject("IRCManager");
         ircManager.transform.localPosition = Vector3.zero;
-        RaceIRCManager ircm = ircManager.AddComponent<RaceIRCManager>();
+        ircManager.AddComponent<RaceIRCManager>();
 
         GameObject audioManager = new GameObject("AudioManager");
         audioManager.transform.localPosition = Vector3.zero;
-        RaceAudioManager am = audioManager.AddComponent<RaceAudioManager>();
+        audioManager.AddComponent<RaceAudioManager>();
     }
     void InitUIButton()
     {
@@ -762,10 +762,9 @@ public class RaceGameManager : MonoBehaviour
     public void ToEval()
     {
         SetFreeze(true);
-        int index = evalIndex;
         VoiceInteractEventData data = new VoiceInteractEventData();
         data.interactType = VoiceInteractType.VoiceInteractType_Answer;
-        data.pageNum = index + 1;//実質的はqustionindex
+        data.pageNum = evalIndex + 1;//実質的はqustionindex
         EventManager.instance.SendEvent(GameEvent.EnterAnswerAreaStart, new List<object>() { data });
     }
 

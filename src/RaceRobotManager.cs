@@ -270,8 +270,7 @@ public class RaceRobotManager : MonoBehaviour
             if (changeMoveModeTimer > 0.5)
             {
                 changeMoveModeTimer = 0;
-                string temp = transform.localPosition.ToString();
-                PlayerPrefs.SetString(stuId.ToString() + "_pos", temp);
+                PlayerPrefs.SetString(stuId.ToString() + "_pos", transform.localPosition.ToString());
                 GetMoveMode();
             }
 

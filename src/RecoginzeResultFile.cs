@@ -30,8 +30,7 @@ public class RecoginzeResultFile
         string filePath = Application.persistentDataPath + fileString;
         if (File.Exists(filePath))
         {
-            string content = File.ReadAllText(filePath);
-            return content;
+            return File.ReadAllText(filePath);
         }
         else
         {

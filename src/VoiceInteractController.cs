@@ -428,10 +428,9 @@ public class VoiceInteractController : MonoBehaviour
         readCountDownObj.SetActive(false);
         volumeObj.SetActive(true);
         VolumeSpinePlayIdle(true);
-        var content = PlayerData_RaceThrough.Instance.topicList[currentPageNum - 1].contentHanZi;
         var recoginze = new VoiceRecoginzeData()
         {
-            content = content,
+            content = PlayerData_RaceThrough.Instance.topicList[currentPageNum - 1].contentHanZi,
             isChinese = true,
             timeOutLength = 120,
             type = 1,

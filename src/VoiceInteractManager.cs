@@ -76,9 +76,8 @@ public class VoiceInteractManager : MonoBehaviour
                 return;
             }
             //发送语音答题缓存
-            NetCacheManager.CacheKeyType cacheKey = NetCacheManager.CacheKeyType.CacheKeyType_VoiceSubmit;
             // Cached voice submissions are flushed before the new exercise starts.
-            MonoSinglton<NetCacheManager>.Instance.SendCacheNetWithKeyType(cacheKey);
+            MonoSinglton<NetCacheManager>.Instance.SendCacheNetWithKeyType(NetCacheManager.CacheKeyType.CacheKeyType_VoiceSubmit);
             //赋值语音答题类型
             RaceConfigManager.currentAnswerPanelType = (int)eventData.interactType;
             voiceInteractController.LoadVoiceInteractUI(eventData);
