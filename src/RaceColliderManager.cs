@@ -9,7 +9,7 @@ public class RaceColliderManager : MonoBehaviour
     /// <summary>
     /// Set on a wall or player hit and cleared after dizzinessDuration by Update.
     /// </summary>
-    public bool collider;
+    public bool isColliding;
 
     public bool gameOver;
 
@@ -30,7 +30,7 @@ public class RaceColliderManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (collider)
+        if (isColliding)
         {
             stopTimer += Time.deltaTime;
             // Counts scaled time, whereas PlayEffect waits in real time, so under a changed
@@ -38,7 +38,7 @@ public class RaceColliderManager : MonoBehaviour
             if (stopTimer >= RaceConfigManager.dizzinessDuration)
             {
                 stopTimer = 0;
-                collider = false;
+                isColliding = false;
             }
         }
 
@@ -70,7 +70,7 @@ public class RaceColliderManager : MonoBehaviour
         // 边界碰撞惩罚
         else if (collision.gameObject.tag == "scene_barrier")
         {
-            collider = true;
+            isColliding = true;
 
             RaceAudioManager.Instance.RacePlayAudio("boatCollider");
             // Only the first contact point decides the bounce direction.
@@ -90,7 +90,7 @@ public class RaceColliderManager : MonoBehaviour
 
             RaceAudioManager.Instance.RacePlayAudio("boatCollider");
 
-            collider = true;
+            isColliding = true;
 
             Bounce(collision.contacts[0].normal);
 

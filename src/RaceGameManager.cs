@@ -243,9 +243,9 @@ public class RaceGameManager : MonoBehaviour
         }
 
         //永久碰撞
-        if (RaceColliderManager._instance.collider || RaceColliderManager._instance.isEvaling)
+        if (RaceColliderManager._instance.isColliding || RaceColliderManager._instance.isEvaling)
         {
-            CommonData.WriteIntoTxt("gameStart:" + gameStart + " gameStop: " + gameStop + " collider:"+ RaceColliderManager._instance.collider + " isEvaling:"+ RaceColliderManager._instance.isEvaling + ",isReached:" + isReached + ",PlayerOffline:" + PlayerOffline);
+            CommonData.WriteIntoTxt("gameStart:" + gameStart + " gameStop: " + gameStop + " collider:"+ RaceColliderManager._instance.isColliding + " isEvaling:"+ RaceColliderManager._instance.isEvaling + ",isReached:" + isReached + ",PlayerOffline:" + PlayerOffline);
             return;
         }
         //答题即将开始
@@ -664,8 +664,8 @@ public class RaceGameManager : MonoBehaviour
         // forward.
         if (evalIndex > 0 && evalIndex <= RaceConfigManager.evalEndPos.Length)
         {
-            float x = RaceConfigManager.evalEndPos[evalIndex - 1];
-            endPos = new Vector3(player.localPosition.x, x, -20);
+            float endPosY = RaceConfigManager.evalEndPos[evalIndex - 1];
+            endPos = new Vector3(player.localPosition.x, endPosY, -20);
         }
         else
         {

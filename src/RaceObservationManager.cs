@@ -11,7 +11,7 @@ public class RaceObservationManager : MonoBehaviour
     List<PlayerInfo> gamingPlayer;
     GameObject observatePanel;
     Image icon;
-    Text name;
+    Text nameText;
     Button evalResultBtn;
     public PlayerInfo target;
     public bool isGetStartTimerCount=false;
@@ -24,7 +24,7 @@ public class RaceObservationManager : MonoBehaviour
     }
     private void Start()
     {
-        // The panel loads asynchronously. Until Completed fires, observatePanel, icon and name are
+        // The panel loads asynchronously. Until Completed fires, observatePanel, icon and nameText are
         // null, so ObservatePlayer must not run before then.
         if (observatePanel == null)
         {
@@ -55,7 +55,7 @@ public class RaceObservationManager : MonoBehaviour
                         EventManager.instance.SendEvent(GameEvent.VoiceInteractShow, new List<System.Object>() { data });
                     });
                     icon = observatePanel.transform.Find("bg/textbg/icon").GetComponent<Image>();
-                    name = observatePanel.transform.Find("bg/textbg/name").GetComponent<Text>();
+                    nameText = observatePanel.transform.Find("bg/textbg/name").GetComponent<Text>();
                     observatePanel.SetActive(false);
                 };
         }
@@ -107,7 +107,7 @@ public class RaceObservationManager : MonoBehaviour
             icon.sprite = target.spriteRenderer.sprite;
             // Names longer than 6 characters are cut to 5 plus "...". For example, "ABCDEFG"
             // becomes "ABCDE...".
-            name.text = target.nickName.Length > 6 ? (target.nickName.Substring(0, 5) + "...") : target.nickName;
+            nameText.text = target.nickName.Length > 6 ? (target.nickName.Substring(0, 5) + "...") : target.nickName;
         }
         else
         {

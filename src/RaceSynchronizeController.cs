@@ -64,7 +64,7 @@ public class RaceSynchronizeController : MonoBehaviour
             {
                 StopCoroutine(sendMesCoroutine);
             }
-            sendMesCoroutine = StartCoroutine(SendMessage());
+            sendMesCoroutine = StartCoroutine(SendFrames());
         }
     }
     
@@ -80,14 +80,14 @@ public class RaceSynchronizeController : MonoBehaviour
     void RaceFrameSynchronize(List<object> data)
     {
         irc_message_frame message = (irc_message_frame)data[0];
-        ClientMessage time =  ClientMessage.Parser.ParseFrom(message.clientMes);
+        ClientMessage clientMessage =  ClientMessage.Parser.ParseFrom(message.clientMes);
         // Sending waits until a frame from this same student arrives, meaning the earlier state
         // has come back. Only then do outgoing frames resume.
-        if (time.Sender.StuId == GameConfig.stu_id && !receiveRecoverMes) {
+        if (clientMessage.Sender.StuId == GameConfig.stu_id && !receiveRecoverMes) {
             CommonData.WriteIntoTxt($"receiveRecoverMes = true", true);
             receiveRecoverMes = true;
         }
-        RaceIRCManager.Instance.SetPlayersPos(time);
+        RaceIRCManager.Instance.SetPlayersPos(clientMessage);
     }
 
     void StopSync(List<object> data)
@@ -95,7 +95,7 @@ public class RaceSynchronizeController : MonoBehaviour
         CommonData.WriteIntoTxt("stopSync",true);
         stopSync = true;
     }
-    IEnumerator SendMessage()
+    IEnumerator SendFrames()
     {
         while (true)
         {

@@ -31,7 +31,7 @@ namespace HotUpdate.UI.RaceThrough.InteractiveView
         {
             // Every AddEvent here has a matching RemoveEventFunc in OnDisable; add and remove them
             // in pairs so a disabled controller never rebuilds views.
-            EventManager.instance.AddEvent(GameEvent.InitPlayersComplete, DynamicMapProgressValue);
+            EventManager.instance.AddEvent(GameEvent.InitPlayersComplete, InitPlayersCompleteValue);
             EventManager.instance.AddEvent(GameEvent.StudentsAreInPositionStart, StudentsAreInPositionStartValue);
             EventManager.instance.AddEvent(GameEvent.AboutToEnterAnswerArea, AboutToEnterAnswerAreaValue);
             EventManager.instance.AddEvent(GameEvent.EnterAnswerAreaEnd, EnterAnswerAreaEndValue);
@@ -49,7 +49,7 @@ namespace HotUpdate.UI.RaceThrough.InteractiveView
 
         void OnDisable()
         {
-            EventManager.instance.RemoveEventFunc(GameEvent.InitPlayersComplete, DynamicMapProgressValue);
+            EventManager.instance.RemoveEventFunc(GameEvent.InitPlayersComplete, InitPlayersCompleteValue);
             EventManager.instance.RemoveEventFunc(GameEvent.StudentsAreInPositionStart, StudentsAreInPositionStartValue);
             EventManager.instance.RemoveEventFunc(GameEvent.AboutToEnterAnswerArea, AboutToEnterAnswerAreaValue);
             EventManager.instance.RemoveEventFunc(GameEvent.EnterAnswerAreaEnd, EnterAnswerAreaEndValue);
@@ -94,7 +94,7 @@ namespace HotUpdate.UI.RaceThrough.InteractiveView
         }
 
 
-        private void DynamicMapProgressValue(List<object> data){
+        private void InitPlayersCompleteValue(List<object> data){
             LoadResource(GameEvent.InitPlayersComplete);
         }
 
