@@ -357,12 +357,12 @@ public class InteractiveAlwaysController : MonoSinglton<InteractiveAlwaysControl
     void SendLeaveChatSubRoom()
     {
         var roomId = PlayerData_BeforeClassGame.Instance.roomId;
-        var clazzId = PlayerData_BeforeClassGame.Instance.stuInfo.groupId;
+        var groupId = PlayerData_BeforeClassGame.Instance.stuInfo.groupId;
         var stuId = PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
         // online = false marks this message as a leave, not a join.
-        joinChatSubRoom_cs noticeFlag = new joinChatSubRoom_cs { roomId = roomId, groupId = clazzId, stuId = stuId, online = false, type = (int)MessageTypes.MSG_itemRaceStuBase };
-        CommonData.WriteIntoTxt(CommonData.GetTime() + " 离开聊天室消息：" + noticeFlag.SaveToString(), true);
-        NativeManager.SendNativeCommonMessage(GameApiConfig.LeaveChatSubRoomAPI, noticeFlag.SaveToString());
+        joinChatSubRoom_cs leaveMessage = new joinChatSubRoom_cs { roomId = roomId, groupId = groupId, stuId = stuId, online = false, type = (int)MessageTypes.MSG_itemRaceStuBase };
+        CommonData.WriteIntoTxt(CommonData.GetTime() + " 离开聊天室消息：" + leaveMessage.SaveToString(), true);
+        NativeManager.SendNativeCommonMessage(GameApiConfig.LeaveChatSubRoomAPI, leaveMessage.SaveToString());
     }
     void ClearAllResourceValue(List<object> data)
     {

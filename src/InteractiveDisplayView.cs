@@ -560,8 +560,8 @@ public class InteractiveDisplayView : MonoBehaviour
             CommonData.WriteIntoTxt("Display View未完成，去调接口GetRankingList", true);
             AudioManager.Instance.PlayCommonAudio("race_xiacijiayou", 0);
             GameUnfinish.SetActive(true);
-            SkeletonGraphic gameUnFishSkeletonGraphic = GameUnfinish.GetComponent<SkeletonGraphic>();
-            gameUnFishSkeletonGraphic.AnimationState.SetAnimation(0, "idle", false).Complete += (trackEntry) =>
+            SkeletonGraphic gameUnfinishSkeletonGraphic = GameUnfinish.GetComponent<SkeletonGraphic>();
+            gameUnfinishSkeletonGraphic.AnimationState.SetAnimation(0, "idle", false).Complete += (trackEntry) =>
             {
                 GameUnfinish.SetActive(false);
 

@@ -63,7 +63,7 @@ public class RaceNewUserGuide : MonoBehaviour
     /// <summary>
     /// 船的物体
     /// </summary>
-    private GameObject trainObj;
+    private GameObject boatObj;
 
     /// <summary>
     /// 演示界面
@@ -157,9 +157,9 @@ public class RaceNewUserGuide : MonoBehaviour
         {
             Destroy(petObj);
         }
-        if (trainObj != null)
+        if (boatObj != null)
         {
-            Destroy(trainObj);
+            Destroy(boatObj);
         }
     }
 
@@ -325,9 +325,9 @@ public class RaceNewUserGuide : MonoBehaviour
     /// Positions the hand's message bubble. Net bubble Y is topPadding - 100 and text X is -100 -
     /// leftPadding; with (100, 60) the bubble moves -40 and the text -200.
     /// </summary>
-    private void ReSetGuideSubGuide(GameObject handleObj, string guideMes, float leftPadding = 0, float topPadding = 0)
+    private void ReSetGuideSubGuide(GameObject handObj, string guideMes, float leftPadding = 0, float topPadding = 0)
     {
-        var guidTipsControl = handleObj.GetComponent<GuidTipsControl>();
+        var guidTipsControl = handObj.GetComponent<GuidTipsControl>();
 
         // 获取 Prefab 的 RectTransform
         guidTipsControl.guidMesUp.SetActive(true);
@@ -403,7 +403,7 @@ public class RaceNewUserGuide : MonoBehaviour
         {
             DOTween.Sequence().SetDelay(2f).AppendCallback(() =>
             {
-                trainObj.GetComponent<SpineController.InteractionController>().PlayeBoatAnim(SpineController.InteractionController.AnimType_Boat.speed_up_L2_loop);
+                boatObj.GetComponent<SpineController.InteractionController>().PlayeBoatAnim(SpineController.InteractionController.AnimType_Boat.speed_up_L2_loop);
                 MonoSinglton<AudioManager>.Instance.stopPlay();
             });
             DOTween.Sequence().SetDelay(2.5f).AppendCallback(() =>
@@ -496,9 +496,9 @@ public class RaceNewUserGuide : MonoBehaviour
     /// <param name="right">是否右边漿滑动</param>
     private void PlayBoatAni(bool left, bool right)
     {
-        if (trainObj != null)
+        if (boatObj != null)
         {
-            var boatcontroller = trainObj.GetComponent<SpineController.InteractionController>();
+            var boatcontroller = boatObj.GetComponent<SpineController.InteractionController>();
             if (left && right)//都滑动了
             {
                 boatcontroller.PlayeBoatAnim(SpineController.InteractionController.AnimType_Boat.paddling);
@@ -522,15 +522,15 @@ public class RaceNewUserGuide : MonoBehaviour
     {
         polyGoGuideObj.SetActive(true);
 
-        // The boat loads before the pet, so trainObj exists for boat animations while the pet is
+        // The boat loads before the pet, so boatObj exists for boat animations while the pet is
         // still loading.
-        var train = GameConfig.package.LoadAssetAsync<GameObject>("boat_UI");
-        yield return train;
-        trainObj = train.InstantiateSync(parent.transform);
+        var boat = GameConfig.package.LoadAssetAsync<GameObject>("boat_UI");
+        yield return boat;
+        boatObj = boat.InstantiateSync(parent.transform);
         var boatPos = new Vector3(0, -462, 0);
-        trainObj.transform.localScale = new Vector3(0.56f, 0.56f, 0.56f);
-        trainObj.transform.localPosition = boatPos;
-        trainObj.GetComponent<SpineController.InteractionController>().PlayeBoatAnim(SpineController.InteractionController.AnimType_Boat.idle);
+        boatObj.transform.localScale = new Vector3(0.56f, 0.56f, 0.56f);
+        boatObj.transform.localPosition = boatPos;
+        boatObj.GetComponent<SpineController.InteractionController>().PlayeBoatAnim(SpineController.InteractionController.AnimType_Boat.idle);
 
         var op = GameConfig.package.LoadAssetAsync<GameObject>(resPath);
         yield return op;

@@ -643,15 +643,15 @@ public class VoiceInteractController : MonoBehaviour
     void VolumeSpinePlayIdle(bool isIdle)
     {
 
-        var speakerObj = volumeObj.GetComponent<InteractionController>();
-        var speakerHandle = speakerObj.GetComponent<SpineController.SkeletonAnimationHandle>();
+        var volumeController = volumeObj.GetComponent<InteractionController>();
+        var volumeHandle = volumeController.GetComponent<SpineController.SkeletonAnimationHandle>();
         if (isIdle)
         {
-            speakerHandle.PlayAnimationForState("idle");
+            volumeHandle.PlayAnimationForState("idle");
         }
         else
         {
-            speakerHandle.PlayAnimationForState("no-click");
+            volumeHandle.PlayAnimationForState("no-click");
         }
         CommonData.WriteIntoTxt("语音测评: VolumeSpinePlayIdle" + isIdle+" ,隐藏了倒计时！ ");
         recordProgressImg.gameObject.SetActive(false);
