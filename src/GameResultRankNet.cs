@@ -30,9 +30,9 @@ public class GameResultRankNet
             RankListResp listResp = RankListResp.CreateFromJSON(sc);
             // On failure the callback gets the failure value and a network-error screen offers a
             // retry, which re-sends the whole request with the same callback.
-            MonoSinglton<NetManager>.Instance.ProcessSC(listResp, listResp.stat, listResp.code, listResp.msg, (List) =>
+            MonoSinglton<NetManager>.Instance.ProcessSC(listResp, listResp.stat, listResp.code, listResp.msg, (resp) =>
             {
-                scCallBack?.Invoke(List);
+                scCallBack?.Invoke(resp);
             }, (failMes) =>
             {
                 scCallBack?.Invoke(failMes);

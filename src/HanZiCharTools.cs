@@ -300,15 +300,15 @@ public class HanZiCharTools
             return WordTextType.WordTextType_WordOrNumber;
         }
         //从这一行开始 能判断是标点了； 标点的范围 还是需要从 字符集中去找数据
-        Regex regex_hengGangZifu = new Regex(@"[\u2000-\u206F]+");
-        Regex regex_GangZifu = new Regex(@"[\u2e00-\u2e7f]+");
-        Regex regex_Zhengze = new Regex(@"[\u3000-\u303F]+");
-        Regex regex_xixian = new Regex(@"[\uFF01-\uFF0F]+");
+        Regex regex_generalPunctuation = new Regex(@"[\u2000-\u206F]+");
+        Regex regex_supplementalPunctuation = new Regex(@"[\u2e00-\u2e7f]+");
+        Regex regex_cjkPunctuation = new Regex(@"[\u3000-\u303F]+");
+        Regex regex_fullwidthPunctuation = new Regex(@"[\uFF01-\uFF0F]+");
         // This ASCII range also covers letters and digits, but those were already matched above,
         // so only ASCII symbols and the space land here.
-        Regex regex_Zestr1 = new Regex(@"[\u0020-\u007E]+");
+        Regex regex_ascii = new Regex(@"[\u0020-\u007E]+");
 
-        if (regex_hengGangZifu.IsMatch(text) || regex_GangZifu.IsMatch(text) || regex_Zhengze.IsMatch(text) || regex_xixian.IsMatch(text) || regex_Zestr1.IsMatch(text))
+        if (regex_generalPunctuation.IsMatch(text) || regex_supplementalPunctuation.IsMatch(text) || regex_cjkPunctuation.IsMatch(text) || regex_fullwidthPunctuation.IsMatch(text) || regex_ascii.IsMatch(text))
         {
             return WordTextType.WordTextType_Punctuation;
         }

@@ -331,9 +331,9 @@ public class RaceRobotManager : MonoBehaviour
     {
         // Draws from Unity's global generator, so robots drawing in the same frame get their own
         // moves.
-        int temp = Random.Range(0, 10);
-        if (temp >= 4) temp = 3;
-        robotMoveMode = (RobotMoveMode)temp;
+        int roll = Random.Range(0, 10);
+        if (roll >= 4) roll = 3;
+        robotMoveMode = (RobotMoveMode)roll;
     }
 
     void GetEvalTime()

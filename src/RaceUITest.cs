@@ -15,13 +15,13 @@ public class RaceUITest : MonoBehaviour
         onlineStatus.online = false;
         List<int> stuIds = new List<int>();
         stuIds.Add((RaceGameManager._instance.stuInfo.stuId));
-        foreach (var VARIABLE in RaceGameManager._instance.otherPlayersDic)
+        foreach (var playerEntry in RaceGameManager._instance.otherPlayersDic)
         {
             // Robots are skipped, so only real players besides the main player are reported
             // offline.
-            if (!RaceGameManager._instance.robotPlayersDic.ContainsKey(VARIABLE.Key))
+            if (!RaceGameManager._instance.robotPlayersDic.ContainsKey(playerEntry.Key))
             {
-                stuIds.Add(VARIABLE.Value.stuId);
+                stuIds.Add(playerEntry.Value.stuId);
             }
         }
         onlineStatus.stuIds = stuIds;
