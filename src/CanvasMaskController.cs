@@ -75,7 +75,7 @@ public class CanvasMaskController : MonoBehaviour
             permissionType = (int)PermissionType.Microphone,
             description = "闯关过程中需要使用麦克风，请打开麦克风权限",
             forcePermission = false,
-            actionType = 1
+            actionType = (int)PermissionActionType.Check
         };
         // Goes through the static Instance rather than this, so it depends on Awake having run and
         // OnDisable not yet having cleared it.
@@ -219,7 +219,7 @@ public class CanvasMaskController : MonoBehaviour
 
         // Only answer panel type 0 skips voice evaluation and raises GameStart straight away;
         // other types leave GameStart to other code.
-        if (RaceConfigManager.currentAnswerPanelType == 0)
+        if (RaceConfigManager.currentAnswerPanelType == (int)VoiceInteractType.VoiceInteractType_Preview)
         {
             CommonData.WriteIntoTxt("不处理语音测评相关逻辑", true);
             ClearPermissionCacheData();
@@ -233,7 +233,7 @@ public class CanvasMaskController : MonoBehaviour
         AssetOperationHandle handle = GameConfig.package.LoadAssetSync<GameObject>("TestModePanel");
         if (handle != null && handle.AssetObject != null)
         {
-            var testModePanel = handle.InstantiateSync(transform);
+            handle.InstantiateSync(transform);
         }
         else
         {

@@ -292,8 +292,7 @@ public class InteractiveDisplayView : MonoBehaviour
             PreparePanel.SetActive(false);
             Protocol.irc_online_status ircOnlineStatus = new Protocol.irc_online_status();
             ircOnlineStatus.online = true;
-            List<int> stuIds = new List<int> { RaceGameManager._instance.stuInfo.stuId };
-            ircOnlineStatus.stuIds = stuIds;
+            ircOnlineStatus.stuIds = new List<int> { RaceGameManager._instance.stuInfo.stuId };
             EventManager.instance.SendEvent(GameEvent.RaceReconnection, new List<System.Object> { ircOnlineStatus });
             // 干掉自身
             OnDestory();
@@ -561,8 +560,8 @@ public class InteractiveDisplayView : MonoBehaviour
             CommonData.WriteIntoTxt("Display View未完成，去调接口GetRankingList", true);
             AudioManager.Instance.PlayCommonAudio("race_xiacijiayou", 0);
             GameUnfinish.SetActive(true);
-            SkeletonGraphic gameUnFishSkeletonGraphic = GameUnfinish.GetComponent<SkeletonGraphic>();
-            gameUnFishSkeletonGraphic.AnimationState.SetAnimation(0, "idle", false).Complete += (trackEntry) =>
+            SkeletonGraphic gameUnfinishSkeletonGraphic = GameUnfinish.GetComponent<SkeletonGraphic>();
+            gameUnfinishSkeletonGraphic.AnimationState.SetAnimation(0, "idle", false).Complete += (trackEntry) =>
             {
                 GameUnfinish.SetActive(false);
 

@@ -243,9 +243,9 @@ public class RaceGameManager : MonoBehaviour
         }
 
         //永久碰撞
-        if (RaceColliderManager._instance.collider || RaceColliderManager._instance.isEvaling)
+        if (RaceColliderManager._instance.isColliding || RaceColliderManager._instance.isEvaling)
         {
-            CommonData.WriteIntoTxt("gameStart:" + gameStart + " gameStop: " + gameStop + " collider:"+ RaceColliderManager._instance.collider + " isEvaling:"+ RaceColliderManager._instance.isEvaling + ",isReached:" + isReached + ",PlayerOffline:" + PlayerOffline);
+            CommonData.WriteIntoTxt("gameStart:" + gameStart + " gameStop: " + gameStop + " collider:"+ RaceColliderManager._instance.isColliding + " isEvaling:"+ RaceColliderManager._instance.isEvaling + ",isReached:" + isReached + ",PlayerOffline:" + PlayerOffline);
             return;
         }
         //答题即将开始
@@ -588,21 +588,21 @@ public class RaceGameManager : MonoBehaviour
     {
         GameObject CameraManager = new GameObject("CameraManager");
         CameraManager.transform.localPosition = Vector3.zero;
-        RaceCameraManager am = CameraManager.AddComponent<RaceCameraManager>();
+        CameraManager.AddComponent<RaceCameraManager>();
     }
     void InitManagers()
     {
         GameObject observeManager = new GameObject("ObservateManager");
         observeManager.transform.localPosition = Vector3.zero;
-        RaceObservationManager observationManager = observeManager.AddComponent<RaceObservationManager>();
+        observeManager.AddComponent<RaceObservationManager>();
 
         GameObject ircManager = new GameObject("IRCManager");
         ircManager.transform.localPosition = Vector3.zero;
-        RaceIRCManager ircm = ircManager.AddComponent<RaceIRCManager>();
+        ircManager.AddComponent<RaceIRCManager>();
 
         GameObject audioManager = new GameObject("AudioManager");
         audioManager.transform.localPosition = Vector3.zero;
-        RaceAudioManager am = audioManager.AddComponent<RaceAudioManager>();
+        audioManager.AddComponent<RaceAudioManager>();
     }
     void InitUIButton()
     {
@@ -664,8 +664,8 @@ public class RaceGameManager : MonoBehaviour
         // forward.
         if (evalIndex > 0 && evalIndex <= RaceConfigManager.evalEndPos.Length)
         {
-            float x = RaceConfigManager.evalEndPos[evalIndex - 1];
-            endPos = new Vector3(player.localPosition.x, x, -20);
+            float endPosY = RaceConfigManager.evalEndPos[evalIndex - 1];
+            endPos = new Vector3(player.localPosition.x, endPosY, -20);
         }
         else
         {
@@ -762,10 +762,9 @@ public class RaceGameManager : MonoBehaviour
     public void ToEval()
     {
         SetFreeze(true);
-        int index = evalIndex;
         VoiceInteractEventData data = new VoiceInteractEventData();
         data.interactType = VoiceInteractType.VoiceInteractType_Answer;
-        data.pageNum = index + 1;//実質的はqustionindex
+        data.pageNum = evalIndex + 1;//実質的はqustionindex
         EventManager.instance.SendEvent(GameEvent.EnterAnswerAreaStart, new List<object>() { data });
     }
 

@@ -270,8 +270,7 @@ public class RaceRobotManager : MonoBehaviour
             if (changeMoveModeTimer > 0.5)
             {
                 changeMoveModeTimer = 0;
-                string temp = transform.localPosition.ToString();
-                PlayerPrefs.SetString(stuId.ToString() + "_pos", temp);
+                PlayerPrefs.SetString(stuId.ToString() + "_pos", transform.localPosition.ToString());
                 GetMoveMode();
             }
 
@@ -332,9 +331,9 @@ public class RaceRobotManager : MonoBehaviour
     {
         // Draws from Unity's global generator, so robots drawing in the same frame get their own
         // moves.
-        int temp = Random.Range(0, 10);
-        if (temp >= 4) temp = 3;
-        robotMoveMode = (RobotMoveMode)temp;
+        int roll = Random.Range(0, 10);
+        if (roll >= 4) roll = 3;
+        robotMoveMode = (RobotMoveMode)roll;
     }
 
     void GetEvalTime()

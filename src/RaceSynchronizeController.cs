@@ -64,7 +64,7 @@ public class RaceSynchronizeController : MonoBehaviour
             {
                 StopCoroutine(sendMesCoroutine);
             }
-            sendMesCoroutine = StartCoroutine(SendMessage());
+            sendMesCoroutine = StartCoroutine(SendFrames());
         }
     }
     
@@ -80,14 +80,14 @@ public class RaceSynchronizeController : MonoBehaviour
     void RaceFrameSynchronize(List<object> data)
     {
         irc_message_frame message = (irc_message_frame)data[0];
-        ClientMessage time =  ClientMessage.Parser.ParseFrom(message.clientMes);
+        ClientMessage clientMessage =  ClientMessage.Parser.ParseFrom(message.clientMes);
         // Sending waits until a frame from this same student arrives, meaning the earlier state
         // has come back. Only then do outgoing frames resume.
-        if (time.Sender.StuId == GameConfig.stu_id && !receiveRecoverMes) {
+        if (clientMessage.Sender.StuId == GameConfig.stu_id && !receiveRecoverMes) {
             CommonData.WriteIntoTxt($"receiveRecoverMes = true", true);
             receiveRecoverMes = true;
         }
-        RaceIRCManager.Instance.SetPlayersPos(time);
+        RaceIRCManager.Instance.SetPlayersPos(clientMessage);
     }
 
     void StopSync(List<object> data)
@@ -95,7 +95,7 @@ public class RaceSynchronizeController : MonoBehaviour
         CommonData.WriteIntoTxt("stopSync",true);
         stopSync = true;
     }
-    IEnumerator SendMessage()
+    IEnumerator SendFrames()
     {
         while (true)
         {
@@ -119,7 +119,7 @@ public class RaceSynchronizeController : MonoBehaviour
 
             messageFrame.groupId = PlayerData_BeforeClassGame.Instance.stuInfo.groupId;
             messageFrame.roomId = PlayerData_BeforeClassGame.Instance.roomId;
-            messageFrame.key = GameConfig.plan_id + 100010215.ToString() + PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
+            messageFrame.key = GameConfig.plan_id + ((int)StaticConfig.IRCEventType.IRCEventType_Frame_Synchronize).ToString() + PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
             messageFrame.msgId = frameIndex;
             MonoSinglton<IRCManager>.Instance.SendMessage(GameApiConfig.IRCFrameSyncMessageAPI, messageFrame.SaveToString());
             if (frameIndex % 15 == 0)

@@ -15,13 +15,13 @@ public class RaceUITest : MonoBehaviour
         onlineStatus.online = false;
         List<int> stuIds = new List<int>();
         stuIds.Add((RaceGameManager._instance.stuInfo.stuId));
-        foreach (var VARIABLE in RaceGameManager._instance.otherPlayersDic)
+        foreach (var playerEntry in RaceGameManager._instance.otherPlayersDic)
         {
             // Robots are skipped, so only real players besides the main player are reported
             // offline.
-            if (!RaceGameManager._instance.robotPlayersDic.ContainsKey(VARIABLE.Key))
+            if (!RaceGameManager._instance.robotPlayersDic.ContainsKey(playerEntry.Key))
             {
-                stuIds.Add(VARIABLE.Value.stuId);
+                stuIds.Add(playerEntry.Value.stuId);
             }
         }
         onlineStatus.stuIds = stuIds;
@@ -42,7 +42,7 @@ public class RaceUITest : MonoBehaviour
         ircmessage_sc_class_switch ircmessage = new ircmessage_sc_class_switch();
         // The key value is passed through exactly as the class-switch handler expects to receive
         // it.
-        ircmessage.key = "221";
+        ircmessage.key = ((int)IrcClassSwitchNativeToUnityType.beforeClassGame).ToString();
         EventManager.instance.SendEvent(GameEvent.IrcClassSwitchNativeToUnity, new List<object> { ircmessage });
     }
     

@@ -257,7 +257,7 @@ public class VoiceInteractController : MonoBehaviour
             scrollHandles.Add(handle);
             if (handle != null && handle.AssetObject != null)
             {
-                GameObject loopScrollObj = (GameObject)handle.InstantiateSync(bgObj.transform);
+                GameObject loopScrollObj = handle.InstantiateSync(bgObj.transform);
                 VoiceInteractLoopScrooll scroll = loopScrollObj?.GetComponent<VoiceInteractLoopScrooll>();
                 if (scroll != null)
                 {
@@ -384,7 +384,7 @@ public class VoiceInteractController : MonoBehaviour
         scrollHandles.Add(handle);
         if (handle != null && handle.AssetObject != null)
         {
-            GameObject loopScrollObj = (GameObject)handle.InstantiateSync(bgObj.transform);
+            GameObject loopScrollObj = handle.InstantiateSync(bgObj.transform);
             VoiceInteractLoopScrooll scroll = loopScrollObj?.GetComponent<VoiceInteractLoopScrooll>();
             if (scroll != null)
             {
@@ -428,10 +428,9 @@ public class VoiceInteractController : MonoBehaviour
         readCountDownObj.SetActive(false);
         volumeObj.SetActive(true);
         VolumeSpinePlayIdle(true);
-        var content = PlayerData_RaceThrough.Instance.topicList[currentPageNum - 1].contentHanZi;
         var recoginze = new VoiceRecoginzeData()
         {
-            content = content,
+            content = PlayerData_RaceThrough.Instance.topicList[currentPageNum - 1].contentHanZi,
             isChinese = true,
             timeOutLength = 120,
             type = 1,
@@ -644,15 +643,15 @@ public class VoiceInteractController : MonoBehaviour
     void VolumeSpinePlayIdle(bool isIdle)
     {
 
-        var speakerObj = volumeObj.GetComponent<InteractionController>();
-        var speakerHandle = speakerObj.GetComponent<SpineController.SkeletonAnimationHandle>();
+        var volumeController = volumeObj.GetComponent<InteractionController>();
+        var volumeHandle = volumeController.GetComponent<SpineController.SkeletonAnimationHandle>();
         if (isIdle)
         {
-            speakerHandle.PlayAnimationForState("idle");
+            volumeHandle.PlayAnimationForState("idle");
         }
         else
         {
-            speakerHandle.PlayAnimationForState("no-click");
+            volumeHandle.PlayAnimationForState("no-click");
         }
         CommonData.WriteIntoTxt("语音测评: VolumeSpinePlayIdle" + isIdle+" ,隐藏了倒计时！ ");
         recordProgressImg.gameObject.SetActive(false);
@@ -679,7 +678,7 @@ public class VoiceInteractController : MonoBehaviour
         message.evalIndex = currentPageNum;
         message.stuId = PlayerData_BeforeClassGame.Instance.stuInfo.stuId;
         message.roomId = PlayerData_BeforeClassGame.Instance.roomId;
-        message.type = 1000107;
+        message.type = (int)StaticConfig.IRCEventType.IRCEventType_RaceGame_EvalSucceed;
         message.score = score;
         CommonData.WriteIntoTxt("答题通过:" + message.SaveToString());
 
@@ -776,10 +775,10 @@ public class VoiceInteractController : MonoBehaviour
         // The permission request is built once on first use and then reused for every check.
         permissionBean ??= new PermissionBean()
         {
-            permissionType = 202,
+            permissionType = (int)PermissionType.Microphone,
             description = "闯关过程中需要使用麦克风，请打开麦克风权限",
             forcePermission = true,
-            actionType = 1,
+            actionType = (int)PermissionActionType.Check,
         };
         return permissionBean;
     }

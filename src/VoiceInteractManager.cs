@@ -55,7 +55,7 @@ public class VoiceInteractManager : MonoBehaviour
         
         // Type 0 is only shown when the game has not reached status 2 and at least 3 seconds
         // remain before its start time.
-        if (eventData.interactType == 0 && !canShowPreViewInteract()) return;
+        if (eventData.interactType == VoiceInteractType.VoiceInteractType_Preview && !canShowPreViewInteract()) return;
         // 遮罩
         if (rectMask != null)
         {
@@ -76,9 +76,8 @@ public class VoiceInteractManager : MonoBehaviour
                 return;
             }
             //发送语音答题缓存
-            NetCacheManager.CacheKeyType cacheKey = NetCacheManager.CacheKeyType.CacheKeyType_VoiceSubmit;
             // Cached voice submissions are flushed before the new exercise starts.
-            MonoSinglton<NetCacheManager>.Instance.SendCacheNetWithKeyType(cacheKey);
+            MonoSinglton<NetCacheManager>.Instance.SendCacheNetWithKeyType(NetCacheManager.CacheKeyType.CacheKeyType_VoiceSubmit);
             //赋值语音答题类型
             RaceConfigManager.currentAnswerPanelType = (int)eventData.interactType;
             voiceInteractController.LoadVoiceInteractUI(eventData);
