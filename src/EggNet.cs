@@ -61,7 +61,7 @@ public static class EggNet
         ballsaccelerated_cs lockerinfo_Cs = new ballsaccelerated_cs
         {
             ball_id = ball_id,
-            resource_id=1000002,
+            resource_id=GameConfig.energyResourcesID,
             stu_id = GameConfig.stu_id,
             action_num = action_num
         };

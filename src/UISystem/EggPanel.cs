@@ -259,8 +259,8 @@ namespace UISystem
         {
             // 40 energy per accelerate step and 50 fragments per compound. These must match
             // CheckLocalAccelerate and CheckCombinedEnable.
-            accelerateBtnText.text = String.Format("x{0}", 40);
-            combinedBtnText.text = String.Format("x{0}", 50);
+            accelerateBtnText.text = String.Format("x{0}", accelerateNeed);
+            combinedBtnText.text = String.Format("x{0}", eggCompoundNeed);
             EggBackpack curData = null;
             // With nothing selected, the hatching egg becomes the default.
             if (!ingEggData.isEmpty && selectedEggID == -1)
@@ -592,7 +592,7 @@ namespace UISystem
             // Each step costs 40, and 40 must remain after the cached steps. For example, energy
             // 130 with 2 cached leaves 50, so a third step is allowed; with 3 cached it leaves 10,
             // so it stops.
-            if (PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Energy) - cacheAcclerateNum * 40 < 40)
+            if (PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Energy) - cacheAcclerateNum * accelerateNeed < accelerateNeed)
             {
                 TipsPanel.Instance.ShowTips("能量不足");
                 AutoFrozenAcclerateClick();
@@ -679,7 +679,7 @@ namespace UISystem
             }
 
             //蛋 孵化
-            PetCultivateNet.Onboardingreport_cs(new int[1] { 9 });
+            PetCultivateNet.Onboardingreport_cs(new int[1] { (int)Guide.EggIncubate });
             // The onboarding step is reported before the incubate request.
             EggNet.BallsIncubate_cs(selectedEggID);
         }
@@ -702,7 +702,7 @@ namespace UISystem
         private void OnClickCombinedBtn()
         {
             MonoSinglton<AudioManager>.Instance.PlayCommonAudio("btn_click");
-            PetCultivateNet.Onboardingreport_cs(new int[1] { 8 });
+            PetCultivateNet.Onboardingreport_cs(new int[1] { (int)Guide.EggCompound });
 
             if (CheckCombinedEnable())
             {
@@ -731,7 +731,7 @@ namespace UISystem
 
         public static bool CheckCombinedEnable()
         {
-            return PlayerData.Instance.GetResCountByType(Unity_ResourcesType.PetEggPiece) >= 50;
+            return PlayerData.Instance.GetResCountByType(Unity_ResourcesType.PetEggPiece) >= eggCompoundNeed;
         }
 
         /// <summary>

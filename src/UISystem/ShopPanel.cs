@@ -131,7 +131,7 @@ namespace UISystem
         void setDefaultStage(int curPetShowStageResId, int curPetShowLightResId)
         {
             //优先当前已经选择的
-            if (curSelectStageId == curPetShowStageResId || PlayerData.Instance.isInProBackPack(curSelectStageId) || curSelectStageId == 4000005)
+            if (curSelectStageId == curPetShowStageResId || PlayerData.Instance.isInProBackPack(curSelectStageId) || curSelectStageId == GameConfig.defaultStageID)
             {
                 RefreshSelected(curSelectStageId);
                 return;
@@ -239,7 +239,7 @@ namespace UISystem
                 {
                     bool notInBag = !PlayerData.Instance.isInProBackPack(selectedID);
                     // The default stage is never sold, so it always gets save.
-                    if (selectedID == 4000005)
+                    if (selectedID == GameConfig.defaultStageID)
                     {
                         notInBag = false;
                     }
@@ -540,7 +540,7 @@ namespace UISystem
                 PlayerData.Instance.isInProBackPack(curSelectStageId))
                 ||
                 (curPetShowStageResId != curSelectStageId &&
-                curSelectStageId == 4000005)
+                curSelectStageId == GameConfig.defaultStageID)
                 )
             {
                 shouldShowBackTips_S = true;
@@ -633,13 +633,13 @@ namespace UISystem
         {
             // Default stage comes first at index 0; a worn stage shown on the pet is inserted at
             // index 1 right after it.
-            var conf = ResourcesConfCfg.GetData(4000005);
+            var conf = ResourcesConfCfg.GetData(GameConfig.defaultStageID);
             if (conf == null)
             {
                 return;
             }
 
-            if (cacheShopResourList.Contains(4000005))
+            if (cacheShopResourList.Contains(GameConfig.defaultStageID))
             {
                 return;
             }
@@ -648,7 +648,7 @@ namespace UISystem
             stageList.Insert(0, cacheData);
 
             //标记已添加
-            cacheShopResourList.Add(4000005);
+            cacheShopResourList.Add(GameConfig.defaultStageID);
         }
         /// <summary>
         /// 添加 伙伴穿戴中的商品

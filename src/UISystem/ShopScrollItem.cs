@@ -103,7 +103,7 @@ namespace UISystem
                 var isInUse = PlayerData.Instance.isInPetBackPack(pb, data.conf.Id) | isNullSelectLight;
                 // The default stage counts as owned even though it is not in the backpack, so no
                 // price is shown for it.
-                var isOldStage = (data.conf.Id == 4000005);
+                var isOldStage = (data.conf.Id == GameConfig.defaultStageID);
                 var isOwn = PlayerData.Instance.isInProBackPack(data.conf.Id) | isOldStage;
 
                 inUse.SetActive(isInUse);

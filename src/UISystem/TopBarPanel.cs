@@ -92,7 +92,7 @@ namespace UISystem
             MonoSinglton<LogManager>.Instance.SendPetLog(LogManager.LogType.LogType_Click, logData_);
 
             //装扮数系统
-            PetCultivateNet.Onboardingreport_cs(new int[] { 6 });
+            PetCultivateNet.Onboardingreport_cs(new int[] { (int)GameConfig.Guide.DressUp });
 
             // Builds the in-use pet model before switching into Shop mode.
             var pet = PlayerData.Instance.GetInUsePet();
@@ -183,7 +183,7 @@ namespace UISystem
                 var studyCoin_ = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin);
                 // Each feed costs 10 study coins per unit; feeding 3 shows coins reduced by 30 and
                 // fruit reduced by 3.
-                studyCoin_ -= feedCount * 10;
+                studyCoin_ -= feedCount * GameConfig.foodNeedStudyCoin;
                 studyCoin.SetValue(Math.Min(studyCoin_, maxValue));
             }
             else if (type == 2)
@@ -192,7 +192,7 @@ namespace UISystem
                 var energy_ = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Energy);
                 // Energy feeding costs 40 per unit; feedCount 2 with 100 energy shows 20. Nothing
                 // stops the result going below zero.
-                energy_ -= feedCount * 40;
+                energy_ -= feedCount * GameConfig.accelerateNeed;
                 energy.SetValue(Math.Min(energy_, maxValue));
             }
         }
