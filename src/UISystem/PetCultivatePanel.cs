@@ -230,17 +230,17 @@ namespace UISystem
             var pet = PlayerData.Instance.GetPetWithPetId(curPetID, out var find);
             // Experience ceilings for the level bands: up to Lv.20, up to Lv.40, and above Lv.40.
             // Feeding is refused once the cached total would pass the ceiling of the current band.
-            var maxExp = 40590;
+            var maxExp = GameConfig.beginLevelMaxTotalExp;
             var maxLevel = -1;
-            if (pet.level <= 20)
+            if (pet.level <= GameConfig.secondStageLevel)
             {
-                maxExp = 10300;
-                maxLevel = 20;
+                maxExp = GameConfig.beginSecondStageTotalExp;
+                maxLevel = GameConfig.secondStageLevel;
             }
-            else if (pet.level <= 40)
+            else if (pet.level <= GameConfig.thirdStageLevel)
             {
-                maxExp = 28325;
-                maxLevel = 40;
+                maxExp = GameConfig.beginThirdStageTotalExp;
+                maxLevel = GameConfig.thirdStageLevel;
             }
             var curMaxExp = 0;
             if (pet.level > 1)
@@ -250,10 +250,10 @@ namespace UISystem
             // Cumulative experience as a whole: the total needed to reach the current level, plus
             // the pet's progress, plus 40 per cached fruit. For example, at Lv.3 with 20 exp and 2
             // cached fruit, this is TotalExp(2) + 20 + 80.
-            var curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * 40);
+            var curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
             // At Lv.50 the pet cannot be fed further, so the click is frozen instead of caching
             // another fruit.
-            if (curCurExp >= maxExp && pet.level == 50)
+            if (curCurExp >= maxExp && pet.level == GameConfig.maxPetLevel)
             {
                 TipsPanel.Instance.ShowTips("等级已满");
                 AutoFrozenClick();
@@ -271,7 +271,7 @@ namespace UISystem
             // The fruit is only added to the cache here, after every refusal check has passed.
             // Nothing is sent to the server until the pointer is released.
             cacheFoodFruit++;
-            curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * 40);
+            curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
             // While the button is held, the next cached feed is allowed no sooner than 0.2s from
             // now.
             feedingNextTime = Time.realtimeSinceStartup + feedingInterval;
@@ -327,8 +327,8 @@ namespace UISystem
         /// </summary>
         private bool CheckFeed(out bool fruit, out bool studyCoin)
         {
-            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) >= 1;
-            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) >= 10;
+            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) >= GameConfig.foodNeedFruit;
+            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) >= GameConfig.foodNeedStudyCoin;
             return fruit && studyCoin;
         }
         
@@ -339,8 +339,8 @@ namespace UISystem
         /// </summary>
         private bool CheckCacheFeed(out bool fruit, out bool studyCoin)
         {
-            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) - cacheFoodFruit >= 1;
-            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) - cacheFoodFruit * 10 >= 10;
+            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) - cacheFoodFruit >= GameConfig.foodNeedFruit;
+            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) - cacheFoodFruit * GameConfig.foodNeedStudyCoin >= GameConfig.foodNeedStudyCoin;
             return fruit && studyCoin;
         }
 
@@ -358,7 +358,7 @@ namespace UISystem
             }
 
             // This reports guide step 5 on every press, even when the feed is then refused.
-            PetCultivateNet.Onboardingreport_cs(new int[] { 5 });
+            PetCultivateNet.Onboardingreport_cs(new int[] { (int)GameConfig.Guide.Feed });
 
             // A fresh press starts a new batch. The cached fruit and predicted level-ups from any
             // earlier press are discarded before the first feed is cached.
@@ -543,11 +543,11 @@ namespace UISystem
                 var maxid = StaticConfig.ResourcesConfCfg.GetData(ResourcesConfCfg.GetData(curPetResourcesID).Unity_stageID).Unity_stageDiamond_ID;
                 var ownDiamondCount = PlayerData.Instance.GetResourcesIDCount(maxid);
                 // This only checks level and gem count. stage_level is not consulted here.
-                if (pet.level == 20 && ownDiamondCount >= 2)
+                if (pet.level == GameConfig.secondStageLevel && ownDiamondCount >= GameConfig.secondStageCostDiamond)
                 {
                     return true;
                 }
-                if (pet.level == 40 && ownDiamondCount >= 3)
+                if (pet.level == GameConfig.thirdStageLevel && ownDiamondCount >= GameConfig.thirdStageCostDiamond)
                 {
                     return true;
                 }
@@ -717,7 +717,7 @@ namespace UISystem
         void RefreshRightInfo(PetBackpack pet, bool zhihui)
         {
             var petData = pet;
-            bool showStage = null != petData && ((petData.level == 20 && petData.stage_level != 1) || (petData.level == 40 && petData.stage_level != 2));
+            bool showStage = null != petData && ((petData.level == GameConfig.secondStageLevel && petData.stage_level != 1) || (petData.level == GameConfig.thirdStageLevel && petData.stage_level != 2));
             foodCoinBtn.gameObject.SetActive(!showStage);
             stageBtn.gameObject.SetActive(showStage);
 
@@ -829,13 +829,13 @@ namespace UISystem
                 var selectLevelCfg = StaticConfig.PetLevelCfg.GetData(selectPetPackData.level);
                 curStageLevel = selectPetPackData.stage_level;
                 var showStage =
-                    null != selectPetPackData && ((selectPetPackData.level == 20 && selectPetPackData.stage_level != 1) || (selectPetPackData.level == 40 && selectPetPackData.stage_level != 2));
+                    null != selectPetPackData && ((selectPetPackData.level == GameConfig.secondStageLevel && selectPetPackData.stage_level != 1) || (selectPetPackData.level == GameConfig.thirdStageLevel && selectPetPackData.stage_level != 2));
                 // A full level or a pending evolution pins the bar at 100%. The text shows "等级已满"
                 // for a full level and "待进阶" for a pending evolution.
-                if (selectPetPackData.level >= 50 || showStage)
+                if (selectPetPackData.level >= GameConfig.maxPetLevel || showStage)
                 {
                     setProgress(1);
-                    if (selectPetPackData.level >= 50)
+                    if (selectPetPackData.level >= GameConfig.maxPetLevel)
                     {
                         expText.text ="等级已满";
                     }
@@ -939,13 +939,13 @@ namespace UISystem
             needDiamond = -1;
             if (stageLevel == 1)
             {
-                lv = 20;
-                needDiamond = 2;
+                lv = GameConfig.secondStageLevel;
+                needDiamond = GameConfig.secondStageCostDiamond;
             }
             else if (stageLevel >= 2)
             {
-                lv = 40;
-                needDiamond = 3;
+                lv = GameConfig.thirdStageLevel;
+                needDiamond = GameConfig.thirdStageCostDiamond;
             }
         }
         
@@ -1040,8 +1040,8 @@ namespace UISystem
 
         private void SetPanel()
         {
-            foodFruitText.text = string.Format("x{0}", 1);
-            foodCoinText.text = string.Format("x{0}", 10);
+            foodFruitText.text = string.Format("x{0}", GameConfig.foodNeedFruit);
+            foodCoinText.text = string.Format("x{0}", GameConfig.foodNeedStudyCoin);
         }
 
         /// <summary>
