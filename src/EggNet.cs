@@ -58,14 +58,14 @@ public static class EggNet
     {
         // The resource id here is fixed, so every speed-up spends the same resource type, which
         // matches the energy count refreshed from remain_energy below.
-        ballsaccelerated_cs lockerinfo_Cs = new ballsaccelerated_cs
+        ballsaccelerated_cs ballsaccelerated_Cs = new ballsaccelerated_cs
         {
             ball_id = ball_id,
             resource_id=GameConfig.energyResourcesID,
             stu_id = GameConfig.stu_id,
             action_num = action_num
         };
-        string requestStringData = lockerinfo_Cs.SaveToString();
+        string requestStringData = ballsaccelerated_Cs.SaveToString();
         UnityEngine.Debug.Log("宠物蛋加速孵化 cs " + requestStringData);
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/balls/accelerated", requestStringData, (sc) =>
         {
@@ -92,12 +92,12 @@ public static class EggNet
     public static void EggBreak_cs(int egg_id, Action<string> scCallBack=null)
     {
         eggBreakID = egg_id;
-        eggbreak_cs lockerinfo_Cs = new eggbreak_cs
+        eggbreak_cs eggbreak_Cs = new eggbreak_cs
         {
             egg_id = egg_id,
             stu_id = GameConfig.stu_id
         };
-        string requestStringData = lockerinfo_Cs.SaveToString();
+        string requestStringData = eggbreak_Cs.SaveToString();
         UnityEngine.Debug.Log("宠物蛋孵化宠物 cs " + requestStringData);
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/user/egg/break", requestStringData, (sc) =>
         {

@@ -46,7 +46,7 @@ public static class PetCultivateNet
     {
         // Requests every backpack section at once, so UpdateBackpack receives props, eggs, pets
         // and skins together.
-        backpack_cs getPackIinfo_Cs = new backpack_cs
+        backpack_cs backpack_Cs = new backpack_cs
         {
             stu_id = GameConfig.stu_id,
             need_prop = true,
@@ -55,14 +55,14 @@ public static class PetCultivateNet
             need_skin = true
         };
 
-        string requestStringData = getPackIinfo_Cs.SaveToString();
+        string requestStringData = backpack_Cs.SaveToString();
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/user/backpack/get", requestStringData, (sc) =>
         {
-            backpack_sc getPackIinfo_Sc = backpack_sc.CreateFromJSON(sc);
-            MonoSinglton<NetManager>.Instance.ProcessSC(getPackIinfo_Sc, getPackIinfo_Sc.stat, getPackIinfo_Sc.code, getPackIinfo_Sc.msg,
+            backpack_sc backpack_Sc = backpack_sc.CreateFromJSON(sc);
+            MonoSinglton<NetManager>.Instance.ProcessSC(backpack_Sc, backpack_Sc.stat, backpack_Sc.code, backpack_Sc.msg,
                 (a) =>
                 {
-                    PlayerData.Instance.UpdateBackpack(getPackIinfo_Sc);
+                    PlayerData.Instance.UpdateBackpack(backpack_Sc);
                     // Tells the native side the scene loaded with "1" on success and "0" on
                     // failure.
                     NativeManager.SceneLoaded("1");
@@ -89,7 +89,7 @@ public static class PetCultivateNet
     /// </summary>
     public static void Backtestpack_cs(Action<string> scCallBack = null)
     {
-        backpack_cs getPackIinfo_Cs = new backpack_cs
+        backpack_cs backpack_Cs = new backpack_cs
         {
             stu_id = GameConfig.stu_id,
             need_prop = true,
@@ -98,14 +98,14 @@ public static class PetCultivateNet
             need_skin = true
         };
 
-        string requestStringData = getPackIinfo_Cs.SaveToString();
+        string requestStringData = backpack_Cs.SaveToString();
         MonoSinglton<NetManager>.Instance.SendServerMessage("/test/v1/user/backpack/get", requestStringData, (sc) =>
         {
-            backpack_sc getPackIinfo_Sc = backpack_sc.CreateFromJSON(sc);
-            MonoSinglton<NetManager>.Instance.ProcessSC(getPackIinfo_Sc, getPackIinfo_Sc.stat, getPackIinfo_Sc.code, getPackIinfo_Sc.msg,
+            backpack_sc backpack_Sc = backpack_sc.CreateFromJSON(sc);
+            MonoSinglton<NetManager>.Instance.ProcessSC(backpack_Sc, backpack_Sc.stat, backpack_Sc.code, backpack_Sc.msg,
                 (a) =>
                 {
-                    PlayerData.Instance.UpdateBackpack(getPackIinfo_Sc);
+                    PlayerData.Instance.UpdateBackpack(backpack_Sc);
                 }, (failMes) =>
                 {
                    
@@ -143,17 +143,17 @@ public static class PetCultivateNet
         string requestStringData = petattribute_cs.SaveToString();
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/pet/attribute", requestStringData, (sc) =>
         {
-            petattribute_sc eggbreak_Sc = petattribute_sc.CreateFromJSON(sc);
-            MonoSinglton<NetManager>.Instance.ProcessSC(eggbreak_Sc, eggbreak_Sc.stat, eggbreak_Sc.code, eggbreak_Sc.msg,
+            petattribute_sc petattribute_Sc = petattribute_sc.CreateFromJSON(sc);
+            MonoSinglton<NetManager>.Instance.ProcessSC(petattribute_Sc, petattribute_Sc.stat, petattribute_Sc.code, petattribute_Sc.msg,
                 (a) =>
                 {
                     // The callback value is 1 for a level up (this wins even when evolving), 2 for
                     // an evolve without a level up, 0 for a plain feed, and -1 on failure with
                     // null data.
                     int value = 0;
-                    if (eggbreak_Sc.data.is_upgrade == 1) // 升级
+                    if (petattribute_Sc.data.is_upgrade == 1) // 升级
                     {
-                        EventManager.instance.SendEvent(GameEvent.PetLevelUP, new List<object> { eggbreak_Sc.data });
+                        EventManager.instance.SendEvent(GameEvent.PetLevelUP, new List<object> { petattribute_Sc.data });
                         value = 1;
                     }
                     else if (isUpStage)// 进阶
@@ -167,10 +167,10 @@ public static class PetCultivateNet
                         MonoSinglton<LogManager>.Instance.SendPetLog(LogManager.LogType.LogType_Click,chick_log);
                     }
                     
-                    scCallBack?.Invoke(value, eggbreak_Sc.data);
+                    scCallBack?.Invoke(value, petattribute_Sc.data);
                 }, (failMes) =>
                 {
-                    TipsPanel.Instance.ShowTips(eggbreak_Sc.msg, 1);
+                    TipsPanel.Instance.ShowTips(petattribute_Sc.msg, 1);
                     if (isUpStage)
                     {
                         LogInfo chick_log = new LogInfo();
@@ -190,18 +190,18 @@ public static class PetCultivateNet
     /// </summary>
     public static void PetShow_cs(int pet_id)
     {
-        petshow_cs shutdown_Cs = new petshow_cs
+        petshow_cs petshow_Cs = new petshow_cs
         {
             stu_id = GameConfig.stu_id,//学生id
             pet_id = pet_id,
             status = 1,//0-取消展示；1-展示
         };
-        string requestStringData = shutdown_Cs.SaveToString();
+        string requestStringData = petshow_Cs.SaveToString();
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/pet/show", requestStringData, (sc) =>
         {
-            petshow_sc shutdown_Sc = petshow_sc.CreateFromJSON(sc);
+            petshow_sc petshow_Sc = petshow_sc.CreateFromJSON(sc);
             // The success tip is shown only once ProcessSC has accepted the reply.
-            MonoSinglton<NetManager>.Instance.ProcessSC(shutdown_Sc, shutdown_Sc.stat, shutdown_Sc.code, shutdown_Sc.msg, (a) =>
+            MonoSinglton<NetManager>.Instance.ProcessSC(petshow_Sc, petshow_Sc.stat, petshow_Sc.code, petshow_Sc.msg, (a) =>
             {
                 TipsPanel.Instance.ShowTips("展示成功", 1);
                 Backpack_cs(null);
@@ -238,11 +238,11 @@ public static class PetCultivateNet
     /// </summary>
     public static void Onboardingget_cs()
     {
-        onboardingget_cs lockerinfo_Cs = new onboardingget_cs()
+        onboardingget_cs onboardingget_Cs = new onboardingget_cs()
         {
             stu_id = GameConfig.stu_id
         };
-        string requestStringData = lockerinfo_Cs.SaveToString();
+        string requestStringData = onboardingget_Cs.SaveToString();
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/user/onboarding/get", requestStringData, (sc) =>
         {
             // Replaces the whole unfinished-step list, which Onboardingreport_cs filters against.
@@ -258,24 +258,24 @@ public static class PetCultivateNet
     /// <param name="id">传入的id值，一次上报多个</param>
     public static void Onboardingreport_cs(params int[] id)
     {
-        onboardingreport_cs news = new onboardingreport_cs();
-        news.stu_id = GameConfig.stu_id;
-        news.onboarding_steps = new System.Collections.Generic.List<int>();
+        onboardingreport_cs onboardingreport_Cs = new onboardingreport_cs();
+        onboardingreport_Cs.stu_id = GameConfig.stu_id;
+        onboardingreport_Cs.onboarding_steps = new System.Collections.Generic.List<int>();
         // Only ids still listed as unfinished are sent; if none remain, no request is made.
         // GuideDataManager.guideList must be loaded first, because Contains is called on it.
         for (int i = 0; i < id.Length; i++)
         {
             if (GuideDataManager.guideList.Contains(id[i]))
             {
-                news.onboarding_steps.Add(id[i]);
+                onboardingreport_Cs.onboarding_steps.Add(id[i]);
             }
 
         }
-        if (news.onboarding_steps.Count == 0)
+        if (onboardingreport_Cs.onboarding_steps.Count == 0)
         {
             return;
         }
-        string requestStringData = news.SaveToString();
+        string requestStringData = onboardingreport_Cs.SaveToString();
         MonoSinglton<NetManager>.Instance.SendServerMessage("/v1/user/onboarding/report", requestStringData, (sc) =>
         {
             // Refetching afterwards removes the reported steps from the local list.
