@@ -69,9 +69,9 @@ public static class ShopNet
     }
 
     /// <summary>
-    /// Despite the name, this calls the unload endpoint to take gear off a pet.
+    /// Calls the unload endpoint to take gear off a pet.
     /// </summary>
-    public static void UploadEquip_cs(int pet_id, int equip_type)
+    public static void UnloadEquip_cs(int pet_id, int equip_type)
     {
         equipunload_cs equipunload_Cs = new equipunload_cs
         {

@@ -312,7 +312,7 @@ namespace UISystem
             var curPetBackpack = PlayerData.Instance.GetInUsePet();
             if (IsNullLight(selectedID))
             {
-                ShopNet.UploadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
+                ShopNet.UnloadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
             }
             else
             {
@@ -342,7 +342,7 @@ namespace UISystem
                 PetCultivateNet.AttributeEquip_cs(curPetBackpack.pet_id, resource_infoList);
                 if (IsNullLight(curSelectLightId))
                 {
-                    ShopNet.UploadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
+                    ShopNet.UnloadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
                 }
             }
         }
