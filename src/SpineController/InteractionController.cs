@@ -155,15 +155,15 @@ namespace SpineController
         /// </summary>
         public void PlayeAnim(AnimType animType, bool once = false, System.Action action = null)
         {
-            string names = null;
+            string stateName = null;
             float durationTime = 0;
             switch (animType)
             {
                 case AnimType.idle:
-                    names = idle;
+                    stateName = idle;
                     break;
                 case AnimType.shengji:
-                    names = shengji;
+                    stateName = shengji;
                     if (showBigEffect)
                     {
                         durationTime = CharacterManager.Instance.effectCtrl.GetPetEffectDuration(EffectType.shengjida);
@@ -176,7 +176,7 @@ namespace SpineController
                     }
                     break;
                 case AnimType.weishi:
-                    names = weishi;
+                    stateName = weishi;
                     if (showBigEffect)
                     {
                         durationTime = CharacterManager.Instance.effectCtrl.GetPetEffectDuration(EffectType.weishida);
@@ -189,13 +189,13 @@ namespace SpineController
                     }
                     break;
                 case AnimType.zhuangban:
-                    names = zhuangban;
+                    stateName = zhuangban;
                     break;
                 case AnimType.zhihui:
-                    names = zhihui;
+                    stateName = zhihui;
                     break;
                 case AnimType.jinjie:
-                    names =  "idle";
+                    stateName =  "idle";
                     if (showBigEffect)
                     {
                         durationTime = CharacterManager.Instance.effectCtrl.GetPetEffectDuration(EffectType.jinjieda);
@@ -212,13 +212,13 @@ namespace SpineController
                 default:
                     break;
             }
-            // For jinjie, the callback waits for dianji2 to finish. The durationTime and names
+            // For jinjie, the callback waits for dianji2 to finish. The durationTime and stateName
             // values set above are not used on this path.
             if (animType == AnimType.jinjie)
             {
                 var animation = skeletonAnimationHandle.GetAnimationForState("dianji2");
                 skeletonAnimationHandle.PlayOneShot(animation, 0, false);
-                StartCoroutine(playJinJIeAudio());
+                StartCoroutine(PlayJinjieAudio());
                 // Unlike GetPetEffectDuration there is no null check, so the dianji2 state must
                 // exist on this skeleton.
                 float time = animation.animation.Animation.Duration;
@@ -234,12 +234,12 @@ namespace SpineController
                 });
                 if (once == true)
                 {
-                    var animation = skeletonAnimationHandle.GetAnimationForState(names);
+                    var animation = skeletonAnimationHandle.GetAnimationForState(stateName);
                     skeletonAnimationHandle.PlayOneShot(animation, 0);
                 }
                 else
                 {
-                    skeletonAnimationHandle.PlayAnimationForState(names);
+                    skeletonAnimationHandle.PlayAnimationForState(stateName);
                 }
             }
         }
@@ -250,44 +250,44 @@ namespace SpineController
         public void PlayeBoatAnim(AnimType_Boat animType, bool once = false, System.Action action = null)
         {
 
-            string names = null;
+            string stateName = null;
             switch (animType)
             {
                 case AnimType_Boat.idle:
-                    names = "idle";
+                    stateName = "idle";
                     break;
                 case AnimType_Boat.left_paddling:
-                    names = "left-paddling";
+                    stateName = "left-paddling";
                     break;
                 case AnimType_Boat.paddling:
-                    names = "paddling";
+                    stateName = "paddling";
                     break;
                 case AnimType_Boat.right_paddling:
-                    names = "right-paddling";
+                    stateName = "right-paddling";
                     break;
                 case AnimType_Boat.speed_up_L1_loop:
-                    names = "speed-up-L1-loop";
+                    stateName = "speed-up-L1-loop";
                     break;
                 case AnimType_Boat.speed_up_L1:
-                    names = "speed-up-L1";
+                    stateName = "speed-up-L1";
                     break;
                 case AnimType_Boat.speed_up_L2_loop:
-                    names = "speed-up-L2-loop";
+                    stateName = "speed-up-L2-loop";
                     break;
                 case AnimType_Boat.speed_up_L2:
-                    names = "speed-up-L2";
+                    stateName = "speed-up-L2";
                     break;
                 default:
                     break;
             }
             if (once == true)
             {
-                var animation = skeletonAnimationHandle.GetAnimationForState(names);
+                var animation = skeletonAnimationHandle.GetAnimationForState(stateName);
                 skeletonAnimationHandle.PlayOneShot(animation, 0);
             }
             else
             {
-                skeletonAnimationHandle.PlayAnimationForState(names);
+                skeletonAnimationHandle.PlayAnimationForState(stateName);
             }
         }
 
@@ -318,7 +318,7 @@ namespace SpineController
         /// Waits for the YooAsset load. The as cast leaves clip null if the asset is missing or not
         /// an AudioClip. The handle is released once the clip is handed to the audio manager.
         /// </summary>
-        IEnumerator<object> playJinJIeAudio()
+        IEnumerator<object> PlayJinjieAudio()
         {
             AssetOperationHandle handle = GameConfig.package.LoadAssetAsync<AudioClip>("jinjie");
             yield return  handle;
