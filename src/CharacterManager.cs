@@ -414,10 +414,10 @@ public class CharacterManager : MonoSinglton<CharacterManager>
         eggTipsText.text = notEggTips;
     }
 
-    public void CreateEgg(Sprite background_color_id, Sprite arabesques_id, PlayerData.EggState eggState)
+    public void CreateEgg(Sprite backgroundSprite, Sprite arabesquesSprite, PlayerData.EggState eggState)
     {
-        background_color.sprite = background_color_id;
-        arabesques.sprite = arabesques_id;
+        background_color.sprite = backgroundSprite;
+        arabesques.sprite = arabesquesSprite;
         // The waiting animation shows only for Hatchable eggs.
         eggWaitToOpen.gameObject.SetActive(eggState == PlayerData.EggState.Hatchable);
     }
@@ -430,8 +430,8 @@ public class CharacterManager : MonoSinglton<CharacterManager>
     {
         eggWaitToOpen.gameObject.SetActive(false);
         eggOpen.gameObject.SetActive(true);
-        var audioData = eggOpen.PlayAnimationForState("open", 0, true);
-        DOTween.Sequence().SetDelay(audioData.animation.Animation.Duration).AppendCallback(() =>
+        var openState = eggOpen.PlayAnimationForState("open", 0, true);
+        DOTween.Sequence().SetDelay(openState.animation.Animation.Duration).AppendCallback(() =>
         {
             eggOpen.gameObject.SetActive(false);
             action?.Invoke();

@@ -214,9 +214,9 @@ namespace UISystem
                     progressInfoText.text = "孵化中";
                     // Leftover hours count as one more day. For example, condition 5, hatch_day 2,
                     // hour 3 gives 5 - 3 = 2, so progress is 0.4.
-                    int accelerModel = eggData.hatch_hour > 0 ? 1 : 0;
-                    int leftD = eggData.hatch_condition_day - (eggData.hatch_day + accelerModel);
-                    setProgress((float)leftD / eggData.hatch_condition_day);
+                    int extraDay = eggData.hatch_hour > 0 ? 1 : 0;
+                    int passedDays = eggData.hatch_condition_day - (eggData.hatch_day + extraDay);
+                    setProgress((float)passedDays / eggData.hatch_condition_day);
                     progressText.text = eggData.hatch_title;
                     break;
                 case PlayerData.EggState.Hatchable:
@@ -614,9 +614,9 @@ namespace UISystem
             }
 
             // Leftover hours above 1 count as one extra step.
-            int accelerModel = curEggData.hatch_hour > 1 ? 1 : 0;
+            int extraDay = curEggData.hatch_hour > 1 ? 1 : 0;
             // Steps are capped at the remaining days plus that extra step.
-            if (cacheAcclerateNum >= curEggData.hatch_day + accelerModel)
+            if (cacheAcclerateNum >= curEggData.hatch_day + extraDay)
             {
                 TipsPanel.Instance.ShowTips("宠物蛋孵化完成");
                 progressInfoText.text = "孵化完成";
@@ -627,10 +627,10 @@ namespace UISystem
             cacheAcclerateNum++;
             acclerateNextTime = Time.realtimeSinceStartup + accleratingInterval;
             progressInfoText.text = "孵化中";
-            int leftD = curEggData.hatch_condition_day - (curEggData.hatch_day + accelerModel);
-            // For example, condition 5, hatch_day 3, hour 0 and 1 cached give leftD 2, so progress
+            int passedDays = curEggData.hatch_condition_day - (curEggData.hatch_day + extraDay);
+            // For example, condition 5, hatch_day 3, hour 0 and 1 cached give passedDays 2, so progress
             // is 3/5.
-            setProgress((float)(leftD + cacheAcclerateNum) / curEggData.hatch_condition_day);
+            setProgress((float)(passedDays + cacheAcclerateNum) / curEggData.hatch_condition_day);
             if (cacheAcclerateNum >= curEggData.hatch_day)
             {
                 progressText.text = string.Format("剩余{0}小时", curEggData.hatch_hour);
@@ -654,7 +654,7 @@ namespace UISystem
             var flyItem = accelerateBtn.GetComponentInChildren<FlyUIItem>();
             if (flyItem != null)
             {
-                flyItem.ForceStopFlyItemSpirte();
+                flyItem.ForceStopFlyItemSprite();
             }
 
             // The button stays greyed until FrozenAcclerateClickAction re-enables it.

@@ -32,7 +32,7 @@ namespace UISystem
         private const float scaleTweenTime = .3f;
         private bool isFirstLoad;
         private Vector3 originalVec;
-        private Vector2 transformPoint;
+        private Vector2 originalPivot;
 
         /// <summary>
         /// 刷新选中状态
@@ -67,7 +67,7 @@ namespace UISystem
             if (!isFirstLoad)
             {
                 originalVec = transform.localScale;
-                transformPoint = transform.GetComponent<RectTransform>().pivot;
+                originalPivot = transform.GetComponent<RectTransform>().pivot;
                 isFirstLoad = true;
             }
 
@@ -81,7 +81,7 @@ namespace UISystem
                     { 
                         transform.localScale = new Vector3(originalVec.x * selectedScaleVal, originalVec.y * selectedScaleVal, originalVec.z);
                         // Pivot y 0 makes the item grow upward from its bottom edge.
-                        transform.GetComponent<RectTransform>().pivot = new Vector2(transformPoint.x, 0);
+                        transform.GetComponent<RectTransform>().pivot = new Vector2(originalPivot.x, 0);
                     }
                 }
                 else
@@ -89,7 +89,7 @@ namespace UISystem
                     if(this!=null)
                     {
                         transform.localScale = new Vector3(originalVec.x, originalVec.y, originalVec.z);
-                        transform.GetComponent<RectTransform>().pivot = transformPoint;
+                        transform.GetComponent<RectTransform>().pivot = originalPivot;
                     }  
                 }
             }

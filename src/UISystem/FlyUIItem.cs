@@ -80,9 +80,9 @@ namespace UISystem
             SpriteAtlas atlas = (SpriteAtlas)handle.AssetObject;
             flyItem.GetComponent<Image>().sprite = atlas.GetSprite(spritePath);
 
-            foreach (var fiteItem in flyItems)
+            foreach (var flyCopy in flyItems)
             {
-                fiteItem.GetComponent<Image>().sprite = atlas.GetSprite(spritePath);
+                flyCopy.GetComponent<Image>().sprite = atlas.GetSprite(spritePath);
             }
             handle.Release();
         }
@@ -90,38 +90,38 @@ namespace UISystem
         /// <summary>
         /// 强制结束动画飘出
         /// </summary>
-        public void ForceStopFlyItemSpirte()
+        public void ForceStopFlyItemSprite()
         {
             isClick = false;
         }
 
         void CreateFlyItem()
         {
-            GameObject inusetFlyItem = null;
+            GameObject flyCopy = null;
             for (int i = 0; i < flyItems.Count; i++)
             {
                 // An inactive copy has finished its flight and is reused before a new one is made.
                 if (!flyItems[i].activeSelf)
                 {
-                    inusetFlyItem = flyItems[i];
+                    flyCopy = flyItems[i];
                     break;
                 }
             }
-            if (inusetFlyItem == null)
+            if (flyCopy == null)
             {
                 // Copies go under the root canvas so they are not clipped by this button's layout.
-                inusetFlyItem = Instantiate(flyItem, MonoSinglton<UIManager>.Instance.canvas.transform);
-                flyItems.Add(inusetFlyItem);
+                flyCopy = Instantiate(flyItem, MonoSinglton<UIManager>.Instance.canvas.transform);
+                flyItems.Add(flyCopy);
             }
 
-            inusetFlyItem.transform.position = transform.position;
-            inusetFlyItem.gameObject.SetActive(true);
+            flyCopy.transform.position = transform.position;
+            flyCopy.gameObject.SetActive(true);
 
             // The target is read once at launch, so an icon does not follow a target that moves
             // afterwards.
-            inusetFlyItem.transform.DOMove(toPos, flyDuration).onComplete = () =>
+            flyCopy.transform.DOMove(toPos, flyDuration).onComplete = () =>
             {
-                inusetFlyItem.gameObject.SetActive(false);
+                flyCopy.gameObject.SetActive(false);
             };
         }
         private void Start()

@@ -65,7 +65,7 @@ namespace UISystem
         const float scaleTweenTime = 0.3f;
 
         Vector3 originalVec;
-        Vector2 transformPoint;
+        Vector2 originalPivot;
         bool isFirstLoad;
         /// <summary>
         /// 刷新选中状态
@@ -85,7 +85,7 @@ namespace UISystem
             if (!isFirstLoad && this != null)
             {
                 originalVec = transform.localScale;
-                transformPoint = transform.GetComponent<RectTransform>().pivot;
+                originalPivot = transform.GetComponent<RectTransform>().pivot;
                 isFirstLoad = true;
             }
 
@@ -96,7 +96,7 @@ namespace UISystem
                     transform.localScale = new Vector3(originalVec.x * selectedScaleVal, originalVec.y * selectedScaleVal, originalVec.z);
                     // The pivot y is set to 0 so the enlarged icon grows upward from its bottom
                     // edge; deselecting restores the captured pivot.
-                    transform.GetComponent<RectTransform>().pivot = new Vector2(transformPoint.x, 0);
+                    transform.GetComponent<RectTransform>().pivot = new Vector2(originalPivot.x, 0);
                 }
             }
             else
@@ -104,7 +104,7 @@ namespace UISystem
                 if (this != null)
                 {
                     transform.localScale = new Vector3(originalVec.x, originalVec.y, originalVec.z);
-                    transform.GetComponent<RectTransform>().pivot = transformPoint;
+                    transform.GetComponent<RectTransform>().pivot = originalPivot;
                 }
             }
         }

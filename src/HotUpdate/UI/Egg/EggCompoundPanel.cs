@@ -28,7 +28,7 @@ namespace HotUpdate.UI.Egg
         public Image eggArabe;  // 布冯冯蛋的装饰
         private SpriteAtlas atlas; // Unity版图集
         private AssetOperationHandle atlasHandle;
-        private Sequence sequen, sequen2;
+        private Sequence eggShowSequence, textHideSequence;
 
 		public void RefreshEggCompound(global::BeforeClassGame.Interaction.bean.EggCompoundBean eggCompoundBean)
 		{
@@ -47,15 +47,15 @@ namespace HotUpdate.UI.Egg
                 StartCoroutine(PrepareEggImage("Egg", eggCompoundBean));
                 MonoSinglton<AudioManager>.Instance.PlayCommonAudio("egg_select", 0f);
                 //延时0.4s显示蛋
-                sequen = DOTween.Sequence().SetDelay(0.4f);
-                sequen.AppendCallback(() =>
+                eggShowSequence = DOTween.Sequence().SetDelay(0.4f);
+                eggShowSequence.AppendCallback(() =>
                 {
                      Egg.SetActive(true);
                      Egg.transform.DOScale(1,  1f);
                 });
                 //延时1.3S关闭文字
-                  sequen2 = DOTween.Sequence().SetDelay(1.3f);
-                sequen2.AppendCallback(() =>
+                  textHideSequence = DOTween.Sequence().SetDelay(1.3f);
+                textHideSequence.AppendCallback(() =>
                 {
                     JingLingText.SetActive(false);
                     JingLingEggText.SetActive(false);
@@ -74,12 +74,12 @@ namespace HotUpdate.UI.Egg
                 atlas = handle.AssetObject as SpriteAtlas;
             }
             // 背景底图
-            eggShadow.sprite = AddSpriteDic(atlas, eggCompoundBean.background_color_id);
+            eggShadow.sprite = GetEggSprite(atlas, eggCompoundBean.background_color_id);
             // 装饰底图
-            eggArabe.sprite = AddSpriteDic(atlas, eggCompoundBean.arabesques_id);
+            eggArabe.sprite = GetEggSprite(atlas, eggCompoundBean.arabesques_id);
         }
 
-        private Sprite AddSpriteDic(SpriteAtlas atlas, int id){
+        private Sprite GetEggSprite(SpriteAtlas atlas, int id){
             ResourcesConfCfg _Config = ResourcesConfCfg.GetData(id);
             // ResourcesConfCfg must already be loaded; an unknown id gives a null config and
             // throws here.
@@ -123,8 +123,8 @@ namespace HotUpdate.UI.Egg
         private void OnDestroy()
         {
             // The delayed egg and text callbacks would otherwise run on the destroyed panel.
-            sequen?.Kill();
-            sequen2?.Kill();
+            eggShowSequence?.Kill();
+            textHideSequence?.Kill();
             atlasHandle?.Release();
         }
     }
