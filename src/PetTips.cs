@@ -201,8 +201,8 @@ public class PetTips : PanelBase
         petPos.transform.localScale = new Vector3(1, 1, 1);
         if (diamondConf != null)
         {
-            var atlas1 = (SpriteAtlas)GameConfig.package.LoadAssetSync<SpriteAtlas>("StageDiamond").AssetObject;
-            diamond.sprite = atlas1.GetSprite(diamondConf.Unity_stageDiamond_iconPath);
+            var atlas = (SpriteAtlas)GameConfig.package.LoadAssetSync<SpriteAtlas>("StageDiamond").AssetObject;
+            diamond.sprite = atlas.GetSprite(diamondConf.Unity_stageDiamond_iconPath);
             diamond.gameObject.SetActive(true);
             diamond.transform.localScale = new Vector3(0, 0, 0);
             stage.gameObject.SetActive(false);

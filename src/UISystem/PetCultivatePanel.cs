@@ -132,7 +132,7 @@ namespace UISystem
             }
         }
 
-        private List<PetCultivateLoopScrollData> result = new List<PetCultivateLoopScrollData>();
+        private List<PetCultivateLoopScrollData> scrollDataList = new List<PetCultivateLoopScrollData>();
         public static int curPetID
         {
             get
@@ -152,11 +152,11 @@ namespace UISystem
             scroll.MoveRight();
         }
 
-        void OnClickStage(bool bo, int index, bool localForceFressh = false)
+        void OnClickStage(bool bo, int index, bool localForceRefresh = false)
         {
             if (bo)
             {
-                if (!localForceFressh)
+                if (!localForceRefresh)
                 {
                     MonoSinglton<AudioManager>.Instance.stopPlay();
                 }
@@ -167,26 +167,26 @@ namespace UISystem
                 info.pet_id = curPetID;
                 info.resources_id = curPetResourcesID;
                 MonoSinglton<LogManager>.Instance.SendPetLog(LogManager.LogType.LogType_Click, info);
-                var bo1 = RefreshLeftInfo(curPetResourcesID, index);
+                var lockedPreview = RefreshLeftInfo(curPetResourcesID, index);
                 bool find;
                 var data = PlayerData.Instance.GetPetInPetpackWithResId(curPetResourcesID, out find);
                 if (find)
                 {
-                    RefreshRightInfo(data, bo1);
-                    CreatePet(data.pet_id, curPetResourcesID, bo1);
+                    RefreshRightInfo(data, lockedPreview);
+                    CreatePet(data.pet_id, curPetResourcesID, lockedPreview);
                 }
                 else
                 {
-                    RefreshRightInfo(null, bo1);
-                    CreatePet(-1, curPetResourcesID, bo1);
+                    RefreshRightInfo(null, lockedPreview);
+                    CreatePet(-1, curPetResourcesID, lockedPreview);
                 }
-                var select = !bo1;
+                var select = !lockedPreview;
                 if (!clickFrozing)
                     foodCoinBtn.button.interactable = select;
                 StatusUtils.isCanButtonClick(select, foodCoinButtonText);
-                stageBtn.button.interactable = !bo1;
-                StatusUtils.isCanButtonClick(!bo1, stageBtnText);
-                curFeedCoinZhiHui = bo1;
+                stageBtn.button.interactable = !lockedPreview;
+                StatusUtils.isCanButtonClick(!lockedPreview, stageBtnText);
+                curFeedCoinZhiHui = lockedPreview;
             }
         }
 
@@ -250,10 +250,10 @@ namespace UISystem
             // Cumulative experience as a whole: the total needed to reach the current level, plus
             // the pet's progress, plus 40 per cached fruit. For example, at Lv.3 with 20 exp and 2
             // cached fruit, this is TotalExp(2) + 20 + 80.
-            var curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
+            var cumulativeExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
             // At Lv.50 the pet cannot be fed further, so the click is frozen instead of caching
             // another fruit.
-            if (curCurExp >= maxExp && pet.level == GameConfig.maxPetLevel)
+            if (cumulativeExp >= maxExp && pet.level == GameConfig.maxPetLevel)
             {
                 TipsPanel.Instance.ShowTips("等级已满");
                 AutoFrozenClick();
@@ -262,7 +262,7 @@ namespace UISystem
             // At the top of a band the pet has to be evolved before it can take more experience.
             // The pet.level != maxLevel test lets the band-top level itself through, and that
             // state shows the stage button instead.
-            if (curCurExp > maxExp && maxLevel != -1 && pet.level != maxLevel)
+            if (cumulativeExp > maxExp && maxLevel != -1 && pet.level != maxLevel)
             {
                 TipsPanel.Instance.ShowTips("需要进阶");
                 AutoFrozenClick();
@@ -271,7 +271,7 @@ namespace UISystem
             // The fruit is only added to the cache here, after every refusal check has passed.
             // Nothing is sent to the server until the pointer is released.
             cacheFoodFruit++;
-            curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
+            cumulativeExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
             // While the button is held, the next cached feed is allowed no sooner than 0.2s from
             // now.
             feedingNextTime = Time.realtimeSinceStartup + feedingInterval;
@@ -279,16 +279,16 @@ namespace UISystem
             var nextLevelConfig = PetLevelCfg.GetData(pet.level + cacheUpLevel);
             // This advances at most one level per fed fruit. That holds as long as 40 exp never
             // spans more than one level's Exp.
-            if (curCurExp > nextLevelConfig.TotalExp)
+            if (cumulativeExp > nextLevelConfig.TotalExp)
             {
                 cacheUpLevel++;
                 nextLevelConfig = PetLevelCfg.GetData(pet.level + cacheUpLevel);
             }
 
             // These convert cumulative experience back into progress within the predicted level.
-            // For example, with TotalExp 500, Exp 200 and curCurExp 430, lastExp is 70 and the bar
+            // For example, with TotalExp 500, Exp 200 and cumulativeExp 430, lastExp is 70 and the bar
             // shows 130/200.
-            var lastExp = nextLevelConfig.TotalExp - curCurExp;
+            var lastExp = nextLevelConfig.TotalExp - cumulativeExp;
             var curExp = nextLevelConfig.Exp - lastExp;
             var value = (float)curExp / nextLevelConfig.Exp;
             setProgress(value);
@@ -406,7 +406,7 @@ namespace UISystem
                 MonoSinglton<LogManager>.Instance.SendPetLog(LogManager.LogType.LogType_Click, info1);
                 
                 ChangeFeedClickActionStatus(false);
-                PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, cacheFoodFruit, false, (sc, petattribute_sc_Data) =>
+                PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, cacheFoodFruit, false, (sc, attributeData) =>
                 {
                     // sc == 1 means the feed raised the level, so the level-up animation plays.
                     // Any other result plays the feeding animation.
@@ -461,7 +461,7 @@ namespace UISystem
             // re-enabled only on failure (sc == -1) or after the tips panel closes.
             stageBtn.button.interactable = false;
             UpdateGuideEnable(false);
-            PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, 1, true, (sc, petattribute_sc_Data) =>
+            PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, 1, true, (sc, attributeData) =>
             {
                 if (sc == -1)
                 {
@@ -500,15 +500,15 @@ namespace UISystem
                             // resource being found in Unity_stageIDList and not being the last
                             // entry. When it is not found, targetIndex stays 0 and stage 2 is
                             // shown.
-                            var cresid = curStageListConfig.Unity_stageIDList[targetIndex + 1];
-                            CreatePet(-1, cresid);
+                            var nextStageResId = curStageListConfig.Unity_stageIDList[targetIndex + 1];
+                            CreatePet(-1, nextStageResId);
                             MonoSinglton<CharacterManager>.Instance.curPet.PlayeAnim(SpineController.InteractionController.AnimType.idle, true,
                                 () =>
                                 {
                                     MonoSinglton<UIManager>.Instance.OpenPanel(UIManager.PanelType.PetTips, new List<object>()
                                     {
                                         "stageUp",
-                                        petattribute_sc_Data
+                                        attributeData
                                     });
 
                                     DOTween.Sequence().AppendInterval(delayPlayAudio + 2).AppendCallback(() =>
@@ -540,8 +540,8 @@ namespace UISystem
             PetBackpack pet = PlayerData.Instance.GetPetWithPetId(curPetID, out var find);
             if (find)
             {
-                var maxid = StaticConfig.ResourcesConfCfg.GetData(ResourcesConfCfg.GetData(curPetResourcesID).Unity_stageID).Unity_stageDiamond_ID;
-                var ownDiamondCount = PlayerData.Instance.GetResourcesIDCount(maxid);
+                var diamondId = StaticConfig.ResourcesConfCfg.GetData(ResourcesConfCfg.GetData(curPetResourcesID).Unity_stageID).Unity_stageDiamond_ID;
+                var ownDiamondCount = PlayerData.Instance.GetResourcesIDCount(diamondId);
                 // This only checks level and gem count. stage_level is not consulted here.
                 if (pet.level == GameConfig.secondStageLevel && ownDiamondCount >= GameConfig.secondStageCostDiamond)
                 {
@@ -571,13 +571,13 @@ namespace UISystem
             // backpack no show request is sent.
             if (petId == 0)
             {
-                var dats = PlayerData.Instance.pet_backpack;
-                if (dats.Count == 0)
+                var pets = PlayerData.Instance.pet_backpack;
+                if (pets.Count == 0)
                 {
                     return;
                 }
 
-                petId = dats[0].pet_id;
+                petId = pets[0].pet_id;
             }
             PetCultivateNet.PetShow_cs(petId);
         }
@@ -643,7 +643,7 @@ namespace UISystem
         /// </summary>
         void PrepareItemData()
         {
-            result.Clear();
+            scrollDataList.Clear();
             var pets = PlayerData.Instance.pet_backpack;
 
             if (pets == null)
@@ -672,7 +672,7 @@ namespace UISystem
                     iconAtlas = handle.AssetObject as SpriteAtlas;
                 }
                 var icon = iconAtlas.GetSprite(data.Unity_pet_iconPath);
-                result.Add(new PetCultivateLoopScrollData(icon, stage, pet.pet_id, false));
+                scrollDataList.Add(new PetCultivateLoopScrollData(icon, stage, pet.pet_id, false));
             }
         }
 
@@ -970,16 +970,16 @@ namespace UISystem
         /// </summary>
         private void OnScrollItemSelected(List<object> list)
         {
-            var type = (StaticConfig.ResourcesConfCfg)list[0];
-            if (type == null)
+            var stageListConfig = (StaticConfig.ResourcesConfCfg)list[0];
+            if (stageListConfig == null)
             {
                 return;
             }
 
-            curStageListConfig = type;
-            stageImage_1.sprite = GetStageIcon(type.Unity_stageIDList[0]);
-            stageImage_2.sprite = GetStageIcon(type.Unity_stageIDList[1]);
-            stageImage_3.sprite = GetStageIcon(type.Unity_stageIDList[2]);
+            curStageListConfig = stageListConfig;
+            stageImage_1.sprite = GetStageIcon(stageListConfig.Unity_stageIDList[0]);
+            stageImage_2.sprite = GetStageIcon(stageListConfig.Unity_stageIDList[1]);
+            stageImage_3.sprite = GetStageIcon(stageListConfig.Unity_stageIDList[2]);
 
             // If the player owns no pet in this list, the index is -1, and the branches below
             // treat it like stage 3.
@@ -1022,10 +1022,10 @@ namespace UISystem
 
         void RefreshPetInfo(List<object> list)
         {
-            var bo1 = RefreshLeftInfo(curPetResourcesID, curStageIndex);
+            var lockedPreview = RefreshLeftInfo(curPetResourcesID, curStageIndex);
             bool find;
             var data = PlayerData.Instance.GetPetInPetpackWithResId(curPetResourcesID, out find);
-            RefreshRightInfo(data, bo1);
+            RefreshRightInfo(data, lockedPreview);
         }
 
         void RefreshPetShow(List<object> list)
@@ -1062,7 +1062,7 @@ namespace UISystem
                 }
             }
             PrepareItemData();
-            scroll.RefreshList(result, 0, true);
+            scroll.RefreshList(scrollDataList, 0, true);
 
             EventManager.instance.SendEvent(GameEvent.OnSelectPetCultivateScrollItem, new List<object>() { curStageListConfig });
             if (getCurPet)

@@ -291,14 +291,14 @@ namespace UISystem
             else
             {
                 TipsPanel.Instance.ShowTips("学习币不足", 1f, false);
-                var conurse = new LogInfo()
+                var confirmLog = new LogInfo()
                 {
                     eventtype = "pet_equipment_click_confirm_purchase",
                     action = 2,
                     pet_id = PlayerData.Instance.GetInUsePet().pet_id,
                     resources_id = selectedID
                 };
-                LogManager.Instance.SendPetLog(LogManager.LogType.LogType_Click, conurse);
+                LogManager.Instance.SendPetLog(LogManager.LogType.LogType_Click, confirmLog);
             }
         }
         /// <summary>
