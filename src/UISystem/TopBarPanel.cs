@@ -67,7 +67,7 @@ namespace UISystem
                         MonoSinglton<GameManager>.Instance.SwitchGameMode(GameMode.Pet);
                         EventManager.instance.SendEvent(GameEvent.Refresh_Backpack, null);
                     };
-                    EventManager.instance.SendEvent(GameEvent.BackModeAction, new List<object> { (Action)action });
+                    EventManager.instance.SendEvent(GameEvent.BackModeAction, new List<object> { action });
                     break;
                 case GameMode.Egg:
                     Action action2 = () =>
@@ -75,7 +75,7 @@ namespace UISystem
                         SwitchTopBarMode(GameMode.Pet);
                         MonoSinglton<GameManager>.Instance.SwitchGameMode(GameMode.Pet);
                     };
-                    EventManager.instance.SendEvent(GameEvent.BackModeAction, new List<object> { (Action)action2 });
+                    EventManager.instance.SendEvent(GameEvent.BackModeAction, new List<object> { action2 });
                     break;
                 default:
                     break;
