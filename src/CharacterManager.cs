@@ -231,8 +231,7 @@ public class CharacterManager : MonoSinglton<CharacterManager>
             // current image unchanged.
             if (eq_infos[i].is_show == 1)
             {
-                var conf = StaticConfig.ResourcesConfCfg.GetData(eq_infos[i].resource_id);
-                configs.Add(conf);
+                configs.Add(StaticConfig.ResourcesConfCfg.GetData(eq_infos[i].resource_id));
             }
         }
 

@@ -221,8 +221,7 @@ namespace SpineController
                 StartCoroutine(PlayJinjieAudio());
                 // Unlike GetPetEffectDuration there is no null check, so the dianji2 state must
                 // exist on this skeleton.
-                float time = animation.animation.Animation.Duration;
-                DOTween.Sequence().SetDelay(time).AppendCallback(() =>{
+                DOTween.Sequence().SetDelay(animation.animation.Animation.Duration).AppendCallback(() =>{
                     action?.Invoke();
                 });
             }

@@ -137,8 +137,7 @@ namespace UISystem
         {
             get
             {
-                int petId = PlayerData.Instance.ResourcesID2PetID(curPetResourcesID, curStageListConfig);
-                return petId;
+                return PlayerData.Instance.ResourcesID2PetID(curPetResourcesID, curStageListConfig);
             }
         }
         private int curPetDiamond => PlayerData.Instance.GetResourcesIDCount(curStageListConfig.Unity_stageDiamond_ID);
@@ -716,8 +715,7 @@ namespace UISystem
         /// </summary>
         void RefreshRightInfo(PetBackpack pet, bool zhihui)
         {
-            var petData = pet;
-            bool showStage = null != petData && ((petData.level == GameConfig.secondStageLevel && petData.stage_level != 1) || (petData.level == GameConfig.thirdStageLevel && petData.stage_level != 2));
+            bool showStage = null != pet && ((pet.level == GameConfig.secondStageLevel && pet.stage_level != 1) || (pet.level == GameConfig.thirdStageLevel && pet.stage_level != 2));
             foodCoinBtn.gameObject.SetActive(!showStage);
             stageBtn.gameObject.SetActive(showStage);
 
@@ -777,8 +775,7 @@ namespace UISystem
             {
                 if (eqList[i].is_show == 1)
                 {
-                    ResourcesConfCfg self = StaticConfig.ResourcesConfCfg.GetData(eqList[i].resource_id);
-                    selfCfgList.Add(self);
+                    selfCfgList.Add(StaticConfig.ResourcesConfCfg.GetData(eqList[i].resource_id));
                 }
             }
 
@@ -1034,8 +1031,7 @@ namespace UISystem
 
         void OnReceiveOverTimeTip(List<object> list)
         {
-            string str = list[0] as string;
-            MonoSinglton<OnLineTimeManager>.Instance.ShowOnLineMesBox(str, this.transform);
+            MonoSinglton<OnLineTimeManager>.Instance.ShowOnLineMesBox(list[0] as string, this.transform);
         }
 
         private void SetPanel()
@@ -1117,8 +1113,7 @@ namespace UISystem
             yield return new WaitForEndOfFrame();
             PetCultivateNet.Resource_cs(sc =>
             {
-                var d = PlayerData.Instance.resourceDownDict(sc.resource_info);
-                StartCoroutine(DownloadUtils.downloadAllImg(d, this));
+                StartCoroutine(DownloadUtils.downloadAllImg(PlayerData.Instance.resourceDownDict(sc.resource_info), this));
             });
         }
 

@@ -644,8 +644,7 @@ namespace UISystem
                 return;
             }
 
-            var cacheData = new ShopLoopScrollData(conf);
-            stageList.Insert(0, cacheData);
+            stageList.Insert(0, new ShopLoopScrollData(conf));
 
             //标记已添加
             cacheShopResourList.Add(GameConfig.defaultStageID);
