@@ -195,7 +195,7 @@ namespace SpineController
                     stateName = zhihui;
                     break;
                 case AnimType.jinjie:
-                    stateName =  "idle";
+                    stateName = jinjie;
                     if (showBigEffect)
                     {
                         durationTime = CharacterManager.Instance.effectCtrl.GetPetEffectDuration(EffectType.jinjieda);
