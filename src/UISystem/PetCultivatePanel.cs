@@ -132,13 +132,12 @@ namespace UISystem
             }
         }
 
-        private List<PetCultivateLoopScrollData> result = new List<PetCultivateLoopScrollData>();
+        private List<PetCultivateLoopScrollData> scrollDataList = new List<PetCultivateLoopScrollData>();
         public static int curPetID
         {
             get
             {
-                int petId = PlayerData.Instance.ResourcesID2PetID(curPetResourcesID, curStageListConfig);
-                return petId;
+                return PlayerData.Instance.ResourcesID2PetID(curPetResourcesID, curStageListConfig);
             }
         }
         private int curPetDiamond => PlayerData.Instance.GetResourcesIDCount(curStageListConfig.Unity_stageDiamond_ID);
@@ -152,11 +151,11 @@ namespace UISystem
             scroll.MoveRight();
         }
 
-        void OnClickStage(bool bo, int index, bool localForceFressh = false)
+        void OnClickStage(bool bo, int index, bool localForceRefresh = false)
         {
             if (bo)
             {
-                if (!localForceFressh)
+                if (!localForceRefresh)
                 {
                     MonoSinglton<AudioManager>.Instance.stopPlay();
                 }
@@ -167,26 +166,26 @@ namespace UISystem
                 info.pet_id = curPetID;
                 info.resources_id = curPetResourcesID;
                 MonoSinglton<LogManager>.Instance.SendPetLog(LogManager.LogType.LogType_Click, info);
-                var bo1 = RefreshLeftInfo(curPetResourcesID, index);
+                var lockedPreview = RefreshLeftInfo(curPetResourcesID, index);
                 bool find;
                 var data = PlayerData.Instance.GetPetInPetpackWithResId(curPetResourcesID, out find);
                 if (find)
                 {
-                    RefreshRightInfo(data, bo1);
-                    CreatePet(data.pet_id, curPetResourcesID, bo1);
+                    RefreshRightInfo(data, lockedPreview);
+                    CreatePet(data.pet_id, curPetResourcesID, lockedPreview);
                 }
                 else
                 {
-                    RefreshRightInfo(null, bo1);
-                    CreatePet(-1, curPetResourcesID, bo1);
+                    RefreshRightInfo(null, lockedPreview);
+                    CreatePet(-1, curPetResourcesID, lockedPreview);
                 }
-                var select = !bo1;
+                var select = !lockedPreview;
                 if (!clickFrozing)
                     foodCoinBtn.button.interactable = select;
                 StatusUtils.isCanButtonClick(select, foodCoinButtonText);
-                stageBtn.button.interactable = !bo1;
-                StatusUtils.isCanButtonClick(!bo1, stageBtnText);
-                curFeedCoinZhiHui = bo1;
+                stageBtn.button.interactable = !lockedPreview;
+                StatusUtils.isCanButtonClick(!lockedPreview, stageBtnText);
+                curFeedCoinZhiHui = lockedPreview;
             }
         }
 
@@ -230,17 +229,17 @@ namespace UISystem
             var pet = PlayerData.Instance.GetPetWithPetId(curPetID, out var find);
             // Experience ceilings for the level bands: up to Lv.20, up to Lv.40, and above Lv.40.
             // Feeding is refused once the cached total would pass the ceiling of the current band.
-            var maxExp = 40590;
+            var maxExp = GameConfig.beginLevelMaxTotalExp;
             var maxLevel = -1;
-            if (pet.level <= 20)
+            if (pet.level <= GameConfig.secondStageLevel)
             {
-                maxExp = 10300;
-                maxLevel = 20;
+                maxExp = GameConfig.beginSecondStageTotalExp;
+                maxLevel = GameConfig.secondStageLevel;
             }
-            else if (pet.level <= 40)
+            else if (pet.level <= GameConfig.thirdStageLevel)
             {
-                maxExp = 28325;
-                maxLevel = 40;
+                maxExp = GameConfig.beginThirdStageTotalExp;
+                maxLevel = GameConfig.thirdStageLevel;
             }
             var curMaxExp = 0;
             if (pet.level > 1)
@@ -250,10 +249,10 @@ namespace UISystem
             // Cumulative experience as a whole: the total needed to reach the current level, plus
             // the pet's progress, plus 40 per cached fruit. For example, at Lv.3 with 20 exp and 2
             // cached fruit, this is TotalExp(2) + 20 + 80.
-            var curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * 40);
+            var cumulativeExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
             // At Lv.50 the pet cannot be fed further, so the click is frozen instead of caching
             // another fruit.
-            if (curCurExp >= maxExp && pet.level == 50)
+            if (cumulativeExp >= maxExp && pet.level == GameConfig.maxPetLevel)
             {
                 TipsPanel.Instance.ShowTips("等级已满");
                 AutoFrozenClick();
@@ -262,7 +261,7 @@ namespace UISystem
             // At the top of a band the pet has to be evolved before it can take more experience.
             // The pet.level != maxLevel test lets the band-top level itself through, and that
             // state shows the stage button instead.
-            if (curCurExp > maxExp && maxLevel != -1 && pet.level != maxLevel)
+            if (cumulativeExp > maxExp && maxLevel != -1 && pet.level != maxLevel)
             {
                 TipsPanel.Instance.ShowTips("需要进阶");
                 AutoFrozenClick();
@@ -271,7 +270,7 @@ namespace UISystem
             // The fruit is only added to the cache here, after every refusal check has passed.
             // Nothing is sent to the server until the pointer is released.
             cacheFoodFruit++;
-            curCurExp = curMaxExp + pet.exp + (cacheFoodFruit * 40);
+            cumulativeExp = curMaxExp + pet.exp + (cacheFoodFruit * GameConfig.foodExperience);
             // While the button is held, the next cached feed is allowed no sooner than 0.2s from
             // now.
             feedingNextTime = Time.realtimeSinceStartup + feedingInterval;
@@ -279,16 +278,16 @@ namespace UISystem
             var nextLevelConfig = PetLevelCfg.GetData(pet.level + cacheUpLevel);
             // This advances at most one level per fed fruit. That holds as long as 40 exp never
             // spans more than one level's Exp.
-            if (curCurExp > nextLevelConfig.TotalExp)
+            if (cumulativeExp > nextLevelConfig.TotalExp)
             {
                 cacheUpLevel++;
                 nextLevelConfig = PetLevelCfg.GetData(pet.level + cacheUpLevel);
             }
 
             // These convert cumulative experience back into progress within the predicted level.
-            // For example, with TotalExp 500, Exp 200 and curCurExp 430, lastExp is 70 and the bar
+            // For example, with TotalExp 500, Exp 200 and cumulativeExp 430, lastExp is 70 and the bar
             // shows 130/200.
-            var lastExp = nextLevelConfig.TotalExp - curCurExp;
+            var lastExp = nextLevelConfig.TotalExp - cumulativeExp;
             var curExp = nextLevelConfig.Exp - lastExp;
             var value = (float)curExp / nextLevelConfig.Exp;
             setProgress(value);
@@ -327,8 +326,8 @@ namespace UISystem
         /// </summary>
         private bool CheckFeed(out bool fruit, out bool studyCoin)
         {
-            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) >= 1;
-            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) >= 10;
+            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) >= GameConfig.foodNeedFruit;
+            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) >= GameConfig.foodNeedStudyCoin;
             return fruit && studyCoin;
         }
         
@@ -339,8 +338,8 @@ namespace UISystem
         /// </summary>
         private bool CheckCacheFeed(out bool fruit, out bool studyCoin)
         {
-            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) - cacheFoodFruit >= 1;
-            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) - cacheFoodFruit * 10 >= 10;
+            fruit = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.Fruit) - cacheFoodFruit >= GameConfig.foodNeedFruit;
+            studyCoin = PlayerData.Instance.GetResCountByType(Unity_ResourcesType.StudyCoin) - cacheFoodFruit * GameConfig.foodNeedStudyCoin >= GameConfig.foodNeedStudyCoin;
             return fruit && studyCoin;
         }
 
@@ -358,7 +357,7 @@ namespace UISystem
             }
 
             // This reports guide step 5 on every press, even when the feed is then refused.
-            PetCultivateNet.Onboardingreport_cs(new int[] { 5 });
+            PetCultivateNet.Onboardingreport_cs(new int[] { (int)GameConfig.Guide.Feed });
 
             // A fresh press starts a new batch. The cached fruit and predicted level-ups from any
             // earlier press are discarded before the first feed is cached.
@@ -406,7 +405,7 @@ namespace UISystem
                 MonoSinglton<LogManager>.Instance.SendPetLog(LogManager.LogType.LogType_Click, info1);
                 
                 ChangeFeedClickActionStatus(false);
-                PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, cacheFoodFruit, false, (sc, petattribute_sc_Data) =>
+                PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, cacheFoodFruit, false, (sc, attributeData) =>
                 {
                     // sc == 1 means the feed raised the level, so the level-up animation plays.
                     // Any other result plays the feeding animation.
@@ -461,7 +460,7 @@ namespace UISystem
             // re-enabled only on failure (sc == -1) or after the tips panel closes.
             stageBtn.button.interactable = false;
             UpdateGuideEnable(false);
-            PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, 1, true, (sc, petattribute_sc_Data) =>
+            PetCultivateNet.PetAttribute_cs(curPetID, curPetResourcesID, 1, true, (sc, attributeData) =>
             {
                 if (sc == -1)
                 {
@@ -500,15 +499,15 @@ namespace UISystem
                             // resource being found in Unity_stageIDList and not being the last
                             // entry. When it is not found, targetIndex stays 0 and stage 2 is
                             // shown.
-                            var cresid = curStageListConfig.Unity_stageIDList[targetIndex + 1];
-                            CreatePet(-1, cresid);
+                            var nextStageResId = curStageListConfig.Unity_stageIDList[targetIndex + 1];
+                            CreatePet(-1, nextStageResId);
                             MonoSinglton<CharacterManager>.Instance.curPet.PlayeAnim(SpineController.InteractionController.AnimType.idle, true,
                                 () =>
                                 {
                                     MonoSinglton<UIManager>.Instance.OpenPanel(UIManager.PanelType.PetTips, new List<object>()
                                     {
                                         "stageUp",
-                                        petattribute_sc_Data
+                                        attributeData
                                     });
 
                                     DOTween.Sequence().AppendInterval(delayPlayAudio + 2).AppendCallback(() =>
@@ -540,14 +539,14 @@ namespace UISystem
             PetBackpack pet = PlayerData.Instance.GetPetWithPetId(curPetID, out var find);
             if (find)
             {
-                var maxid = StaticConfig.ResourcesConfCfg.GetData(ResourcesConfCfg.GetData(curPetResourcesID).Unity_stageID).Unity_stageDiamond_ID;
-                var ownDiamondCount = PlayerData.Instance.GetResourcesIDCount(maxid);
+                var diamondId = StaticConfig.ResourcesConfCfg.GetData(ResourcesConfCfg.GetData(curPetResourcesID).Unity_stageID).Unity_stageDiamond_ID;
+                var ownDiamondCount = PlayerData.Instance.GetResourcesIDCount(diamondId);
                 // This only checks level and gem count. stage_level is not consulted here.
-                if (pet.level == 20 && ownDiamondCount >= 2)
+                if (pet.level == GameConfig.secondStageLevel && ownDiamondCount >= GameConfig.secondStageCostDiamond)
                 {
                     return true;
                 }
-                if (pet.level == 40 && ownDiamondCount >= 3)
+                if (pet.level == GameConfig.thirdStageLevel && ownDiamondCount >= GameConfig.thirdStageCostDiamond)
                 {
                     return true;
                 }
@@ -571,13 +570,13 @@ namespace UISystem
             // backpack no show request is sent.
             if (petId == 0)
             {
-                var dats = PlayerData.Instance.pet_backpack;
-                if (dats.Count == 0)
+                var pets = PlayerData.Instance.pet_backpack;
+                if (pets.Count == 0)
                 {
                     return;
                 }
 
-                petId = dats[0].pet_id;
+                petId = pets[0].pet_id;
             }
             PetCultivateNet.PetShow_cs(petId);
         }
@@ -643,7 +642,7 @@ namespace UISystem
         /// </summary>
         void PrepareItemData()
         {
-            result.Clear();
+            scrollDataList.Clear();
             var pets = PlayerData.Instance.pet_backpack;
 
             if (pets == null)
@@ -672,7 +671,7 @@ namespace UISystem
                     iconAtlas = handle.AssetObject as SpriteAtlas;
                 }
                 var icon = iconAtlas.GetSprite(data.Unity_pet_iconPath);
-                result.Add(new PetCultivateLoopScrollData(icon, stage, pet.pet_id, false));
+                scrollDataList.Add(new PetCultivateLoopScrollData(icon, stage, pet.pet_id, false));
             }
         }
 
@@ -716,8 +715,7 @@ namespace UISystem
         /// </summary>
         void RefreshRightInfo(PetBackpack pet, bool zhihui)
         {
-            var petData = pet;
-            bool showStage = null != petData && ((petData.level == 20 && petData.stage_level != 1) || (petData.level == 40 && petData.stage_level != 2));
+            bool showStage = null != pet && ((pet.level == GameConfig.secondStageLevel && pet.stage_level != 1) || (pet.level == GameConfig.thirdStageLevel && pet.stage_level != 2));
             foodCoinBtn.gameObject.SetActive(!showStage);
             stageBtn.gameObject.SetActive(showStage);
 
@@ -777,8 +775,7 @@ namespace UISystem
             {
                 if (eqList[i].is_show == 1)
                 {
-                    ResourcesConfCfg self = StaticConfig.ResourcesConfCfg.GetData(eqList[i].resource_id);
-                    selfCfgList.Add(self);
+                    selfCfgList.Add(StaticConfig.ResourcesConfCfg.GetData(eqList[i].resource_id));
                 }
             }
 
@@ -829,13 +826,13 @@ namespace UISystem
                 var selectLevelCfg = StaticConfig.PetLevelCfg.GetData(selectPetPackData.level);
                 curStageLevel = selectPetPackData.stage_level;
                 var showStage =
-                    null != selectPetPackData && ((selectPetPackData.level == 20 && selectPetPackData.stage_level != 1) || (selectPetPackData.level == 40 && selectPetPackData.stage_level != 2));
+                    null != selectPetPackData && ((selectPetPackData.level == GameConfig.secondStageLevel && selectPetPackData.stage_level != 1) || (selectPetPackData.level == GameConfig.thirdStageLevel && selectPetPackData.stage_level != 2));
                 // A full level or a pending evolution pins the bar at 100%. The text shows "等级已满"
                 // for a full level and "待进阶" for a pending evolution.
-                if (selectPetPackData.level >= 50 || showStage)
+                if (selectPetPackData.level >= GameConfig.maxPetLevel || showStage)
                 {
                     setProgress(1);
-                    if (selectPetPackData.level >= 50)
+                    if (selectPetPackData.level >= GameConfig.maxPetLevel)
                     {
                         expText.text ="等级已满";
                     }
@@ -939,13 +936,13 @@ namespace UISystem
             needDiamond = -1;
             if (stageLevel == 1)
             {
-                lv = 20;
-                needDiamond = 2;
+                lv = GameConfig.secondStageLevel;
+                needDiamond = GameConfig.secondStageCostDiamond;
             }
             else if (stageLevel >= 2)
             {
-                lv = 40;
-                needDiamond = 3;
+                lv = GameConfig.thirdStageLevel;
+                needDiamond = GameConfig.thirdStageCostDiamond;
             }
         }
         
@@ -970,16 +967,16 @@ namespace UISystem
         /// </summary>
         private void OnScrollItemSelected(List<object> list)
         {
-            var type = (StaticConfig.ResourcesConfCfg)list[0];
-            if (type == null)
+            var stageListConfig = (StaticConfig.ResourcesConfCfg)list[0];
+            if (stageListConfig == null)
             {
                 return;
             }
 
-            curStageListConfig = type;
-            stageImage_1.sprite = GetStageIcon(type.Unity_stageIDList[0]);
-            stageImage_2.sprite = GetStageIcon(type.Unity_stageIDList[1]);
-            stageImage_3.sprite = GetStageIcon(type.Unity_stageIDList[2]);
+            curStageListConfig = stageListConfig;
+            stageImage_1.sprite = GetStageIcon(stageListConfig.Unity_stageIDList[0]);
+            stageImage_2.sprite = GetStageIcon(stageListConfig.Unity_stageIDList[1]);
+            stageImage_3.sprite = GetStageIcon(stageListConfig.Unity_stageIDList[2]);
 
             // If the player owns no pet in this list, the index is -1, and the branches below
             // treat it like stage 3.
@@ -1022,10 +1019,10 @@ namespace UISystem
 
         void RefreshPetInfo(List<object> list)
         {
-            var bo1 = RefreshLeftInfo(curPetResourcesID, curStageIndex);
+            var lockedPreview = RefreshLeftInfo(curPetResourcesID, curStageIndex);
             bool find;
             var data = PlayerData.Instance.GetPetInPetpackWithResId(curPetResourcesID, out find);
-            RefreshRightInfo(data, bo1);
+            RefreshRightInfo(data, lockedPreview);
         }
 
         void RefreshPetShow(List<object> list)
@@ -1034,14 +1031,13 @@ namespace UISystem
 
         void OnReceiveOverTimeTip(List<object> list)
         {
-            string str = list[0] as string;
-            MonoSinglton<OnLineTimeManager>.Instance.ShowOnLineMesBox(str, this.transform);
+            MonoSinglton<OnLineTimeManager>.Instance.ShowOnLineMesBox(list[0] as string, this.transform);
         }
 
         private void SetPanel()
         {
-            foodFruitText.text = string.Format("x{0}", 1);
-            foodCoinText.text = string.Format("x{0}", 10);
+            foodFruitText.text = string.Format("x{0}", GameConfig.foodNeedFruit);
+            foodCoinText.text = string.Format("x{0}", GameConfig.foodNeedStudyCoin);
         }
 
         /// <summary>
@@ -1062,7 +1058,7 @@ namespace UISystem
                 }
             }
             PrepareItemData();
-            scroll.RefreshList(result, 0, true);
+            scroll.RefreshList(scrollDataList, 0, true);
 
             EventManager.instance.SendEvent(GameEvent.OnSelectPetCultivateScrollItem, new List<object>() { curStageListConfig });
             if (getCurPet)
@@ -1117,8 +1113,7 @@ namespace UISystem
             yield return new WaitForEndOfFrame();
             PetCultivateNet.Resource_cs(sc =>
             {
-                var d = PlayerData.Instance.resourceDownDict(sc.resource_info);
-                StartCoroutine(DownloadUtils.downloadAllImg(d, this));
+                StartCoroutine(DownloadUtils.downloadAllImg(PlayerData.Instance.resourceDownDict(sc.resource_info), this));
             });
         }
 

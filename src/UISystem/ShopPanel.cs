@@ -131,7 +131,7 @@ namespace UISystem
         void setDefaultStage(int curPetShowStageResId, int curPetShowLightResId)
         {
             //优先当前已经选择的
-            if (curSelectStageId == curPetShowStageResId || PlayerData.Instance.isInProBackPack(curSelectStageId) || curSelectStageId == 4000005)
+            if (curSelectStageId == curPetShowStageResId || PlayerData.Instance.isInProBackPack(curSelectStageId) || curSelectStageId == GameConfig.defaultStageID)
             {
                 RefreshSelected(curSelectStageId);
                 return;
@@ -239,7 +239,7 @@ namespace UISystem
                 {
                     bool notInBag = !PlayerData.Instance.isInProBackPack(selectedID);
                     // The default stage is never sold, so it always gets save.
-                    if (selectedID == 4000005)
+                    if (selectedID == GameConfig.defaultStageID)
                     {
                         notInBag = false;
                     }
@@ -291,14 +291,14 @@ namespace UISystem
             else
             {
                 TipsPanel.Instance.ShowTips("学习币不足", 1f, false);
-                var conurse = new LogInfo()
+                var confirmLog = new LogInfo()
                 {
                     eventtype = "pet_equipment_click_confirm_purchase",
                     action = 2,
                     pet_id = PlayerData.Instance.GetInUsePet().pet_id,
                     resources_id = selectedID
                 };
-                LogManager.Instance.SendPetLog(LogManager.LogType.LogType_Click, conurse);
+                LogManager.Instance.SendPetLog(LogManager.LogType.LogType_Click, confirmLog);
             }
         }
         /// <summary>
@@ -312,7 +312,7 @@ namespace UISystem
             var curPetBackpack = PlayerData.Instance.GetInUsePet();
             if (IsNullLight(selectedID))
             {
-                ShopNet.UploadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
+                ShopNet.UnloadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
             }
             else
             {
@@ -342,7 +342,7 @@ namespace UISystem
                 PetCultivateNet.AttributeEquip_cs(curPetBackpack.pet_id, resource_infoList);
                 if (IsNullLight(curSelectLightId))
                 {
-                    ShopNet.UploadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
+                    ShopNet.UnloadEquip_cs(curPetBackpack.pet_id, (int)Unity_ResourcesType.LightPlate);
                 }
             }
         }
@@ -540,7 +540,7 @@ namespace UISystem
                 PlayerData.Instance.isInProBackPack(curSelectStageId))
                 ||
                 (curPetShowStageResId != curSelectStageId &&
-                curSelectStageId == 4000005)
+                curSelectStageId == GameConfig.defaultStageID)
                 )
             {
                 shouldShowBackTips_S = true;
@@ -633,22 +633,21 @@ namespace UISystem
         {
             // Default stage comes first at index 0; a worn stage shown on the pet is inserted at
             // index 1 right after it.
-            var conf = ResourcesConfCfg.GetData(4000005);
+            var conf = ResourcesConfCfg.GetData(GameConfig.defaultStageID);
             if (conf == null)
             {
                 return;
             }
 
-            if (cacheShopResourList.Contains(4000005))
+            if (cacheShopResourList.Contains(GameConfig.defaultStageID))
             {
                 return;
             }
 
-            var cacheData = new ShopLoopScrollData(conf);
-            stageList.Insert(0, cacheData);
+            stageList.Insert(0, new ShopLoopScrollData(conf));
 
             //标记已添加
-            cacheShopResourList.Add(4000005);
+            cacheShopResourList.Add(GameConfig.defaultStageID);
         }
         /// <summary>
         /// 添加 伙伴穿戴中的商品
