@@ -8,8 +8,8 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The before-class lobby (BeforeClassGame): classmates' pets, likes, hot words, the reward box, the race entry
-    /// (L1-L10), and its class interaction: chat, the likes barrage, the red-envelope rain, class switch, PC ping.
+    /// The before-class lobby (BeforeClassGame): classmates' pets, likes, hot words, the reward box, the race entry,
+    /// and its class interaction: chat, the likes barrage, the red-envelope rain, class switch, PC ping.
     /// Class 801 of the server's seed has everything to come; 802 starts in 8 s; 803's race is over; in 804 the
     /// student's group is racing.
     /// </summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>The boat race (T1-T16) and its voice quiz (T7, T17, S8), entered as the game enters it: from the lobby,
+    /// <summary>The boat race and its voice quiz, entered as the game enters it: from the lobby,
     /// when the class server's race message (IRC 10214) starts the team's race.</summary>
     public class RaceTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>The start (S1-S5): the launcher, the host's launch data, the scene it names, reload and quit.</summary>
+    /// <summary>The start: the launcher, the host's launch data, the scene it names, reload and quit.</summary>
     public class StartTests
     {
         [Theory]
