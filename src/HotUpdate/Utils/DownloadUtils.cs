@@ -24,15 +24,15 @@ namespace HotUpdate.Utils
         /// </summary>
         public static IEnumerator downloadAllImg(Dictionary<string, string> imgUrls, DownloadCallBack callback)
         {
-            foreach (var VARIABLE in imgUrls)
+            foreach (var imgUrl in imgUrls)
             {
-                if (string.IsNullOrEmpty(VARIABLE.Key)) continue;
+                if (string.IsNullOrEmpty(imgUrl.Key)) continue;
                 // Cache name is key + .png, e.g. "hat" -> hat.png.
-                string saveImgLoc = getSaveImgLocation(getAllImgPng(VARIABLE.Key));
+                string saveImgLoc = getSaveImgLocation(getAllImgPng(imgUrl.Key));
                 // Checked before the URL, so a cached file is kept even when its URL has changed.
                 if (File.Exists(saveImgLoc)) continue;
-                if (string.IsNullOrEmpty(VARIABLE.Value)) continue;
-                using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(VARIABLE.Value))
+                if (string.IsNullOrEmpty(imgUrl.Value)) continue;
+                using (UnityWebRequest www = UnityWebRequestTexture.GetTexture(imgUrl.Value))
                 {
                     yield return www.SendWebRequest();
                     if (www.result == UnityWebRequest.Result.Success)
@@ -60,10 +60,10 @@ namespace HotUpdate.Utils
             if ((!spriteRenderer && !icon) || resource_id == 0)
                 yield break;
             // e.g. type "pet", id 12 -> pet_12.png; an empty type gives 12.png.
-            string saveImgResourceId = getSaveImgLocation(getImgPng(type, resource_id));
-            if (File.Exists(saveImgResourceId))
+            string saveImgLoc = getSaveImgLocation(getImgPng(type, resource_id));
+            if (File.Exists(saveImgLoc))
             {
-                LoadImg(spriteRenderer, icon, saveImgResourceId);
+                LoadImg(spriteRenderer, icon, saveImgLoc);
                 yield break;
             }
             // Cached file wins, so a URL is needed only on the first load.
@@ -77,18 +77,18 @@ namespace HotUpdate.Utils
                     Texture2D tex = DownloadHandlerTexture.GetContent(www);
                     byte[] buf = tex.EncodeToPNG();
                     Object.Destroy(tex);
-                    File.WriteAllBytes(saveImgResourceId, buf);
+                    File.WriteAllBytes(saveImgLoc, buf);
                     
                     // If the request fails, nothing is written and the target keeps its current
                     // sprite.
-                    LoadImg(spriteRenderer, icon, saveImgResourceId);
+                    LoadImg(spriteRenderer, icon, saveImgLoc);
                 }
             }
         }
 
-        private static void LoadImg(SpriteRenderer spriteRenderer, Image icon, string saveImgResourceId)
+        private static void LoadImg(SpriteRenderer spriteRenderer, Image icon, string saveImgLoc)
         {
-            byte[] bytes = File.ReadAllBytes(saveImgResourceId);
+            byte[] bytes = File.ReadAllBytes(saveImgLoc);
             // Size 2x2 is a placeholder; LoadImage resizes the texture to the file's size.
             Texture2D texture = new Texture2D(2, 2);
             texture.LoadImage(bytes);
