@@ -329,10 +329,10 @@ public class PlayerData
     //这个蛋是不是新的
     public bool isNewEggId(int eggId)
     {
-        foreach (var petBackpack in Instance.egg_backpack)
+        foreach (var eggBackpack in Instance.egg_backpack)
         {
-            if (petBackpack.egg_id == eggId)
-                return petBackpack.is_new;
+            if (eggBackpack.egg_id == eggId)
+                return eggBackpack.is_new;
         }
 
         return false;
