@@ -123,25 +123,25 @@ public class CommonToggle : MonoBehaviour
     /// Runs for changes made by code as well as by the user, so setting isOn also plays the click
     /// sound.
     /// </summary>
-    private void OnValueChanged(bool bo)
+    private void OnValueChanged(bool isSelected)
     {
         MonoSinglton<AudioManager>.Instance.PlayCommonAudio("btn_click");
         for (int i = 0; i < onSelected.Count; i++)
         {
             if (onSelected[i] != null)
             {
-                onSelected[i].SetActive(bo);
+                onSelected[i].SetActive(isSelected);
             }
         }
         for (int i = 0; i < onNotSelected.Count; i++)
         {
             if (onNotSelected[i] != null)
             {
-                onNotSelected[i].SetActive(!bo);
+                onNotSelected[i].SetActive(!isSelected);
             }
         }
 
-        onValueChanged?.Invoke(bo);
+        onValueChanged?.Invoke(isSelected);
     }
 
     // Use this for initialization
