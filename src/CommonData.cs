@@ -74,15 +74,15 @@ public class CommonData
         StreamWriter sw;
         // One file per day of the month. The same day number in a later month appends to the same
         // file.
-        FileInfo t = new FileInfo(Application.persistentDataPath + "/" + System.DateTime.Now.Day + "_log989" + ".txt");
+        FileInfo logFile = new FileInfo(Application.persistentDataPath + "/" + System.DateTime.Now.Day + "_log989" + ".txt");
 
-        if (!t.Exists)
+        if (!logFile.Exists)
         {
-            sw = t.CreateText();
+            sw = logFile.CreateText();
         }
         else
         {
-            sw = t.AppendText();
+            sw = logFile.AppendText();
         }
         DateTime current = System.DateTime.Now;
         // Unpadded, unlike GetTime, so 9:05:03.007 appears as 9:5:3.7.
