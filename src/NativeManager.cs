@@ -12,10 +12,10 @@ using UniFramework.Singleton;
 /// </summary>
 public class NativeManager : MonoSinglton<NativeManager>
 {
-    private static long _i = 0;
+    private static long _nextIndex = 0;
 
 
-    private static GameObject obj;
+    private static GameObject hostBridge;
     private static Timer timer;
 
     /// <summary>
@@ -30,13 +30,13 @@ public class NativeManager : MonoSinglton<NativeManager>
     /// Each read returns the current value and then advances it, so the first read yields 0, then
     /// 1, 2 and so on. Every read consumes a number, even when it is only used for a log.
     /// </summary>
-    private static long i
+    private static long nextIndex
     {
         get
         {
-            var a = _i;
-            _i += 1;
-            return a;
+            var index = _nextIndex;
+            _nextIndex += 1;
+            return index;
         }
     }
 
@@ -69,7 +69,7 @@ public class NativeManager : MonoSinglton<NativeManager>
     {
         // The key is taken before the handler is stored, so a reply carrying this index finds the
         // handler below.
-        var hashKey = i.ToString();
+        var hashKey = nextIndex.ToString();
         NativeManager.funcDic[hashKey] = (str) =>
         {
             NativeManager.funcDic.Remove(hashKey);
@@ -120,7 +120,7 @@ public class NativeManager : MonoSinglton<NativeManager>
     /// <param name="cb"></param>
     public static void SendNativeHttp(string url, string data, Action<string> cb)
     {
-        var hashKey = i.ToString();
+        var hashKey = nextIndex.ToString();
         // The wrapper allows cb to be null; the reply is then consumed and dropped. The entry goes
         // with the first reply.
         NativeManager.funcDic[hashKey] = (str) =>
@@ -195,7 +195,7 @@ public class NativeManager : MonoSinglton<NativeManager>
     {
         // A fresh index is used only to tag the message; no handler is registered, so any reply is
         // ignored.
-        NativeManager.UntiyToNative(i.ToString(), "app.sys.bury.afterClass", data);
+        NativeManager.UntiyToNative(nextIndex.ToString(), "app.sys.bury.afterClass", data);
     }
 
     /// <summary>
@@ -204,7 +204,7 @@ public class NativeManager : MonoSinglton<NativeManager>
     /// <param name="data"></param>
     public static void SendNativeLiveLog(string data)
     {
-        NativeManager.UntiyToNative(i.ToString(), "app.bus.api.sno", data);
+        NativeManager.UntiyToNative(nextIndex.ToString(), "app.bus.api.sno", data);
     }
 
     /// <summary>
@@ -226,7 +226,7 @@ public class NativeManager : MonoSinglton<NativeManager>
     /// <param name="cb"></param>
     public static void OpenPcSttMessage(string data, Action<string> cb)
     {
-        var hashKey = i.ToString();
+        var hashKey = nextIndex.ToString();
         NativeManager.funcDic[hashKey] = (str) =>
         {
             cb?.Invoke(str);
@@ -279,8 +279,8 @@ public class NativeManager : MonoSinglton<NativeManager>
             Data = Data
         };
 
-        // This requires Init to have run first. Before that, obj is null and every send throws.
-        NativeManager.obj.SendMessage("Unity2Native", json.SaveToString());
+        // This requires Init to have run first. Before that, hostBridge is null and every send throws.
+        NativeManager.hostBridge.SendMessage("Unity2Native", json.SaveToString());
 
     }
 
@@ -395,7 +395,7 @@ public class NativeManager : MonoSinglton<NativeManager>
     {
         // The bridge target is found by name, so a GameObject called "ApplicationQuit" must exist
         // when this runs.
-        NativeManager.obj = GameObject.Find("ApplicationQuit");
+        NativeManager.hostBridge = GameObject.Find("ApplicationQuit");
     }
 
     private void Awake()
