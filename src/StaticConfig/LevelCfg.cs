@@ -60,23 +60,23 @@ namespace StaticConfig {
 
 			Hashtable _tempTable = new Hashtable();
 
-			foreach (var item1 in PetLevels.data) {
-				PetLevelCfg power = new PetLevelCfg();
+			foreach (var conf in PetLevels.data) {
+				PetLevelCfg cfg = new PetLevelCfg();
 
-				power._id = item1.id;
-				power._level = item1.level;
-				power._exp = item1.exp;
-				power._totalexp = item1.totalexp;
-				power._hp = item1.hp;
-				power._kp = item1.kp;
-				power._skill1 = item1.skill1;
-				power._skill2 = item1.skill2;
-				power._skill3 = item1.skill3;
-				power._skill4 = item1.skill4;
+				cfg._id = conf.id;
+				cfg._level = conf.level;
+				cfg._exp = conf.exp;
+				cfg._totalexp = conf.totalexp;
+				cfg._hp = conf.hp;
+				cfg._kp = conf.kp;
+				cfg._skill1 = conf.skill1;
+				cfg._skill2 = conf.skill2;
+				cfg._skill3 = conf.skill3;
+				cfg._skill4 = conf.skill4;
 
 				// A duplicate id in the JSON throws from Hashtable.Add and leaves this file
 				// unstored.
-				_tempTable.Add(power._id, power);
+				_tempTable.Add(cfg._id, cfg);
 			}
 			_dst.Add(configkey, _tempTable);
 		}
@@ -85,8 +85,8 @@ namespace StaticConfig {
 		public static ArrayList GetAllData() {
 			ArrayList myArrayList = new ArrayList();
 			foreach (var hashtable in _dst.Values) {
-				foreach (PetLevelCfg power in hashtable.Values) {
-					myArrayList.Add(power);
+				foreach (PetLevelCfg cfg in hashtable.Values) {
+					myArrayList.Add(cfg);
 				}
 			}
 			return myArrayList;
@@ -102,20 +102,20 @@ namespace StaticConfig {
 			// Only the first table is looked at. Levels above 20 skip one id and levels above 40
 			// skip two, so for example level 25 reads id 26 and level 45 reads id 47.
 			foreach (Hashtable t in _dst.Values) {
-				PetLevelCfg power = null;
+				PetLevelCfg cfg = null;
 				if(level <= 20) {
-					power = (PetLevelCfg)t[level];
+					cfg = (PetLevelCfg)t[level];
 				}else if(level <= 40) {
-					power = (PetLevelCfg)t[level + 1];
+					cfg = (PetLevelCfg)t[level + 1];
 				} else {
-					power = (PetLevelCfg)t[level + 2];
+					cfg = (PetLevelCfg)t[level + 2];
 				}
 				
-				if (power == null)
+				if (cfg == null)
 				{
 					Debug.LogErrorFormat("ERROR!!! {0} GetData {1} == null", typeof(PetLevelCfg), level);
 				}
-				return power;
+				return cfg;
 			}
 			Debug.LogErrorFormat("ERROR!!! {0} GetData {1} == null", typeof(PetLevelCfg), level);
 			return null;
