@@ -425,9 +425,8 @@ public class PlayerData
     /// </summary>
     public bool isInPetBackPack(PetBackpack curPetBackpack , int prop_backpack_resouceId)
     {
-        var items = curPetBackpack.eq_info;
         bool value = false;
-        foreach (var item in items)
+        foreach (var item in curPetBackpack.eq_info)
         {
             if (item.resource_id == prop_backpack_resouceId&&item.is_show ==1)
             {
@@ -473,8 +472,7 @@ public class PlayerData
     /// </summary>
     public bool isContainsEquipInPetBackPack(PetBackpack curPetBackpack, Unity_ResourcesType resourcesType)
     {
-        List<EqInfo> items = curPetBackpack.eq_info;
-        foreach (var eq in items)
+        foreach (var eq in curPetBackpack.eq_info)
         {
             var data = ResourcesConfCfg.GetData(eq.resource_id);
             if (data != null)
@@ -637,17 +635,13 @@ public class PlayerData
             {
                 // Icons are keyed as "icon_<id>" and prefabs as "<id>", so one resource can add
                 // two entries; a repeated id makes Dictionary.Add throw.
-                string iconId = $"icon_{detail.id}";
-                string iconIdValue = detail.unity_equipment_iconPath;
-                vaildDict.Add(iconId, iconIdValue);
+                vaildDict.Add($"icon_{detail.id}", detail.unity_equipment_iconPath);
             }
             
             if (detail.unity_equipment_prefabPath!= null && detail.unity_equipment_prefabPath.Length > 0)
             {
 
-                string iconId = $"{detail.id}";
-                string iconIdValue = detail.unity_equipment_prefabPath;
-                vaildDict.Add(iconId, iconIdValue);
+                vaildDict.Add($"{detail.id}", detail.unity_equipment_prefabPath);
             }
         }
 
