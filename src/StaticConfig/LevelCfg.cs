@@ -123,8 +123,7 @@ namespace StaticConfig {
 		}
 
 		public static Hashtable GetDataByTag(string tag) {
-			Hashtable t = _dst[tag];
-			return t;
+			return _dst[tag];
 		}
 
 		// 获取需要的内容

@@ -180,8 +180,7 @@ namespace StaticConfig
                 // the result.
                 if (PlayerData.Instance.resource_info_list != null)
                 {
-                    Protocol.resource_sc_Data_List resource_Info = PlayerData.Instance.resource_info_list;
-                    foreach (Protocol.resource_sc_Data data in resource_Info.resource_info)
+                    foreach (Protocol.resource_sc_Data data in PlayerData.Instance.resource_info_list.resource_info)
                     {
                         Protocol.resource_sc_Detail details = Protocol.resource_sc_Detail.CreateFromJSON(data.extra);
                         // Entries whose extra data fails to parse are skipped, not treated as
