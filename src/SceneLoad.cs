@@ -124,8 +124,7 @@ public class SceneLoad : MonoBehaviour
     /// <param name="data"></param>
     private void DynamicMapProgressValue(List<object> data)
     {
-        var bean = (ResDownLoadProgressBean)data[0];
-        UpdateLoadSceneWindow(bean);
+        UpdateLoadSceneWindow((ResDownLoadProgressBean)data[0]);
     }
 
     /// <summary>
