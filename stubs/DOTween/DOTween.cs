@@ -64,8 +64,7 @@ namespace DG.Tweening
         public static Tweener To(DOSetter<float> setter, float startValue, float endValue, float duration)
         {
             float v = startValue;
-            var t = Make<float, FloatOptions>(() => v, x => { v = x; setter(x); }, endValue, duration);
-            return t;
+            return Make<float, FloatOptions>(() => v, x => { v = x; setter(x); }, endValue, duration);
         }
 
         /// <summary>Kills the tweens whose id or target is targetOrId; returns how many.</summary>

@@ -228,8 +228,7 @@ namespace DG.Tweening.Core
         {
             if (!hasStart)
             {
-                T2 current = (T2)(object)getter();
-                startValue = current;
+                startValue = (T2)(object)getter();
                 hasStart = true;
             }
             if (speedBased)
