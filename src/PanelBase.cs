@@ -93,7 +93,7 @@ public class PanelBase : MonoBehaviour
         HashSet<int> set = new HashSet<int>();
         foreach (var item in GuideDataManager.guideList)
         {
-            set.Add((int)item);
+            set.Add(item);
         }
 
         // Walks backwards so that RemoveAt does not shift entries that have not been visited yet.
