@@ -39,7 +39,7 @@ namespace UnityEngine.UI
         private ScrollRectEvent m_OnValueChanged;
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged ??= new ScrollRectEvent(); set => m_OnValueChanged = value; }
 
-        private Transform Content => content != null ? (Transform)content : transform;
+        private Transform Content => content != null ? content : transform;
 
         /// <summary>0..1 along the scroll axis: the first shown cell over the last index.</summary>
         public Vector2 normalizedPosition

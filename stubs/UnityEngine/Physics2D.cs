@@ -162,7 +162,7 @@ namespace UnityEngine
             if (trigger) arg = other;
             else
             {
-                Vector2 d = (Vector2)(self.bounds.center - other.bounds.center);
+                Vector2 d = self.bounds.center - other.bounds.center;
                 var ob = other.bounds; var sb = self.bounds;
                 float px = Math.Min(sb.max.x, ob.max.x) - Math.Max(sb.min.x, ob.min.x), py = Math.Min(sb.max.y, ob.max.y) - Math.Max(sb.min.y, ob.min.y);
                 Vector2 n = px < py ? new Vector2(d.x >= 0 ? 1 : -1, 0) : new Vector2(0, d.y >= 0 ? 1 : -1);
