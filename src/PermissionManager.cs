@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using ApiMivivexPC.Data;
 using UnityEngine;
 using UniFramework.Singleton;
 
@@ -33,7 +34,7 @@ public class PermissionManager : MonoSinglton<PermissionManager>
             permissionType = permissionType,
             message = message_,
             description =description_,
-            actionType = 1
+            actionType = (int)PermissionActionType.Check
         };
 
         // The callback is stored before the request goes out, so a fast reply still finds it.
@@ -53,7 +54,7 @@ public class PermissionManager : MonoSinglton<PermissionManager>
         PermissionBean permission_ = new PermissionBean()
         {
             permissionType = permissionType,
-            actionType = 2
+            actionType = (int)PermissionActionType.Setting
         };
 
         this.onPermissionCallBack= scCallBack_;
@@ -73,7 +74,7 @@ public class PermissionManager : MonoSinglton<PermissionManager>
 
         // A grant (3) cached from an earlier settings round is reported to the caller right away.
         // Otherwise the caller waits for the next settings result.
-        if (cachePermissionStatus == 3)
+        if (cachePermissionStatus == PermissionAuthorStatus.OK)
         {
             onPermissionCallBack?.Invoke(new PermissionBean(){authorStatus = cachePermissionStatus});
             CommonData.WriteIntoTxt("获取权限逻辑PC ：00结果= " + cachePermissionStatus + "回调:" + scCallBack_, true);
@@ -98,13 +99,13 @@ public class PermissionManager : MonoSinglton<PermissionManager>
         
         // actionType 2 results go to the settings callback; every other actionType goes to
         // scCallBack.
-        if (permissionBean.actionType == 2)
+        if (permissionBean.actionType == (int)PermissionActionType.Setting)
         {
             // The status is cached whether or not it is a grant, so WaitPCPermissionSetting sees
             // the latest value.
             cachePermissionStatus = permissionBean.authorStatus;
             
-            if (permissionBean != null &&  permissionBean.authorStatus == 3)
+            if (permissionBean != null &&  permissionBean.authorStatus == PermissionAuthorStatus.OK)
             {
                 // Only status 3 reaches the settings callback. Any other status leaves the caller
                 // waiting with the prompt still open.
@@ -147,8 +148,8 @@ public class PermissionManager : MonoSinglton<PermissionManager>
         yield return new WaitForSeconds(2);
         PermissionBean permission_ = new PermissionBean()
         {
-            permissionType = 202,
-            authorStatus = 3
+            permissionType = (int)PermissionType.Microphone,
+            authorStatus = PermissionAuthorStatus.OK
         };
 
         this.ReceivePermissionResult(permission_);
