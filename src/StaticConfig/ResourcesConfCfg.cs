@@ -191,7 +191,7 @@ namespace StaticConfig
                         {
                             // A matching id of another type leaves the static entry in place, and
                             // the scan goes on to later entries.
-                            if (details.Unity_ResourcesType == 8 || details.Unity_ResourcesType == 9)
+                            if (details.Unity_ResourcesType == (int)Unity_ResourcesType.LightPlate || details.Unity_ResourcesType == (int)Unity_ResourcesType.Stage)
                             {
                                 // A fresh entry is built on each call and never stored, so the
                                 // static table keeps the original values.
