@@ -103,9 +103,9 @@ namespace StaticConfig {
 			// skip two, so for example level 25 reads id 26 and level 45 reads id 47.
 			foreach (Hashtable t in _dst.Values) {
 				PetLevelCfg cfg = null;
-				if(level <= 20) {
+				if(level <= GameConfig.secondStageLevel) {
 					cfg = (PetLevelCfg)t[level];
-				}else if(level <= 40) {
+				}else if(level <= GameConfig.thirdStageLevel) {
 					cfg = (PetLevelCfg)t[level + 1];
 				} else {
 					cfg = (PetLevelCfg)t[level + 2];
