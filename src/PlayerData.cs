@@ -307,7 +307,7 @@ public class PlayerData
     {
         // is_show is checked again, but GetInUsePet only returns pets already marked as shown.
         PetBackpack curPetBackpack = Instance.GetInUsePet();
-        return curPetBackpack != null && curPetBackpack.pet_id == petID && curPetBackpack.is_show ==1;
+        return curPetBackpack != null && curPetBackpack.pet_id == petID && curPetBackpack.is_show == (int)PetIsShow.InShow;
     }
 
 
@@ -415,7 +415,7 @@ public class PlayerData
         foreach (var item in pet_backpack)
         {
             // Exactly the pet with petID ends up shown; an unknown ID leaves every pet hidden.
-            item.is_show = item.pet_id == petID?1:0;
+            item.is_show = item.pet_id == petID ? (int)PetIsShow.InShow : (int)PetIsShow.NotInShow;
         }
 
     }
