@@ -43,12 +43,12 @@ public class OnLineTimeManager : MonoSinglton<OnLineTimeManager>
         Debug.Log($"开始统计在线时长 startStatistic{totalOnlineTime} ,日期：{statisticDay}");
 
         // 当前时间
-        TimeSpan ts1 = DateTime.Now - new DateTime(1970, 1, 1);
+        TimeSpan sinceEpoch = DateTime.Now - new DateTime(1970, 1, 1);
         //在线最大时间
         limitTime = is_indulge == 0 ? 3600 : 7200;
 
         //当前的日期
-        int days = ts1.Days;
+        int days = sinceEpoch.Days;
 
         Protocol.LogInfo logInfo = new Protocol.LogInfo();
         logInfo.eventtype = "pet_stay_duration";
@@ -168,8 +168,8 @@ public class OnLineTimeManager : MonoSinglton<OnLineTimeManager>
     {
         // Stamps the current day next to the total, so the next StartStatistic can tell whether a
         // reset is due.
-        TimeSpan ts1 = DateTime.Now - new DateTime(1970, 1, 1);
-        var days = ts1.Days;
+        TimeSpan sinceEpoch = DateTime.Now - new DateTime(1970, 1, 1);
+        var days = sinceEpoch.Days;
 
         PlayerPrefs.SetInt(kOnLineTimeDayKey, days);
         PlayerPrefs.SetInt(kOnLineTimeKey, totalOnlineTime);
