@@ -307,7 +307,7 @@ public class PlayerData
     {
         // is_show is checked again, but GetInUsePet only returns pets already marked as shown.
         PetBackpack curPetBackpack = Instance.GetInUsePet();
-        return curPetBackpack != null && curPetBackpack.pet_id == petID && curPetBackpack.is_show ==1;
+        return curPetBackpack != null && curPetBackpack.pet_id == petID && curPetBackpack.is_show == (int)PetIsShow.InShow;
     }
 
 
@@ -329,10 +329,10 @@ public class PlayerData
     //这个蛋是不是新的
     public bool isNewEggId(int eggId)
     {
-        foreach (var petBackpack in Instance.egg_backpack)
+        foreach (var eggBackpack in Instance.egg_backpack)
         {
-            if (petBackpack.egg_id == eggId)
-                return petBackpack.is_new;
+            if (eggBackpack.egg_id == eggId)
+                return eggBackpack.is_new;
         }
 
         return false;
@@ -415,7 +415,7 @@ public class PlayerData
         foreach (var item in pet_backpack)
         {
             // Exactly the pet with petID ends up shown; an unknown ID leaves every pet hidden.
-            item.is_show = item.pet_id == petID?1:0;
+            item.is_show = item.pet_id == petID ? (int)PetIsShow.InShow : (int)PetIsShow.NotInShow;
         }
 
     }
@@ -425,9 +425,8 @@ public class PlayerData
     /// </summary>
     public bool isInPetBackPack(PetBackpack curPetBackpack , int prop_backpack_resouceId)
     {
-        var items = curPetBackpack.eq_info;
         bool value = false;
-        foreach (var item in items)
+        foreach (var item in curPetBackpack.eq_info)
         {
             if (item.resource_id == prop_backpack_resouceId&&item.is_show ==1)
             {
@@ -473,8 +472,7 @@ public class PlayerData
     /// </summary>
     public bool isContainsEquipInPetBackPack(PetBackpack curPetBackpack, Unity_ResourcesType resourcesType)
     {
-        List<EqInfo> items = curPetBackpack.eq_info;
-        foreach (var eq in items)
+        foreach (var eq in curPetBackpack.eq_info)
         {
             var data = ResourcesConfCfg.GetData(eq.resource_id);
             if (data != null)
@@ -637,17 +635,13 @@ public class PlayerData
             {
                 // Icons are keyed as "icon_<id>" and prefabs as "<id>", so one resource can add
                 // two entries; a repeated id makes Dictionary.Add throw.
-                string iconId = $"icon_{detail.id}";
-                string iconIdValue = detail.unity_equipment_iconPath;
-                vaildDict.Add(iconId, iconIdValue);
+                vaildDict.Add($"icon_{detail.id}", detail.unity_equipment_iconPath);
             }
             
             if (detail.unity_equipment_prefabPath!= null && detail.unity_equipment_prefabPath.Length > 0)
             {
 
-                string iconId = $"{detail.id}";
-                string iconIdValue = detail.unity_equipment_prefabPath;
-                vaildDict.Add(iconId, iconIdValue);
+                vaildDict.Add($"{detail.id}", detail.unity_equipment_prefabPath);
             }
         }
 
