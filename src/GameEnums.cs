@@ -23,8 +23,8 @@ public enum ICCloseType
 }
 
 /// <summary>
-/// closeType sent to the host when a class switch ends a lobby game: the same 2 / 3 that
-/// InteractiveAlwaysController writes as literals for the same decision.
+/// closeType sent to the host when a class switch ends a lobby game (the red-envelope game and
+/// InteractiveAlwaysController make the same decision).
 /// </summary>
 public enum ToKClose
 {
@@ -79,8 +79,8 @@ public enum NativeToUnity
 }
 
 /// <summary>
-/// Type of the race chat sub-room join/leave message: 100010218, the literal every other
-/// joinChatSubRoom_cs sender writes (StaticConfig.IRCEventType.IRCEventType_Onlien_Status).
+/// Type of the race chat sub-room join/leave message: 100010218, the same value as
+/// StaticConfig.IRCEventType.IRCEventType_Onlien_Status.
 /// </summary>
 public enum MessageTypes
 {
