@@ -13,8 +13,8 @@ namespace GameServer
 {
     public static class PetEggs
     {
-        static JsonObject P => PetRoutes.P;
-        static JsonArray Eggs => P["eggs"].AsArray();
+        static JsonObject PetState => PetRoutes.PetState;
+        static JsonArray Eggs => PetState["eggs"].AsArray();
 
         [ModuleInitializer]
         internal static void Register()
@@ -53,7 +53,7 @@ namespace GameServer
         /// <summary>The egg in the shape of ballsincubate_sc_Data / ballsaccelerated_sc's Data.</summary>
         static JsonObject State(JsonNode e) => new JsonObject
         {
-            ["ball_id"] = Server.Int(e, "egg_id"), ["stu_id"] = Server.Int(P, "stu_id"), ["background_color_id"] = Server.Int(e, "background_color_id"),
+            ["ball_id"] = Server.Int(e, "egg_id"), ["stu_id"] = Server.Int(PetState, "stu_id"), ["background_color_id"] = Server.Int(e, "background_color_id"),
             ["arabesques_id"] = Server.Int(e, "arabesques_id"), ["arabesques_shape_id"] = Server.Int(e, "arabesques_shape_id"), ["status"] = Server.Int(e, "status"),
             ["accelerated_day"] = Server.Int(e, "accelerated_day"), ["hatch_day"] = Server.Int(e, "hatch_day"), ["hatch_condition_day"] = Server.Int(e, "hatch_condition_day"),
             ["hatch_hour"] = Server.Int(e, "hatch_hour"), ["hatch_title"] = Title(e),
@@ -65,7 +65,7 @@ namespace GameServer
             if (fail != null) return fail;
             var egg = Find(Server.Int(q, "ball_id"));
             foreach (var e in Eggs) Egg(e);
-            if ((bool)P["hatch_limit"]) return Server.Fail("已获得所有学伴精灵，暂不可孵化");
+            if ((bool)PetState["hatch_limit"]) return Server.Fail("已获得所有学伴精灵，暂不可孵化");
             if (Eggs.Any(e => Server.Int(e, "status") == 2)) return Server.Fail("不能同时孵化多个蛋");
             if (egg == null || Server.Int(egg, "status") != 1) return Server.Fail("这个蛋不能孵化");
             egg["status"] = 2;
@@ -103,19 +103,19 @@ namespace GameServer
             if (egg == null) return Server.Fail("没有这个蛋");
             Egg(egg);
             if (Server.Int(egg, "status") != 3) return Server.Ok(new JsonObject { ["type"] = 3 });
-            int pet = (int)P["egg_kinds"][Server.Int(egg, "background_color_id").ToString()];
-            var line = P["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == pet)).Value;
+            int pet = (int)PetState["egg_kinds"][Server.Int(egg, "background_color_id").ToString()];
+            var line = PetState["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == pet)).Value;
             Eggs.Remove(egg);
-            if (P["pets"].AsArray().Any(p => line["stages"].AsArray().Any(s => (int)s == Server.Int(p, "resource_id"))))
+            if (PetState["pets"].AsArray().Any(p => line["stages"].AsArray().Any(s => (int)s == Server.Int(p, "resource_id"))))
             {
                 int gem = (int)line["gem"];
                 PetRoutes.AddProp(gem, 1);
                 return Server.Ok(new JsonObject { ["type"] = 2, ["jem_info"] = new JsonObject { ["resource_id"] = gem, ["count"] = 1, ["pet_resource_id"] = pet } });
             }
-            int id = P["pets"].AsArray().Max(p => Server.Int(p, "pet_id")) + 1;
+            int id = PetState["pets"].AsArray().Max(p => Server.Int(p, "pet_id")) + 1;
             var info = new JsonObject { ["pet_id"] = id, ["resource_id"] = pet, ["is_new"] = true, ["is_show"] = 0, ["star"] = 1, ["stage_level"] = 0,
                 ["exp"] = 0, ["level"] = 1, ["eq_info"] = new JsonArray(new JsonObject { ["resource_id"] = 4000005, ["dress_type"] = 9, ["is_show"] = 1 }) };
-            P["pets"].AsArray().Add(info);
+            PetState["pets"].AsArray().Add(info);
             var reply = info.DeepClone();
             reply["status"] = 1;
             return Server.Ok(new JsonObject { ["type"] = 1, ["pet_info"] = reply });
@@ -128,10 +128,10 @@ namespace GameServer
             if (fail != null) return fail;
             if (PetRoutes.Count(1000004) < 50) return Server.Fail("碎片数量不足");
             PetRoutes.AddProp(1000004, -50);
-            var kinds = P["egg_kinds"].AsObject().Select(k => int.Parse(k.Key)).ToList();
-            int kind = (Server.Int(P, "eggs_made") % kinds.Count) + 1, id = Eggs.Select(e => Server.Int(e, "egg_id")).Append(Server.Int(P, "last_egg_id")).Max() + 1;
-            P["eggs_made"] = Server.Int(P, "eggs_made") + 1;
-            P["last_egg_id"] = id;
+            var kinds = PetState["egg_kinds"].AsObject().Select(k => int.Parse(k.Key)).ToList();
+            int kind = (Server.Int(PetState, "eggs_made") % kinds.Count) + 1, id = Eggs.Select(e => Server.Int(e, "egg_id")).Append(Server.Int(PetState, "last_egg_id")).Max() + 1;
+            PetState["eggs_made"] = Server.Int(PetState, "eggs_made") + 1;
+            PetState["last_egg_id"] = id;
             var egg = new JsonObject { ["egg_id"] = id, ["background_color_id"] = 5000000 + kind, ["arabesques_id"] = 5000100 + kind, ["arabesques_shape_id"] = kind,
                 ["status"] = 1, ["hatch_condition_day"] = 1 + 2 * kind, ["accelerated_day"] = 0, ["hatch_day"] = 1 + 2 * kind, ["hatch_hour"] = 0, ["is_new"] = true };
             Eggs.Add(egg);

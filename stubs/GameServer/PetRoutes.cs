@@ -14,8 +14,8 @@ namespace GameServer
 {
     public static class PetRoutes
     {
-        public static JsonObject P => Server.State["pet"].AsObject();
-        static JsonArray A(string key) => P[key].AsArray();
+        public static JsonObject PetState => Server.State["pet"].AsObject();
+        static JsonArray Table(string key) => PetState[key].AsArray();
 
         [ModuleInitializer]
         internal static void Register()
@@ -24,11 +24,11 @@ namespace GameServer
             r["/pet/v1/resource/get"] = Resources;
             r["/pet/v1/user/backpack/get"] = q => Student(q) ?? Server.Ok(Backpack());
             r["/pet/v1/user/backpack/status/change"] = StatusChange;
-            r["/pet/v1/user/onboarding/get"] = q => Student(q) ?? Server.Ok(new JsonObject { ["unfinished_onboardings"] = A("onboarding").DeepClone() });
+            r["/pet/v1/user/onboarding/get"] = q => Student(q) ?? Server.Ok(new JsonObject { ["unfinished_onboardings"] = Table("onboarding").DeepClone() });
             r["/pet/v1/user/onboarding/report"] = Report;
             r["/pet/v1/pet/attribute"] = Attribute;
             r["/pet/v1/pet/show"] = Show;
-            r["/pet/v1/resource/indulge"] = q => Server.Ok(new JsonObject { ["is_indulge"] = Server.Int(P, "is_indulge") });
+            r["/pet/v1/resource/indulge"] = q => Server.Ok(new JsonObject { ["is_indulge"] = Server.Int(PetState, "is_indulge") });
             r["/pet/v1/malls/personal/info"] = q => Student(q) ?? Server.Ok(ShopInfo());
             r["/pet/v1/malls/list"] = q => Student(q) ?? MallsList();
             r["/pet/v1/malls/personal/buy"] = Buy;
@@ -36,11 +36,11 @@ namespace GameServer
             r["/pet/v1/equip/unload"] = Unload;
         }
 
-        static JsonObject Shop => P["shop"].AsObject();
-        static JsonNode Resource(int id) => A("resources").FirstOrDefault(x => Server.Int(x, "resource_id") == id);
+        static JsonObject Shop => PetState["shop"].AsObject();
+        static JsonNode Resource(int id) => Table("resources").FirstOrDefault(x => Server.Int(x, "resource_id") == id);
         static bool Owned(int id) => id == 4000005 || Count(id) > 0;
 
-        static JsonObject ShopInfo() => new JsonObject { ["stu_id"] = Server.Int(P, "stu_id"), ["allow_buy_time"] = Server.Int(Shop, "allow_buy_time"), ["price"] = Count(1000003) };
+        static JsonObject ShopInfo() => new JsonObject { ["stu_id"] = Server.Int(PetState, "stu_id"), ["allow_buy_time"] = Server.Int(Shop, "allow_buy_time"), ["price"] = Count(1000003) };
 
         /// <summary>The shop's items in two lists (stages, light plates), as Datum with the resource's detail as extra.</summary>
         static JsonNode MallsList()
@@ -112,7 +112,7 @@ namespace GameServer
 
         /// <summary>A failure when the request names another student than the seed's; null when it is ours or names none.</summary>
         public static JsonObject Student(JsonObject q) =>
-            q["stu_id"] == null || (int)q["stu_id"] == Server.Int(P, "stu_id") ? null : Server.Fail("no such student " + q["stu_id"]);
+            q["stu_id"] == null || (int)q["stu_id"] == Server.Int(PetState, "stu_id") ? null : Server.Fail("no such student " + q["stu_id"]);
 
         public static string Image(string name)
         {
@@ -120,15 +120,15 @@ namespace GameServer
             return new Uri(Path.Combine(dir, name)).AbsoluteUri;
         }
 
-        public static JsonNode Pet(int id) => A("pets").FirstOrDefault(p => Server.Int(p, "pet_id") == id);
-        public static JsonNode Prop(int id) => A("props").FirstOrDefault(p => Server.Int(p, "resource_id") == id);
+        public static JsonNode Pet(int id) => Table("pets").FirstOrDefault(p => Server.Int(p, "pet_id") == id);
+        public static JsonNode Prop(int id) => Table("props").FirstOrDefault(p => Server.Int(p, "resource_id") == id);
         public static int Count(int id) => Server.Int(Prop(id), "count");
 
         /// <summary>Adds n (may be negative) to the count of a prop, adding the prop when it is new.</summary>
         public static void AddProp(int id, int n)
         {
             var prop = Prop(id);
-            if (prop == null) A("props").Add(new JsonObject { ["resource_id"] = id, ["count"] = n, ["is_new"] = true });
+            if (prop == null) Table("props").Add(new JsonObject { ["resource_id"] = id, ["count"] = n, ["is_new"] = true });
             else prop["count"] = Server.Int(prop, "count") + n;
         }
 
@@ -136,7 +136,7 @@ namespace GameServer
         {
             string type = (string)q["resource_type"];
             var list = new JsonArray();
-            foreach (var res in A("resources"))
+            foreach (var res in Table("resources"))
             {
                 if (!string.IsNullOrEmpty(type) && type != res["resource_type"].ToString()) continue;
                 var detail = res["detail"].DeepClone().AsObject();
@@ -154,10 +154,10 @@ namespace GameServer
 
         public static JsonObject Backpack() => new JsonObject
         {
-            ["hatch_limit"] = P["hatch_limit"].DeepClone(),
-            ["prop_backpack"] = A("props").DeepClone(),
-            ["pet_backpack"] = A("pets").DeepClone(),
-            ["egg_backpack"] = new JsonArray(A("eggs").Select(PetEggs.Egg).ToArray()),
+            ["hatch_limit"] = PetState["hatch_limit"].DeepClone(),
+            ["prop_backpack"] = Table("props").DeepClone(),
+            ["pet_backpack"] = Table("pets").DeepClone(),
+            ["egg_backpack"] = new JsonArray(Table("eggs").Select(PetEggs.Egg).ToArray()),
             ["skin_backpack"] = new JsonArray(),
         };
 
@@ -181,7 +181,7 @@ namespace GameServer
         {
             var fail = Student(q);
             if (fail != null) return fail;
-            var steps = A("onboarding");
+            var steps = Table("onboarding");
             foreach (var s in q["onboarding_steps"]?.AsArray() ?? new JsonArray())
                 foreach (var left in steps.Where(x => (int)x == (int)s).ToArray()) steps.Remove(left);
             return Server.Ok(new JsonObject());
@@ -199,7 +199,7 @@ namespace GameServer
             var pet = Pet(Server.Int(q, "pet_id"));
             if (pet == null) return Server.Fail("no such pet " + q["pet_id"]);
             int level = Server.Int(pet, "level"), exp = Server.Int(pet, "exp"), stage = Server.Int(pet, "stage_level"), n = Server.Int(q, "action_num");
-            var line = P["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == Server.Int(pet, "resource_id"))).Value;
+            var line = PetState["lines"].AsObject().First(l => l.Value["stages"].AsArray().Any(s => (int)s == Server.Int(pet, "resource_id"))).Value;
             var spent = new JsonArray();
             bool upgrade = false;
             if (Server.Int(q, "action_type") == 2)
@@ -244,7 +244,7 @@ namespace GameServer
         static System.Collections.Generic.Dictionary<int, int> PetLevels()
         {
             var levels = new System.Collections.Generic.Dictionary<int, int>();
-            foreach (var row in P["level_exp"].AsArray()) levels[(int)row[0]] = (int)row[1];
+            foreach (var row in PetState["level_exp"].AsArray()) levels[(int)row[0]] = (int)row[1];
             return levels;
         }
 
@@ -254,7 +254,7 @@ namespace GameServer
             if (fail != null) return fail;
             int id = Server.Int(q, "pet_id");
             if (Pet(id) == null) return Server.Fail("no such pet " + id);
-            foreach (var p in A("pets")) p["is_show"] = Server.Int(p, "pet_id") == id && Server.Int(q, "status") == 1 ? 1 : 0;
+            foreach (var p in Table("pets")) p["is_show"] = Server.Int(p, "pet_id") == id && Server.Int(q, "status") == 1 ? 1 : 0;
             return Server.Ok(new JsonObject { ["show_pet_id"] = id });
         }
     }
