@@ -535,8 +535,8 @@ public class RaceIRCManager : MonoBehaviour
             // advancing the player.
             if (ircMsg.score >= 60 && ircMsg.score <= 100)
             {
-                RaceGameManager._instance.evalScore = (float) ircMsg.score;
-                StartCoroutine(RaceGameManager._instance.PlayerEvalSucceed((float) ircMsg.score));
+                RaceGameManager._instance.evalScore = ircMsg.score;
+                StartCoroutine(RaceGameManager._instance.PlayerEvalSucceed(ircMsg.score));
             }
         }
         else
@@ -710,12 +710,12 @@ public class RaceIRCManager : MonoBehaviour
                     resultAward.transform.localPosition = new Vector3(0, 0, -10);
                     resultAwardPos = resultAward.transform.Find("Pos").gameObject;
                     
-                    float ret = (float)Screen.width / (float)Screen.height;
+                    float ret = (float)Screen.width / Screen.height;
                     CommonData.WriteIntoTxt(" resultAward.transform.localScale.x:" + resultAward.transform.localScale.x+ "Screen.width"+ Screen.width+ "Screen.height"+ Screen.height, true);
                     // 1.6777778 is just under 16:9, which is about 1.7778. Screens at least that
                     // wide keep the prefab at unit scale. Narrower screens scale it by height
                     // against a 1080-pixel reference.
-                    if ((float)Screen.width / (float)Screen.height >= 1.6777778f)
+                    if ((float)Screen.width / Screen.height >= 1.6777778f)
                     {
                         resultAward.transform.localScale = Vector3.one;
                     }
@@ -1435,7 +1435,7 @@ public class RaceIRCManager : MonoBehaviour
     /// </summary>
     public void SetConfigValue()
     {
-        CommonData.WriteIntoTxt("--------Screen.width:" + Screen.width+ ",Screen.Height:" + Screen.height + "ret:" +  ((float)Screen.width / (float)Screen.height)  + ",16:9 =" +  ((float)16 / (float)9), true);
+        CommonData.WriteIntoTxt("--------Screen.width:" + Screen.width+ ",Screen.Height:" + Screen.height + "ret:" +  ((float)Screen.width / Screen.height)  + ",16:9 =" +  ((float)16 / 9), true);
         //item_collider 终点
         RaceConfigManager.endPointerPos = GameObject.FindGameObjectWithTag("level_end").transform.position.y;
         CommonData.WriteIntoTxt("---------endPointerPos:" + RaceConfigManager.endPointerPos, true);
@@ -1482,7 +1482,7 @@ public class RaceIRCManager : MonoBehaviour
             CommonData.WriteIntoTxt("-------获取即将进入答题区域位置：" + RaceConfigManager.readyToEvalPos[i], true);
             CommonData.WriteIntoTxt("-------答题区域结束位置：" + RaceConfigManager.evalEndPos[i], true);
         }
-        if ((float)Screen.width / (float)Screen.height >= 1.6777778f)
+        if ((float)Screen.width / Screen.height >= 1.6777778f)
         {
             CommonData.WriteIntoTxt("------------屏幕比例大于16:9", true);
             RaceConfigManager.CameraFollowStartPos = RaceConfigManager.startPointerPos;
@@ -1496,7 +1496,7 @@ public class RaceIRCManager : MonoBehaviour
             // between the real height and the 16:9 height, in world units. For example, at
             // 1440x1080, the 16:9 height is 810, so sub is (540-405)/100 = 1.35. This keeps the
             // top of the screen aligned with the finish line.
-            float height = (float)Screen.width / (float)16 * (float)9;
+            float height = (float)Screen.width / 16 * 9;
             CommonData.WriteIntoTxt("------------height:" + height, true);
             float sub = Screen.height / 2f / 100f - height / 2 / 100f;
             RaceConfigManager.CameraFollowStartPos = sub;

@@ -119,7 +119,7 @@ namespace UnityEngine
         internal static void Stop(MonoBehaviour mb, Coroutine c, IEnumerator e)
         {
             foreach (var co in running.ToArray())
-                if (co.owner == (object)mb && (co == (object)c && c != null || e != null && co.routine == e))
+                if (co.owner == (object)mb && (co == c && c != null || e != null && co.routine == e))
                 { co.done = true; running.Remove(co); }
         }
         internal static void StopAll(MonoBehaviour mb)

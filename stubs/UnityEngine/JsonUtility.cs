@@ -181,7 +181,7 @@ namespace UnityEngine
             {
                 var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                 if (!(n is JsonArray ja))
-                    return cur ?? (t.IsArray ? (object)Array.CreateInstance(et, 0) : Activator.CreateInstance(t));
+                    return cur ?? (t.IsArray ? Array.CreateInstance(et, 0) : Activator.CreateInstance(t));
                 var items = new List<object>();
                 foreach (var e in ja) items.Add(Read(et, e, null, depth + 1) ?? (et.IsValueType ? Activator.CreateInstance(et) : null));
                 if (t.IsArray)
